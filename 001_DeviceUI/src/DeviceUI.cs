@@ -189,10 +189,10 @@ namespace DeviceUI
 
                 // ConnectModel is compared with the enum member's name as a string, so any other
                 // spelling falls through both branches.
-                if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.有线.ToString())
+                if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.Driver.ToString())
                 {
                 }
-                else if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.无线.ToString())
+                else if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.Dongle.ToString())
                 {
                     // This flag is static, so a wireless panel clears it for every panel.
                     DeviceUILibrary.DeviceCLS.DongleFlag = false;

@@ -190,7 +190,7 @@ namespace DeviceUI
             {
                 // The static DongleFlag is shared by all instances. It is reset here for wireless
                 // connections only.
-                if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Wireless.ToString())
+                if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Dongle.ToString())
                 {
                     DeviceCLS.DongleFlag = false;
                 }

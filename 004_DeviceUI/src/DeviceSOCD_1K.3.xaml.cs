@@ -251,6 +251,7 @@ namespace DeviceUI
         }
         public void ShowMacroList(MacroAPI.MACRO_DATA_EX MACRO_DATA)
         {
+            this.MACRO_DATA = MACRO_DATA;
             // An empty key table returns before any control is changed, so the macro tab keeps
             // whatever it showed before.
             if (MACRO_DATA.MacroData.Data.KeyTable.Length == 0)

@@ -82,7 +82,7 @@ namespace DeviceUI
             {
                 // DongleFlag is static, so clearing it affects every DeviceCLS, not just this
                 // device. Nothing here sets it back to true.
-                if (mDeviceCLS.ConnectModel == Enum_ConnectModel.wireless.ToString())
+                if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Dongle.ToString())
                 {
                     DeviceCLS.DongleFlag = false;
                 }

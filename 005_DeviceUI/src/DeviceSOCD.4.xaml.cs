@@ -216,8 +216,7 @@ namespace DeviceUI
         }
         public void SwitchBtn(int i)
         {
-            // Index 0 is skipped as well as -1, so the first key is never re-selected here.
-            if (i > 0)
+            if (i >= 0)
             {
                 KeyFunctionList[i].IsChecked = true;
                 RadioButton_Click(KeyFunctionList[i], null);

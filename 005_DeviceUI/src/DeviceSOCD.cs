@@ -262,7 +262,7 @@ namespace DeviceUI
 
             // A dongle connection clears the shared static DongleFlag, which affects every
             // instance.
-            if (mDeviceCLS.ConnectModel == Enum_ConnectModel.DongleMode.ToString())
+            if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Dongle.ToString())
                 DeviceCLS.DongleFlag = false;
             string strName = string.Empty;
 

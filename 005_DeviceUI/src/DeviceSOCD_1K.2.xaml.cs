@@ -236,11 +236,11 @@ namespace DeviceUI
             String strNewCaption = String.Empty;
             try
             {
-                if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.BT_CONTROL_CABLE.ToString())
+                if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.Driver.ToString())
                 {
 
                 }
-                else if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.BT_CONTROL_DONGLE.ToString())
+                else if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.Dongle.ToString())
                 {
                     DeviceCLS.DongleFlag = false;
                 }

@@ -310,6 +310,7 @@ namespace DeviceUI
 
         public void ShowMacroList(MacroAPI.MACRO_DATA_EX MACRO_DATA)
         {
+            this.MACRO_DATA = MACRO_DATA;
             // An empty key table leaves the macro panel as it was.
             if (MACRO_DATA.MacroData.Data.KeyTable.Length > 0)
             {

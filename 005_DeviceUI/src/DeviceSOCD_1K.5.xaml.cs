@@ -353,9 +353,7 @@ namespace DeviceUI
         }
         public void SwitchBtn(int i)
         {
-            // Index 0 is also skipped, not only -1, so a selection on the first key is not
-            // restored.
-            if (i > 0)
+            if (i >= 0)
             {
                 KeyFunctionList[i].IsChecked = true;
                 RadioButton_Click(KeyFunctionList[i], null);

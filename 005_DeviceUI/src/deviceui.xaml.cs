@@ -1618,6 +1618,7 @@ namespace DeviceUI
 
         public void ShowMacroList(MacroAPI.MACRO_DATA_EX MACRO_DATA)
         {
+            this.MACRO_DATA = MACRO_DATA;
             if (MACRO_DATA.MacroData.Data.KeyTable.Length != 0)
             {
                 unCheck(rbMacro);

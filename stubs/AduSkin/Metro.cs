@@ -1,0 +1,26 @@
+// Stand-in for the AduSkin WPF control library: the three controls the project uses, on plain
+// WPF bases.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace AduSkin.Controls.Metro
+{
+    /// <summary>An on/off switch.</summary>
+    public class MetroSwitch : ToggleButton
+    {
+    }
+
+    /// <summary>A busy indicator.</summary>
+    public class AduLoading : ProgressBar
+    {
+        public AduLoading()
+        {
+            IsIndeterminate = true;
+        }
+    }
+
+    public class MetroWindow : Window
+    {
+    }
+}
