@@ -1,25 +1,17 @@
 using DeviceUI.Function;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
-using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-#if NET35
-using System.Threading;
-#else
-#endif
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using Window = AduSkin.Controls.Metro.MetroWindow;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
-using AduSkin.Controls.Metro;
 
 namespace DeviceUI
 {
@@ -279,7 +271,7 @@ namespace DeviceUI
         {
             try
             {
-                Device_SDK._lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
+                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
             }
             catch (Exception ex)
@@ -551,13 +543,13 @@ namespace DeviceUI
                 
                 if (strContext == "隐藏设备UI")
                 {
-                    Device_SDK._lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
+                    _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 }
                 else if (strContext == "显示设备UI")
                 {
-                    Device_SDK._lpfnDeviceDataProc += new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
-                    Device_SDK.DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), Device_SDK._lpfnDeviceDataProc);
+                    _lpfnDeviceDataProc += new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
+                    Device_SDK.DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), _lpfnDeviceDataProc);
                 }
             }
             catch (Exception ex)

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DeviceUI.SDK;
@@ -13,9 +11,6 @@ using MacroUI;
 using DeviceUILibrary;
 using UNI.AppCommon5;
 using DeviceUI.Function;
-using Newtonsoft.Json;
-using System.Drawing.Imaging;
-using System.Data;
 
 namespace DeviceUI
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -16,8 +15,6 @@ using System.Windows.Media;
 using DeviceUI.Function;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using DeviceUILibrary.UiAction;
-using DeviceUILibrary.UiFsm;
 using MacroUI;
 using MessageBox = System.Windows.MessageBox;
 

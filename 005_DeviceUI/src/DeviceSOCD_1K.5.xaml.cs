@@ -1,26 +1,16 @@
-using AduSkin.Controls.Metro;
-using AduSkin.Winform.Tool;
 using DeviceUI.Control;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using NewHidSDK.cs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Threading;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
-using static DeviceUI.SDK.DeviceApi_KeyCollaboration_XCMP;
-using static DeviceUI.SDK.DeviceTable_Struct;
-using static DeviceUI.SDK.PAW3395_Encoder;
-using static DeviceUI.SDK.StructTable1k;
-using HID_DLL_CS;
 
 namespace DeviceUI
 {

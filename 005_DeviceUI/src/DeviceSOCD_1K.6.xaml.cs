@@ -11,18 +11,12 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using MineMexHub.ViewModels;
 using DeviceUILibrary;
 using DeviceUI.SDK;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
 using Newtonsoft.Json;
 using Color = System.Windows.Media.Color;
-using MineMexHub.Helpers;
 using AduSkin.Controls.Metro;
-using DeviceUI.SDK.Metadata;
-using MD.Mode;
-using JalmeLor.Utils;
-using static DeviceUILibrary.Language.LanguageHelper;
 using System.Text.RegularExpressions;
 
 namespace DeviceUI

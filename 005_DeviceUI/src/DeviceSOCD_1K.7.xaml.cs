@@ -4,18 +4,13 @@ using DeviceUILibrary;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Shapes;
-using System.Windows.Threading;
-using UNI.AppCommon.UC;
-using UNI.AppCommon.Util;
 
 #nullable disable
 namespace DeviceUI

@@ -3,26 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Collections.ObjectModel;
-using System.Drawing.Imaging;
 
 
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Threading;
-using DeviceUI.Model;
 using DeviceUI.SDK;
 using DeviceUILibrary;
 using MacroUI;
-using DeviceUI.Resource;
-using CoolSliderControls;
 using System.Runtime.InteropServices;
-using System.Windows.Interop;
 using AduSkin.Controls.Metro;
-using Control = System.Windows.Controls.Control;
-using LightBack;
-using MacroUI.Control;
-using UNI.AppCommon;
-using DeviceUI;
 
 namespace DeviceUI
 {
