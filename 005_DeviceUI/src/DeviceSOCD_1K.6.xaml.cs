@@ -7,16 +7,13 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DeviceUILibrary;
 using DeviceUI.SDK;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
-using Newtonsoft.Json;
 using Color = System.Windows.Media.Color;
-using AduSkin.Controls.Metro;
 using System.Text.RegularExpressions;
 
 namespace DeviceUI
