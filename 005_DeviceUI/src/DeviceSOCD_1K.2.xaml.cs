@@ -89,6 +89,8 @@ namespace DeviceUI
             }
             else 
             {
+                // With a slot free again there is no pair to confirm (Confirm would look up a missing key).
+                btnSocdSetting.IsEnabled = false;
                 if (Convert.ToInt16(btnSOCD1.Tag) == Convert.ToInt16(ck.Tag))//如果btnSOCD1与当前选中相同
                 {
                     btnSOCD1.Tag = "0";
