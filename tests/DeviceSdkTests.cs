@@ -68,6 +68,7 @@ public class DeviceSdkTests
         var macro = new MacroAPI.MACRO_DATA_EX();
         macro.Head.szMacroID = new byte[16];
         macro.MacroData.Head.chName = new byte[32];
+        Encoding.UTF8.GetBytes("Jump").CopyTo(macro.MacroData.Head.chName, 0);
         macro.MacroData.Data.cbFlag = 254;
         macro.MacroData.Data.KeyTable = new MacroAPI.KEY[64];
         macro.MacroData.Data.KeyTable[0] = new MacroAPI.KEY { cbVkCode = 0x41, wHeigSpanTime_LowKeyState = 0x8014 };
@@ -75,6 +76,8 @@ public class DeviceSdkTests
         Assert.Equal(152, Device_SDK.GetProfile(id, Current).KeyTableFN[0].KeyTable[3].cbFunctionIndex);
         var read = Device_SDK.GetKeyFunction(id, 0, 3, 152);
         Assert.Equal(254, read.MacroData.Data.cbFlag);
+        // The key shows the macro's name as the page reads it.
+        Assert.Equal("Jump", BitCalc.GetStrID(read.MacroData.Head.chName));
         Assert.Equal(macro.MacroData.Data.KeyTable, read.MacroData.Data.KeyTable);
     }
 
