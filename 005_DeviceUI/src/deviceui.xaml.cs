@@ -1,7 +1,6 @@
 using DeviceUI.Control;
 using DeviceUI.Function;
 using MacroUI;
-using MacroUI.MacroAPI;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -2527,7 +2526,7 @@ namespace DeviceUI
 
                 string userName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 exe_path = $"{userName}\\Fabrikam\\GamingUtility\\{@"Tools\DeviceUpdate.exe"}";
-                string real_path = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM DEVICES.exe", "GamingUtility.exe");
+                string real_path = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM DEVICES.exe", "GamingUtility.exe") + "\"";
 
                 string arguments = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", device_name, device_path, flag == true ? "wired" : "wireless", MyXml.int_elapsed_time , "1", real_path);
 
@@ -2538,7 +2537,7 @@ namespace DeviceUI
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
                     cmd.StartInfo = pstart;
                     cmd.StartInfo.UseShellExecute = true;
-                    cmd.StartInfo.WorkingDirectory = exe_path;
+                    cmd.StartInfo.WorkingDirectory = Path.GetDirectoryName(exe_path);
                     // The device is closed before the updater process starts.
                     this.OnExit();
                     cmd.Start();
@@ -2551,7 +2550,7 @@ namespace DeviceUI
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
                     cmd.StartInfo = pstart;
                     cmd.StartInfo.UseShellExecute = true;
-                    cmd.StartInfo.WorkingDirectory = exe_path;
+                    cmd.StartInfo.WorkingDirectory = Path.GetDirectoryName(exe_path);
                     this.OnExit();
                     cmd.Start();
                     

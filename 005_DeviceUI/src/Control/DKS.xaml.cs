@@ -95,8 +95,8 @@ namespace DeviceUI.Control
         
         /// <summary>
         /// On release, snaps the dragged width to a stage boundary: up to 50 becomes 20, 50–140
-        /// becomes 80, 140–200 becomes 160, and over 200 becomes 240. Widths of exactly 100, 140 or
-        /// 200 are left as they are. x3 has no branch, so its width is never snapped.
+        /// becomes 80, 140–200 becomes 160, and 200 or more becomes 240. x3 has no branch, so its
+        /// width is never snapped.
         /// </summary>
         private void G_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -118,16 +118,16 @@ namespace DeviceUI.Control
                                  {
                                      temp.Width = 80;
                                  }
-                                 else if ((temp.Width > 100) && (temp.Width < 140))
+                                 else if ((temp.Width >= 100) && (temp.Width < 140))
                                  {
                                      temp.Width = 80;
                                  }
-                                 else if ((temp.Width > 140) && (temp.Width < 200))
+                                 else if ((temp.Width >= 140) && (temp.Width < 200))
                                  {
                                      temp.Width = 160;
                                      
                                  }      
-                                     if(temp.Width>200)
+                                     if(temp.Width>=200)
                                      {
                                          temp.Width = 240;
                                      }
@@ -150,15 +150,15 @@ namespace DeviceUI.Control
                                  {
                                      temp.Width = 80;
                                  }
-                                 else if ((temp.Width > 100) && (temp.Width < 140))
+                                 else if ((temp.Width >= 100) && (temp.Width < 140))
                                  {
                                      temp.Width = 80;
                                  }
-                                 else if ((temp.Width > 140) && (temp.Width < 200))
+                                 else if ((temp.Width >= 140) && (temp.Width < 200))
                                  {
                                      temp.Width = 160;
                                  }
-                                 if (temp.Width > 200)
+                                 if (temp.Width >= 200)
                                  {
                                      temp.Width = 240;
                                  }
@@ -181,15 +181,15 @@ namespace DeviceUI.Control
                                  {
                                      temp.Width = 80;
                                  }
-                                 else if ((temp.Width > 100) && (temp.Width < 140))
+                                 else if ((temp.Width >= 100) && (temp.Width < 140))
                                  {
                                      temp.Width = 80;
                                  }
-                                 else if ((temp.Width > 140) && (temp.Width < 200))
+                                 else if ((temp.Width >= 140) && (temp.Width < 200))
                                  {
                                      temp.Width = 160;
                                  }
-                                 if (temp.Width > 200)
+                                 if (temp.Width >= 200)
                                  {
                                      temp.Width = 240;
                                  }

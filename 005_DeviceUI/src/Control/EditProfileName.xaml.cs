@@ -44,8 +44,11 @@ namespace DeviceUI.Control
             {
                 GetProfile.Name = name;
                 GetProfile.ConventName = name;
-                // ConventName is a plain field, so the rows are redrawn to show it.
-                comPofile.Items.Refresh();
+                // The combo's Text (the name export uses) follows only a selection change.
+                if (comPofile.SelectedItem == GetProfile)
+                {
+                    comPofile.Text = name;
+                }
             }
             DialogResult = true;
         }
