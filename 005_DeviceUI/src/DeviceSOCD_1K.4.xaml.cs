@@ -685,7 +685,7 @@ namespace DeviceUI
 				}
 				string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 				string path = string.Format("{0}\\Fabrikam\\GamingUtility\\{1}", folderPath, "Tools\\DeviceUpdate.exe");
-				string text3 = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM STUDIO.exe", "GamingUtility.exe");
+				string text3 = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM STUDIO.exe", "GamingUtility.exe") + "\"";
 				string arguments = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", text, text2, flag ? "wired" : "wireless", MyXml.int_elapsed_time, "1", text3);
 				if (File.Exists(path))
 				{
@@ -693,7 +693,7 @@ namespace DeviceUI
 					ProcessStartInfo startInfo = new ProcessStartInfo(path, arguments);
 					process.StartInfo = startInfo;
 					process.StartInfo.UseShellExecute = true;
-					process.StartInfo.WorkingDirectory = path;
+					process.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
 					// OnExit runs before the updater starts, so this panel shuts down before the
 					// updater takes the device.
 					OnExit();
@@ -706,7 +706,7 @@ namespace DeviceUI
 				ProcessStartInfo startInfo2 = new ProcessStartInfo(path, arguments);
 				process2.StartInfo = startInfo2;
 				process2.StartInfo.UseShellExecute = true;
-				process2.StartInfo.WorkingDirectory = path;
+				process2.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
 				OnExit();
 				process2.Start();
 			}

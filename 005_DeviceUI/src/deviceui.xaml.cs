@@ -1,12 +1,10 @@
 using DeviceUI.Control;
 using DeviceUI.Function;
 using MacroUI;
-using MacroUI.MacroAPI;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
@@ -20,11 +18,9 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using System.Xml.Linq;
 using UNI.AppCommon5;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
@@ -2527,7 +2523,7 @@ namespace DeviceUI
 
                 string userName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 exe_path = $"{userName}\\Fabrikam\\GamingUtility\\{@"Tools\DeviceUpdate.exe"}";
-                string real_path = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM DEVICES.exe", "GamingUtility.exe");
+                string real_path = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM DEVICES.exe", "GamingUtility.exe") + "\"";
 
                 string arguments = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", device_name, device_path, flag == true ? "wired" : "wireless", MyXml.int_elapsed_time , "1", real_path);
 
@@ -2538,7 +2534,7 @@ namespace DeviceUI
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
                     cmd.StartInfo = pstart;
                     cmd.StartInfo.UseShellExecute = true;
-                    cmd.StartInfo.WorkingDirectory = exe_path;
+                    cmd.StartInfo.WorkingDirectory = Path.GetDirectoryName(exe_path);
                     // The device is closed before the updater process starts.
                     this.OnExit();
                     cmd.Start();
@@ -2551,7 +2547,7 @@ namespace DeviceUI
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
                     cmd.StartInfo = pstart;
                     cmd.StartInfo.UseShellExecute = true;
-                    cmd.StartInfo.WorkingDirectory = exe_path;
+                    cmd.StartInfo.WorkingDirectory = Path.GetDirectoryName(exe_path);
                     this.OnExit();
                     cmd.Start();
                     
