@@ -1,6 +1,4 @@
-using AduSkin.Controls.Win;
 using DevicesUpdate.SDK;
-using System;
 using System.Windows;
 
 namespace DevicesUpdate
