@@ -10,8 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO;
 using static DeviceUI.SDK.Device_SDK;
-using System.Threading;
-using DeviceUILibrary;
 using DeviceUI.SDK;
 using DeviceUI.Function;
 using System.Drawing;
@@ -19,10 +17,6 @@ using UNI.AppCommon5;
 using System.Data;
 using MacroUI;
 using System.Diagnostics;
-using static System.Net.Mime.MediaTypeNames;
-using System.Windows.Threading;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace DeviceUI
 {
@@ -86,7 +80,7 @@ namespace DeviceUI
         bool bFlag = false;
         public string DeviceReadVestion = string.Empty;
 
-        byte DeviceVer;
+        int DeviceVer;
 
         public List<RadioButton> LabelsList = new List<RadioButton>();
         public List<RadioButton> KeyFunctionList = new List<RadioButton>(); //key function mapping list;
@@ -321,7 +315,7 @@ namespace DeviceUI
             // the logo hidden.
             if (sFWProgram == "True")
             {
-                MyXml.ReadXml();
+                MyXml.ReadXml(mDeviceCLS.DEVICE_ID);
                 // Half-open range: with int_support_ver 5 and int_version 9, versions 5 to 8 show
                 // the logo and 9 does not.
                 if (DeviceVer >= MyXml.int_support_ver && DeviceVer < MyXml.int_version)
@@ -334,10 +328,12 @@ namespace DeviceUI
 
         private void Init()
         {
+            ShowFirmwareVersion();
         }
 
         public void ShowFirmwareVersion()
         {
+            DeviceVer = SDK.Device_SDK.GetFirmwareVersion(mDeviceCLS.DEVICE_ID);
         }
 
         private static string FindOnBoard(string CurrentPro)
@@ -477,7 +473,8 @@ namespace DeviceUI
                     deviceName = "\"" + deviceName + "\"";
                 }
                 string path = System.AppDomain.CurrentDomain.BaseDirectory + "\\POC_KMP";
-                string strComand = String.Format("device={0} device_path={1} extra={2} time={3}", deviceName, device_path, (wired ? "wired" : "wireless"), fw_update_elapsed_time, "1");
+                string runPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("LANLAFEN GEAR.exe", "GamingUtility.exe");
+                string strComand = String.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}", deviceName, device_path, (wired ? "wired" : "wireless"), MyXml.int_elapsed_time, "1", runPath);
                 Process proc = new Process();
                 ProcessStartInfo info = new ProcessStartInfo(path + "\\DeviceUpdate.exe", strComand);
                 proc.StartInfo = info;
@@ -520,16 +517,16 @@ namespace DeviceUI
             int count = 0;
             // Counts entries whose make distance equals the first entry's. Count never returns to
             // 0, so ivalue stays the first value: {3,3,5} gives 2, and an empty table gives 0.
-            for (int i = 0; i < mPROFILE_TYPE.RapidTriggerTable.Length; i++)
+            for (int i = 0; i < mPROFILE_TYPE.RapidTriggerTable[mPROFILE_TYPE.cbCurrentTriggerLayer].RapidTriggerTable.Length; i++)
             {
                 if (count == 0)
                 {
-                    ivalue = Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[i].cbMakeDistance);
+                    ivalue = Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[mPROFILE_TYPE.cbCurrentTriggerLayer].RapidTriggerTable[i].cbMakeDistance);
                 }
 
                 if (count >= 0)
                 {
-                    if (Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[i].cbMakeDistance) == ivalue)
+                    if (Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[mPROFILE_TYPE.cbCurrentTriggerLayer].RapidTriggerTable[i].cbMakeDistance) == ivalue)
                     {
                         count++;
                     }
@@ -540,16 +537,16 @@ namespace DeviceUI
             ivalue = 0;
 
             count = 0;
-            for (int i = 0; i < mPROFILE_TYPE.RapidTriggerTable.Length; i++)
+            for (int i = 0; i < mPROFILE_TYPE.RapidTriggerTable[mPROFILE_TYPE.cbCurrentTriggerLayer].RapidTriggerTable.Length; i++)
             {
                 if (count == 0)
                 {
-                    ivalue = Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[i].cbBreakDistance);
+                    ivalue = Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[mPROFILE_TYPE.cbCurrentTriggerLayer].RapidTriggerTable[i].cbBreakDistance);
                 }
 
                 if (count >= 0)
                 {
-                    if (Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[i].cbBreakDistance) == ivalue)
+                    if (Convert.ToInt16(mPROFILE_TYPE.RapidTriggerTable[mPROFILE_TYPE.cbCurrentTriggerLayer].RapidTriggerTable[i].cbBreakDistance) == ivalue)
                     {
                         count++;
                     }
@@ -671,7 +668,7 @@ namespace DeviceUI
                     ProcessStartInfo info = new ProcessStartInfo(path, strComand);
                     proc.StartInfo = info;
                     proc.StartInfo.UseShellExecute = true;
-                    proc.StartInfo.WorkingDirectory = path;
+                    proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
                     // OnExit runs before Start, so the channel is closed and the handler removed
                     // even if Start then fails; an exception from OnExit skips the launch.
                     OnExit();
@@ -685,7 +682,7 @@ namespace DeviceUI
                     ProcessStartInfo info = new ProcessStartInfo(path, strComand);
                     proc.StartInfo = info;
                     proc.StartInfo.UseShellExecute = true;
-                    proc.StartInfo.WorkingDirectory = path;
+                    proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
                     OnExit();
                     proc.Start();
                 }
@@ -699,6 +696,7 @@ namespace DeviceUI
 
         private void lbShow_Click(object sender, RoutedEventArgs e)
         {
+            linkUpdateFW_Click(sender, e);
 
 
 

@@ -2,10 +2,7 @@ using DeviceUI.Control;
 using DeviceUI.Function;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using MacroUI;
 using Microsoft.Win32;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -165,7 +162,7 @@ namespace DeviceUI
 			btnSOCDReset.Content = Internationalization.FindString("Utility.Main.Restore");
 			btnDIYReset.Content = Internationalization.FindString("Utility.Main.Restore");
 			btnLightReset.Content = Internationalization.FindString("Utility.Main.Restore");
-			ckLowTime.Content = Internationalization.FindString("Utility.Main.LowLatency");
+			LowTime_Flag.Content = Internationalization.FindString("Utility.Main.LowLatency");
 			lb_1.Content = Internationalization.FindString("Utility.Main.Normal");
 			try
 			{
@@ -379,7 +376,7 @@ namespace DeviceUI
 								{
 									(s as CheckBox).IsChecked = true;
 									int num2 = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
-									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num2, ckLowTime.IsChecked.GetValueOrDefault());
+									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num2, LowTime_Flag.IsChecked.GetValueOrDefault());
 									// Bit 0 of the key's cbFlag on the current trigger layer
 									// decides whether rapid trigger shows as on. The
 									// KeySettingList index is used both as the device key index
@@ -439,7 +436,7 @@ namespace DeviceUI
 								{
 									(s as CheckBox).IsChecked = true;
 									int num = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
-									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct2 = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num, ckLowTime.IsChecked.GetValueOrDefault());
+									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct2 = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num, LowTime_Flag.IsChecked.GetValueOrDefault());
 									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num].cbFlag, 0) == 1)
 									{
 										msRTSwitch.IsChecked = true;

@@ -14,12 +14,12 @@ namespace DeviceUI.Function
         public static int int_version;
         public static int int_elapsed_time;
 
-        public static void ReadXml()
+        public static void ReadXml(string DEVICE_ID)
         {
             try
             {
                 var user = Environment.UserName;
-                var pid = "vid_3367-pid_5025";
+                var pid = DEVICE_ID.Contains("pid_5035") ? "vid_3367-pid_5035" : "vid_3367-pid_5025";
                 var filepath = File_Common.Get_StartPathDirectory().Replace(@"\Program Files\", @"\ProgramData\") + @"\Configs.xml";
                 var tmpPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) +
                               "\\Public Game\\GamingUtility\\" + user + "\\Temp\\DeviceUI\\" + "Configs.xml".Split('.')[0] +

@@ -1,4 +1,3 @@
-using DeviceUI;
 
 namespace GalreLin.Class
 {
