@@ -1,7 +1,5 @@
 using MacroUI;
-using MacroUI.MacroAPI;
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;

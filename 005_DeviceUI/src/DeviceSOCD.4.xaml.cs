@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using AduSkin.Controls.Metro;
-using DeviceUI.Control;
 using DeviceUI.SDK;
-using DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
+using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
 
 using DeviceUILibrary;
-using Newtonsoft.Json.Linq;
 
 namespace DeviceUI
 {

@@ -1,15 +1,7 @@
-using AduSkin.Controls.Metro;
-using DeviceUI.Model;
 using DeviceUI.SDK;
-using DeviceUI.SDK.Update;
-using DeviceUILibrary;
-using MacroUI;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -17,15 +9,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using static DeviceUI.SDK.Device_SDK;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
 using static DeviceUI.SDK.kmp_SDK;
-using Control = System.Windows.Controls.Control;
 using Point = System.Windows.Point;
-using Size = System.Drawing.Size;
 
 namespace DeviceUI
 {

@@ -1,9 +1,5 @@
-using DeviceUI.Flash;
-using DeviceUI.User_Control;
 using DeviceUILibrary;
-using MacroUI.Macro;
 using System;
-using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -13,20 +9,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using static DeviceUI.MouseUI;
 using UNI.AppCommon5;
-using DeviceUI.Function;
-using static DeviceUI.Flash.Flash_SDK;
-using DeviceUI.Function.FunctionAU;
-using MacroUI.Macro.MacroClass;
-using Microsoft.Win32;
 using DeviceUI.SDK;
-using System.Windows.Resources;
 using System.Windows.Media;
-using System.Resources;
-using DeviceUI.Function.FunctionAU.Types;
-using AduSkin.Event;
-using static MacroUI.MacroDrag;
 
 namespace DeviceUI
 {
@@ -777,7 +762,7 @@ namespace DeviceUI
 
             var color = Map.GetPixel((int)(maxWidth < 0 ? 0 : maxWidth), (int)(maxHeitht < 0 ? 0 : maxHeitht));
             settingColorBar(Color.FromArgb(color.A, color.R, color.G, color.B));
-            SetRGBText(color.R, color.G, color.B, from_text: false, from_pic: false);
+            SetRGBText(color.R, color.G, color.B, false, false);
 
             var combBoxType = comLightEff.SelectedItem as ListBoxItem;
 

@@ -1,12 +1,9 @@
 #region Using Directives
 
-using DeviceUI.Control;
 using DeviceUI.Function;
-using DeviceUI.Macro;
 using DeviceUI.SDK;
 using DeviceUILibrary;
 using Microsoft.Win32;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
