@@ -114,8 +114,7 @@ namespace DeviceUI.Control
                     if (mp1.X < mp1.X + 20)
                     {
                         // Example: a release at width 120 snaps to 80 and a release at 170 snaps
-                        // to 160. Widths of exactly 100, 140 or 200 match no branch and stay as
-                        // they are.
+                        // to 160.
                         if (temp.Width <= 50)
                         {
                             temp.Width = 20;
@@ -124,17 +123,17 @@ namespace DeviceUI.Control
                         {
                             temp.Width = 80;
                         }
-                        else if (temp.Width > 100 && temp.Width < 140)
+                        else if (temp.Width >= 100 && temp.Width < 140)
                         {
                             temp.Width = 80;
                         }
-                        else if (temp.Width > 140 && temp.Width < 200)
+                        else if (temp.Width >= 140 && temp.Width < 200)
                         {
                             temp.Width = 160;
                         }
-                        // Kept separate from the chain above; it only applies to widths above 200,
-                        // which no branch above has already handled.
-                        if (temp.Width > 200)
+                        // Kept separate from the chain above; it only applies to widths of 200 or
+                        // more, which no branch above has already handled.
+                        if (temp.Width >= 200)
                         {
                             temp.Width = 240;
                         }
@@ -154,15 +153,15 @@ namespace DeviceUI.Control
                         {
                             temp.Width = 80;
                         }
-                        else if (temp.Width > 100 && temp.Width < 140)
+                        else if (temp.Width >= 100 && temp.Width < 140)
                         {
                             temp.Width = 80;
                         }
-                        else if (temp.Width > 140 && temp.Width < 200)
+                        else if (temp.Width >= 140 && temp.Width < 200)
                         {
                             temp.Width = 160;
                         }
-                        if (temp.Width > 200)
+                        if (temp.Width >= 200)
                         {
                             temp.Width = 240;
                         }
@@ -182,15 +181,15 @@ namespace DeviceUI.Control
                         {
                             temp.Width = 80;
                         }
-                        else if (temp.Width > 100 && temp.Width < 140)
+                        else if (temp.Width >= 100 && temp.Width < 140)
                         {
                             temp.Width = 80;
                         }
-                        else if (temp.Width > 140 && temp.Width < 200)
+                        else if (temp.Width >= 140 && temp.Width < 200)
                         {
                             temp.Width = 160;
                         }
-                        if (temp.Width > 200)
+                        if (temp.Width >= 200)
                         {
                             temp.Width = 240;
                         }
@@ -643,6 +642,22 @@ namespace DeviceUI.Control
                 x1.Tag = "1";
                 x2.Tag = "1";
                 x3.Tag = "1";
+            }
+            else if (status == 0x1B)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                this.x1.Width = 80;
+                x.Tag = "1";
+                x1.Tag = "1";
+            }
+            else if (status == 0xC3)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                this.x2.Width = 80;
+                x.Tag = "1";
+                x2.Tag = "1";
             }
         }
 
