@@ -1,10 +1,6 @@
-using AduSkin.Controls.Metro;
-using AduSkin.Windows;
 using DeviceUI.Function;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using MacroUI;
-using MacroUI.MacroAPI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
@@ -14,7 +10,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using UNI.AppCommon5;
@@ -410,11 +405,11 @@ namespace DeviceUI
                             break;
 
                         case 0x96:
-                            settingLightBrightness((Int32)byData[3]);
+                            settingLightBrightness((byte)byData[3]);
                             break;
 
                         case 0x97:
-                            settingLightSpeed((Int32)byData[3]);
+                            settingLightSpeed((byte)byData[3]);
                             break;
 
                         case 0x9E:
@@ -805,7 +800,7 @@ namespace DeviceUI
                         // A macro key fetches its macro so its name can be shown as the tooltip.
                         if (mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 0x98)
                         {
-                            MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, (byte)i, mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex);
+                            MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, (byte)i, mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex);
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                             KeyFunctionList[i].ToolTip = BitCalc.GetStrID(MACRO_DATA.MacroData.Head.chName);
                         }

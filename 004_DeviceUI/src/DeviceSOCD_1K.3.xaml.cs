@@ -6,17 +6,11 @@ using MacroUI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Interop;
-using System.Windows.Threading;
 using UNI.AppCommon5;
-using Image = System.Drawing.Image;
 
 namespace DeviceUI
 {
@@ -346,7 +340,7 @@ namespace DeviceUI
                 MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
             byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
 
-            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, keyIndex, 0x98, MACRO_DATA))
+            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, 0x98, MACRO_DATA))
             {
                 Applybtn.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#99FDC415"));
                 // 152 is the same value as the 0x98 passed to SetMacro. RadioButton_Click later
@@ -417,7 +411,7 @@ namespace DeviceUI
             {
                 InitMacro();
 
-                App.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
+                Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
 
                 // The WPF image is copied into a GDI bitmap. CopyPixels writes Height * Stride
                 // bytes with the GDI stride, so the source must be 32 bits per pixel. For example,
@@ -450,7 +444,7 @@ namespace DeviceUI
             if (btn.Name == "edit")
             {
                 EditProfileName EditProfileName = new EditProfileName(comPofile, mDeviceCLS.DEVICE_ID, btn.Tag.ToString(), comPofile.ItemsSource as ObservableCollection<ProfileName>);
-                EditProfileName.Owner = App.Current.MainWindow;
+                EditProfileName.Owner = Application.Current.MainWindow;
                 EditProfileName.ShowDialog();
                 // The profile is selected again by the name the dialog returns, because the edit
                 // can change the name.

@@ -1,18 +1,13 @@
 using DeviceUI.Control;
 using DeviceUI.Function;
 using DeviceUI.SDK;
-using DeviceUI.社区._17键盘.有线快速触发键盘;
 using MacroUI;
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -557,7 +552,7 @@ namespace DeviceUI
                     ProcessStartInfo psi = new ProcessStartInfo(fileName, param);
                     p.StartInfo = psi;
                     p.StartInfo.UseShellExecute = true;
-                    p.StartInfo.WorkingDirectory = fileName;
+                    p.StartInfo.WorkingDirectory = Path.GetDirectoryName(fileName);
                     // OnExit runs before the updater starts.
                     OnExit();
                     p.Start();
@@ -571,7 +566,7 @@ namespace DeviceUI
                     ProcessStartInfo psi = new ProcessStartInfo(fileName, param);
                     p.StartInfo = psi;
                     p.StartInfo.UseShellExecute = true;
-                    p.StartInfo.WorkingDirectory = fileName;
+                    p.StartInfo.WorkingDirectory = Path.GetDirectoryName(fileName);
                     OnExit();
                     p.Start();
                 }

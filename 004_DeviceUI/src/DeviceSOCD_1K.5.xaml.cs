@@ -6,16 +6,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DeviceUI.Helum_System;
 using DeviceUI.SDK;
-using DeviceUI.UI;
 using DeviceUILibrary;
-using MacroEdit.Data;
-using Newtonsoft.Json;
-using UNI.AppCommon;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
-using static DeviceUI.SDK.DeviceApi_KeyCollaboration;
-using AduSkin.Controls.Metro;
 
 namespace DeviceUI
 {

@@ -1,9 +1,5 @@
-using AduSkin.Controls.Metro;
-using DeviceUI.Model;
 using DeviceUI.SDK;
-using DeviceUI.Themes.ColorPicker;
 using DeviceUILibrary;
-using MacrosDriver;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -11,16 +7,11 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using static DeviceUI.KeyboardViewModel;
 using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
-using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case.RapidTriggersHandle;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement.TextBox;
 
 namespace DeviceUI
 {

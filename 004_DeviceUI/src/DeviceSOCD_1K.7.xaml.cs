@@ -1,13 +1,8 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Data;
 using DeviceUILibrary;
-using Newtonsoft.Json;
 using System.Globalization;
-using MacroUI;
-using UNI.AppCommon5;
-using System.Windows.Threading;
 
 namespace DeviceUI
 {
@@ -60,20 +55,11 @@ namespace DeviceUI
     /// </summary>
     public partial class DeviceSOCD_1K : System.Windows.Controls.UserControl, IDeviceAction
     {
-        public DeviceSOCD_1K()
-        {
-            InitializeComponent();
-        }
-
-        private void G_Loaded(object sender, RoutedEventArgs e)
-        {
-        }
-
         private void ucBudStyle_Loaded(object sender, RoutedEventArgs e)
         {
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void btnSettingColor_Click(object sender, RoutedEventArgs e)
         {
             // Modal: this handler does not return until the colour window closes.
             SettingColor keyBoardColor = new SettingColor();
