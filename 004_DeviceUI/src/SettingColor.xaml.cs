@@ -28,6 +28,12 @@ namespace DeviceUI
             // Map has the same pixel width and height as the grid image, in 32-bit premultiplied
             // ARGB.
             Map = new System.Drawing.Bitmap(img.PixelWidth, img.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            System.Drawing.Imaging.BitmapData data = Map.LockBits(
+                                                        new System.Drawing.Rectangle(System.Drawing.Point.Empty, Map.Size),
+                                                        System.Drawing.Imaging.ImageLockMode.WriteOnly,
+                                                        System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            img.CopyPixels(System.Windows.Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
+            Map.UnlockBits(data);
 
         }
 
@@ -44,9 +50,8 @@ namespace DeviceUI
 
 
                 // GetPixel throws ArgumentOutOfRangeException for negative or out-of-range
-                // coordinates. With the 14 offset, that happens for clicks within 14 px of the
-                // left or top edge.
-                System.Drawing.Color color = Map.GetPixel((int)p.X - 14, (int)p.Y - 14);
+                // coordinates.
+                System.Drawing.Color color = Map.GetPixel((int)p.X, (int)p.Y);
                 // WPF Color.ToString gives "#AARRGGBB", which the label shows.
                 System.Windows.Media.Color colorSys = System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
                 lbRGB.Content = colorSys.ToString();
