@@ -197,9 +197,13 @@ int DeviceApi_CloseDevice(const char16_t *path)
     return 1;
 }
 
+/* The version the keyboard reports: DEVICEAPI_FIRMWARE (e.g. 0x227) when set, else FIRMWARE_VERSION. */
 int DeviceApi_GetFirmwareVersion(const char16_t *path)
 {
-    return opened(path) ? FIRMWARE_VERSION : 0;
+    const char *version = getenv("DEVICEAPI_FIRMWARE");
+    if (!opened(path))
+        return 0;
+    return version ? (int)strtol(version, NULL, 0) : FIRMWARE_VERSION;
 }
 
 /* The profile names, each ended by a 0 character; returns how many. */
