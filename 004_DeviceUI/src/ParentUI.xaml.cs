@@ -1,16 +1,11 @@
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Threading;
-using DeviceUI.AduSkin.Properties;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using Newtonsoft.Json;
 using static DeviceUI.SDK.Device_SDK;
 
 namespace DeviceUI
