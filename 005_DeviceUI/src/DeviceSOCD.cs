@@ -97,6 +97,8 @@ namespace DeviceUI
             }
             else
             {
+                // With a slot free again there is no pair to confirm (Confirm would look up a missing key).
+                btnSocdSetting.IsEnabled = false;
                 if (Convert.ToInt16(btnSOCD1.Tag) == Convert.ToInt16(ck_sender.Tag))
                 {
                     btnSOCD1.Tag = "0";

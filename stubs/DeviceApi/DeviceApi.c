@@ -336,19 +336,21 @@ int DeviceApi_GetKeyFunction(const char16_t *path, int layer, int key, int funct
     return 1;
 }
 
-/* count records of { key, make distance, break distance }; key 255 sets every key. */
+/* count records of { key, make distance, break distance }; key 255 sets every key. The keys'
+   rapid-trigger records take the same make/break distances. */
 int DeviceApi_SetTriggerDistance(const char16_t *path, const unsigned char *records, int count, int low_latency)
 {
     DEVICE *d = opened(path);
     if (!d)
         return 0;
     unsigned char *table = current(d)->trigger + DISTANCE_OFFSET + (low_latency ? KEYS * 2 : 0);
+    unsigned char *rt = current(d)->trigger + RT_OFFSET + (low_latency ? KEYS * 8 : 0);
     for (int r = 0; r < count; r++) {
         const unsigned char *rec = records + r * 3;
         for (int k = 0; k < KEYS; k++) {
             if (rec[0] == 255 || rec[0] == k) {
-                table[k * 2] = rec[1];
-                table[k * 2 + 1] = rec[2];
+                table[k * 2] = rt[k * 8 + 3] = rec[1];
+                table[k * 2 + 1] = rt[k * 8 + 4] = rec[2];
             }
         }
     }
