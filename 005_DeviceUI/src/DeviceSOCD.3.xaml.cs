@@ -646,7 +646,7 @@ namespace DeviceUI
                 // This replaces the path above, so the tool is always looked for under
                 // CommonApplicationData.
                 strFilePath = string.Format(@"{0}\Northwind\GamingUtility\{1}", strCommonApplicationData, "Tools\\DeviceUpdate.exe");
-                string aaa = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe");
+                string aaa = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe") + "\"";
                 string tempArg = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", TextboxDeviceName, TextBoxDevicePath, boolwired ? "wired" : "wireless", MyXml.int_elapsed_time, 1, aaa);
                 if (File.Exists(strFilePath))
                 {
@@ -655,7 +655,7 @@ namespace DeviceUI
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(strFilePath, tempArg);
                     process.StartInfo = processStartInfo;
                     process.StartInfo.UseShellExecute = true;
-                    process.StartInfo.WorkingDirectory = strFilePath;
+                    process.StartInfo.WorkingDirectory = Path.GetDirectoryName(strFilePath);
                     // OnExit runs before the tool starts, and it runs in both branches.
                     OnExit();
                     process.Start();
@@ -668,7 +668,7 @@ namespace DeviceUI
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(strFilePath, tempArg);
                     process.StartInfo = processStartInfo;
                     process.StartInfo.UseShellExecute = true;
-                    process.StartInfo.WorkingDirectory = strFilePath;
+                    process.StartInfo.WorkingDirectory = Path.GetDirectoryName(strFilePath);
                     OnExit();
                     process.Start();
                 }
