@@ -35,7 +35,7 @@ public class HostTests
     public void HostLoadsPluginFromCommandLineAndDrivesIt()
     {
         string path = @"\\?\hid#vid_3367&pid_5036&mi_02#7&1a2b3c4d&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}";
-        IDeviceAction deviceAction = PluginHost.Open(new[] { typeof(HostTests).Assembly.Location, path, "KG657U" });
+        IDeviceAction deviceAction = PluginHost.Open(new[] { typeof(HostTests).Assembly.Location, path, "Keyboard" });
         PluginHost.Close(deviceAction);
 
         DeviceUI.ParentUI plugin = (DeviceUI.ParentUI)deviceAction;
@@ -43,7 +43,7 @@ public class HostTests
                              "OnShow False 隐藏设备UI", "OnExit" }, plugin.Calls);
         Assert.Equal(path, plugin.mDeviceCLS.DEVICE_ID);
         Assert.Equal(path, plugin.mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-        Assert.Equal("KG657U", plugin.mDeviceCLS.DEVICE_NAME);
+        Assert.Equal("Keyboard", plugin.mDeviceCLS.DEVICE_NAME);
         Assert.Equal("Driver", plugin.mDeviceCLS.ConnectModel);
     }
 }
