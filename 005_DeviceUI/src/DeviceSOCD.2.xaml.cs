@@ -415,9 +415,9 @@ namespace DeviceUI
                 lb_MacroItem.Visibility = Visibility.Visible;
             else
                 lb_MacroItem.Visibility = Visibility.Collapsed;
-            // Devices whose ID contains "pid_5036" always hide LowTime_Flag, whatever the config
-            // says.
-            if (mDeviceCLS.DEVICE_ID.Contains("pid_5036"))
+            // Devices whose ID contains "pid_5036" (or the UK board's "pid_5035") always hide
+            // LowTime_Flag, whatever the config says.
+            if (mDeviceCLS.DEVICE_ID.Contains("pid_5036") || mDeviceCLS.DEVICE_ID.Contains("pid_5035"))
                 LowTime_Flag.Visibility = Visibility.Collapsed;
             else if (Config_Common.Get_KeyValue("LowTime_Flag") == "True")
                 LowTime_Flag.Visibility = Visibility.Visible;

@@ -865,7 +865,7 @@ namespace DeviceUI
 
         /// <summary>
         /// Reads the current trigger layer from the device and ties the low-latency checkbox to it.
-        /// On pid_5036 with low latency on, both distance sliders move in steps of 4; otherwise
+        /// On pid_5036 (pid_5035 on UK) with low latency on, both distance sliders move in steps of 4; otherwise
         /// they move in steps of 1.
         /// </summary>
         public void InitlowlatencwMode()
@@ -875,7 +875,7 @@ namespace DeviceUI
             LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer == 0 ? false : true;
 
 
-            if (mDeviceCLS.DEVICE_ID.Contains("pid_5036"))
+            if (mDeviceCLS.DEVICE_ID.Contains("pid_5036") || mDeviceCLS.DEVICE_ID.Contains("pid_5035"))
             {
 
                 if (LowTime_Flag.IsChecked == true)
