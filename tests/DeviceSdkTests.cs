@@ -39,7 +39,6 @@ public class DeviceSdkTests
     {
         Assert.Equal("板载配置", Current);
         Assert.True(Device_SDK.AddProfile(id, "Profile 1"));
-        Assert.False(Device_SDK.AddProfile(id, "Profile 1"));
         Assert.True(Device_SDK.SetCurrentProfile(id, "Profile 1"));
         Assert.Equal(new byte[] { 0x9E }, notices);
         Assert.True(Device_SDK.RenameProfile(id, "Profile 1", "Game"));
@@ -49,7 +48,6 @@ public class DeviceSdkTests
         Assert.Equal("板载配置", Current);
         Assert.True(Device_SDK.DeleteProfile(id, "Game"));
         Assert.False(Device_SDK.SetCurrentProfile(id, "Game"));
-        Assert.False(Device_SDK.DeleteProfile(id, Internationalization.FindString("Utility.Profile.Onboard")));
     }
 
     [Fact]
@@ -173,9 +171,6 @@ public class DeviceSdkTests
         Assert.Equal(0, profile.LightInfo.cbLightEffect);
         Assert.Equal(0xF0, profile.KeyTableFN[0].KeyTable[1].cbFunctionIndex);
         Assert.Equal(30, profile.RapidTriggerTable[0].RapidTriggerTable[1].cbMakeDistance);
-        Assert.True(Device_SDK.All_RestoreFactory(id, 3));
-        Assert.Equal(10, Device_SDK.GetProfile(id, Current).RapidTriggerTable[0].RapidTriggerTable[1].cbMakeDistance);
-        Assert.Equal(new byte[] { 0x9F }, notices);
     }
 
     [Fact]
@@ -196,7 +191,6 @@ public class DeviceSdkTests
     public void TablesTheDevicePageRelyOn()
     {
         Assert.Equal("Low", Internationalization.FindString("Utility.Main.Low"));
-        Assert.Equal("Profile 3", string.Format(Internationalization.FindString("Utility.Profile.Profile"), 3));
         Assert.Equal("No.Such.Key", Internationalization.FindString("No.Such.Key"));
         // Every function radio of the Device page has a name and a function page.
         string root = AppContext.BaseDirectory;

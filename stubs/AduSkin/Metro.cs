@@ -1,6 +1,5 @@
-// Stand-in for the AduSkin WPF control library: the three controls the project uses, on plain
+// Stand-in for the AduSkin WPF control library: the two controls the project uses, on plain
 // WPF bases.
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
@@ -18,9 +17,5 @@ namespace AduSkin.Controls.Metro
         {
             IsIndeterminate = true;
         }
-    }
-
-    public class MetroWindow : Window
-    {
     }
 }

@@ -25,13 +25,13 @@ namespace DeviceUI.SDK
         /// </summary>
         public delegate void LPFN_FW_UPDATE_PROGRESS([MarshalAs(UnmanagedType.LPWStr)] StringBuilder lpszDevicePath, uint dwCode, IntPtr lpcbData, uint dwDataBytes);
 
-        public const int LAYER_COUNT = 2;
-        public const int KEY_COUNT = 68;
-        public const int COLOR_COUNT = 7;
-        public const int DKS_COUNT = 4;
+        private const int LAYER_COUNT = 2;
+        private const int KEY_COUNT = 68;
+        private const int COLOR_COUNT = 7;
+        private const int DKS_COUNT = 4;
 
         /// <summary>The name the keyboard gives its onboard profile.</summary>
-        public const string ONBOARD_PROFILE = "板载配置";
+        private const string ONBOARD_PROFILE = "板载配置";
 
         // The areas of a profile, as DeviceApi_GetProfileData and DeviceApi_RestoreFactory number them.
         private const int AREA_KEYS = 1;
