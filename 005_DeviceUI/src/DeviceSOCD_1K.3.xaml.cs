@@ -50,8 +50,8 @@ namespace DeviceUI
                         if (mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 0x98)
                         {
                             // This overwrites the MACRO_DATA field, so after the loop it holds the
-                            // macro of the last macro-assigned key scanned. btnStartMacro_Click
-                            // later writes from that same field.
+                            // macro of the last macro-assigned key scanned, until ShowMacroList
+                            // stores the selected key's macro there for btnStartMacro_Click.
                             MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, (byte)i, mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex);
                             // 宏
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
