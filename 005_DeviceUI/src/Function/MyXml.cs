@@ -1,7 +1,5 @@
 using DeviceUILibrary;
 using System;
-using System.Linq;
-using System.Windows;
 using System.Xml;
 using UNI.AppCommon5;
 
