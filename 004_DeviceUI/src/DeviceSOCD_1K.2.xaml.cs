@@ -82,6 +82,7 @@ namespace DeviceUI
             }
             else
             {
+                btnSocdSetting.IsEnabled = false;
                 // Unchecking frees whichever slot holds that key. Boxes that carry a ToolTip stay
                 // disabled; only boxes without one are re-enabled.
                 if (Convert.ToInt16(btnSOCD1.Tag) == Convert.ToInt16(Ck.Tag))
