@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Text.RegularExpressions;
 using DeviceUILibrary;
 
 namespace UtilityUI
@@ -20,6 +21,8 @@ namespace UtilityUI
             deviceCls.DEVICE_NAME = args[2];
             deviceCls.DEVICE_WORKSAPCE_PATH = args[1];
             deviceCls.ConnectModel = Enum_ConnectModel.Driver.ToString();
+            // The product's node in Configs.xml, e.g. "vid_3367-pid_5036" for a path holding vid_3367&pid_5036.
+            XmlConfigInfo.ProductNode = Regex.Match(args[1], @"vid_\w+&pid_\w{4}", RegexOptions.IgnoreCase).Value.Replace('&', '-');
             deviceAction.OnInitialize(deviceCls, "DarkTheme", "zh-Hans");
             deviceAction.OnShow(true, "显示设备UI");
             deviceAction.OnDeviceArrival(deviceCls.DEVICE_WORKSAPCE_PATH);

@@ -29,6 +29,7 @@ namespace DeviceUI
     }
 }
 
+[Collection("XmlConfigInfo")]
 public class HostTests
 {
     [Fact]
@@ -45,5 +46,6 @@ public class HostTests
         Assert.Equal(path, plugin.mDeviceCLS.DEVICE_WORKSAPCE_PATH);
         Assert.Equal("Keyboard", plugin.mDeviceCLS.DEVICE_NAME);
         Assert.Equal("Driver", plugin.mDeviceCLS.ConnectModel);
+        Assert.Equal("vid_3367-pid_5036", XmlConfigInfo.ProductNode);
     }
 }
