@@ -1,11 +1,16 @@
 using System;
+using System.Collections;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Resources;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using DevicesUpdate.SDK;
 using Xunit;
 
 // The updater's jobs that touch no WPF type: the flash (CheckVersion.Fw_Update with the DevUpdate
-// stand-in built next to the tests) and the texts of the shipped strings file.
+// stand-in built next to the tests), the texts of the shipped strings file and the start window's resource.
 public class UpdaterTests
 {
     // The build leaves the flasher as DevUpdate.exe on Windows and as DevUpdate elsewhere.
@@ -66,5 +71,15 @@ public class UpdaterTests
         {
             CultureInfo.CurrentUICulture = before;
         }
+    }
+
+    [Fact]
+    public void StartupUriNamesTheCompiledStartWindow()
+    {
+        // App.xaml compiles to no BAML, so WPF resolves its StartupUri from the root of the assembly's resources.
+        string app = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../002_DevicesUpdate/src/App.xaml"));
+        string baml = Path.ChangeExtension(Regex.Match(app, "StartupUri=\"([^\"]+)\"").Groups[1].Value.ToLowerInvariant(), ".baml");
+        using (ResourceReader reader = new ResourceReader(typeof(CheckVersion).Assembly.GetManifestResourceStream("DeviceUpdate.g.resources")))
+            Assert.Contains(baml, reader.Cast<DictionaryEntry>().Select(entry => (string)entry.Key));
     }
 }
