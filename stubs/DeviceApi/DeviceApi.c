@@ -100,6 +100,12 @@ static int name_eq(const char16_t *a, const char16_t *b)
     return *a == *b;
 }
 
+/* A profile name the keyboard can hold: not null and shorter than NAME_CHARS. */
+static int name_fits(const char16_t *s)
+{
+    return s && name_len(s) < NAME_CHARS;
+}
+
 static void name_copy(char16_t *dst, const char16_t *src, size_t chars)
 {
     size_t n = name_len(src);
@@ -135,9 +141,10 @@ static void add_profile(DEVICE *d, const char16_t *name)
         restore(&p->settings, area);
 }
 
+/* A null name finds no profile. */
 static int find_profile(DEVICE *d, const char16_t *name)
 {
-    for (int i = 0; i < d->count; i++)
+    for (int i = 0; name && i < d->count; i++)
         if (name_eq(d->profiles[i].name, name))
             return i;
     return -1;
@@ -249,7 +256,7 @@ int DeviceApi_SetCurrentProfile(const char16_t *path, const char16_t *name)
 int DeviceApi_AddProfile(const char16_t *path, const char16_t *name)
 {
     DEVICE *d = opened(path);
-    if (!d || d->count == MAX_PROFILES || find_profile(d, name) >= 0)
+    if (!d || !name_fits(name) || d->count == MAX_PROFILES || find_profile(d, name) >= 0)
         return 0;
     add_profile(d, name);
     return 1;
@@ -275,7 +282,7 @@ int DeviceApi_RenameProfile(const char16_t *path, const char16_t *name, const ch
 {
     DEVICE *d = opened(path);
     int i = d ? find_profile(d, name) : -1;
-    if (i <= 0 || find_profile(d, new_name) >= 0)
+    if (i <= 0 || !name_fits(new_name) || find_profile(d, new_name) >= 0)
         return 0;
     name_copy(d->profiles[i].name, new_name, NAME_CHARS);
     return 1;
@@ -462,7 +469,7 @@ int DeviceApi_ExportProfile(const char16_t *path, const char16_t *file, const ch
 int DeviceApi_ImportProfile(const char16_t *path, const char16_t *file, const char16_t *name)
 {
     DEVICE *d = opened(path);
-    if (!d)
+    if (!d || !name_fits(name))
         return 0;
     FILE *f = open_file(file, "rb");
     if (!f)
