@@ -48,6 +48,9 @@ public class DeviceSdkTests
         Assert.Equal("板载配置", Current);
         Assert.True(Device_SDK.DeleteProfile(id, "Game"));
         Assert.False(Device_SDK.SetCurrentProfile(id, "Game"));
+        // The list's "+" row has no name; a name longer than the keyboard holds is refused.
+        Assert.False(Device_SDK.SetCurrentProfile(id, null));
+        Assert.False(Device_SDK.AddProfile(id, new string('x', 64)));
     }
 
     [Fact]
@@ -158,19 +161,43 @@ public class DeviceSdkTests
         Assert.Equal("7 99", $"{read.cbLightEffect} {read.LedColor[6].cbGreen}");
     }
 
-    [Fact]
-    public void RestoreOfOneAreaLeavesTheOthers()
+    // One value of each area the pages restore: key 10's function and its DKS (area 1), the light
+    // effect (2), key 1's make distance (3), SOCD on (4).
+    private int[] Areas()
     {
-        var profile = Device_SDK.GetProfile(id, Current);
+        var profile = Device_SDK.GetProfileSOCD(id, Current);
+        return new int[] { profile.KeyTableFN[0].KeyTable[10].cbFunctionIndex, Device_SDK.GetKeyDKSFunction(id, 0, 10).Full.cbTriggerPosition[0],
+            profile.LightInfo.cbLightEffect, profile._RapidTriggersTableData[0].KEY_MAGNETISMs[1].cbMakeDistance, profile.cbSocdMode.SocdXunJieMode.cbCheckFlag };
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    public void RestoreOfOneAreaLeavesTheOthers(byte area)
+    {
+        int[] factory = Areas();
+        var dks = new Device_SDK.KEY_MAGNETISM_INFO { cbDKSMode = 3 };
+        dks.Full.cbTriggerPosition = new byte[] { 20, 36, 36, 20 };
+        dks.Full.Key = new Device_SDK.KEY_BUTTON_FUNCTION_INFO[4];
+        Assert.True(Device_SDK.SetDKS(dks, 0, id, 10, 0xDA));
+        var profile = Device_SDK.GetProfileSOCD(id, Current);
         profile.LightInfo.cbLightEffect = 7;
-        Device_SDK.SettingLight(id, profile);
-        Device_SDK.SetKeyFunction(id, 0, 1, 0xF0);
-        Device_SDK.SetAllRapidTriggle(id, 30, 30, false);
-        Assert.True(Device_SDK.All_RestoreFactory(id, 2));
-        profile = Device_SDK.GetProfile(id, Current);
-        Assert.Equal(0, profile.LightInfo.cbLightEffect);
-        Assert.Equal(0xF0, profile.KeyTableFN[0].KeyTable[1].cbFunctionIndex);
-        Assert.Equal(30, profile.RapidTriggerTable[0].RapidTriggerTable[1].cbMakeDistance);
+        Assert.True(Device_SDK.SettingLight(id, profile));
+        Assert.True(Device_SDK.SetAllRapidTriggle(id, 30, 30, false));
+        var socd = new GAMING_SOCD_XUN_JIE_MODE_DATA();
+        socd.SocdXunJieMode.cbCheckFlag = 1;
+        socd.SocdXunJieMode.cbKeyIndex = new byte[2];
+        byte[] data = kmp_SDK.StructToBytes(socd);
+        Assert.True(Device_SDK.DeviceApi_SetKeyCollaboration(new StringBuilder(id), data, data.Length));
+        int[] written = { 0xDA, 20, 7, 30, 1 };
+        Assert.Equal(written, Areas());
+
+        Assert.True(Device_SDK.All_RestoreFactory(id, area));
+        Assert.Equal(Enumerable.Range(0, 5).Select(i => Math.Max(i, 1) == area ? factory[i] : written[i]), Areas());
+        // Only the reset of the trigger settings tells the page to reload them.
+        Assert.Equal(area == 3 ? new byte[] { 0x9F } : new byte[0], notices);
     }
 
     [Fact]
