@@ -659,6 +659,142 @@ namespace DeviceUI.Control
                 x.Tag = "1";
                 x2.Tag = "1";
             }
+            else if (status == 0x41)
+            {
+                value = (ushort)status;
+                x.Tag = "1";
+                x2.Tag = "1";
+            }
+            else if (status == 0x43)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                x.Tag = "1";
+                x2.Tag = "1";
+            }
+            else if (status == 0x48)
+            {
+                value = (ushort)status;
+                x1.Tag = "1";
+                x2.Tag = "1";
+            }
+            else if (status == 0x5B)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                x.Tag = "1";
+                x1.Width = 80;
+                x1.Tag = "1";
+                x2.Tag = "1";
+            }
+            else if (status == 0xC8)
+            {
+                value = (ushort)status;
+                x1.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+            }
+            else if (status == 0xCB)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                x.Tag = "1";
+                x1.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+            }
+            else if (status == 0xD8)
+            {
+                value = (ushort)status;
+                x1.Width = 80;
+                x1.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+            }
+            else if (status == 0xDB)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                x.Tag = "1";
+                x1.Width = 80;
+                x1.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+            }
+            else if (status == 0xDF)
+            {
+                value = (ushort)status;
+                x.Width = 160;
+                x.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+                Panel.SetZIndex(x, 1);
+            }
+            else if (status == 0x1F8)
+            {
+                value = (ushort)status;
+                x1.Width = 160;
+                x1.Tag = "1";
+                Panel.SetZIndex(x1, 1);
+            }
+            else if (status == 0x20B)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                x.Tag = "1";
+                x1.Tag = "1";
+                x3.Tag = "1";
+            }
+            else if (status == 0x219)
+            {
+                value = (ushort)status;
+                x.Tag = "1";
+                x1.Width = 80;
+                x1.Tag = "1";
+                x3.Tag = "1";
+            }
+            else if (status == 0x241)
+            {
+                value = (ushort)status;
+                x.Tag = "1";
+                x2.Tag = "1";
+                x3.Tag = "1";
+            }
+            else if (status == 0x243)
+            {
+                value = (ushort)status;
+                x.Width = 80;
+                x.Tag = "1";
+                x2.Tag = "1";
+                x3.Tag = "1";
+            }
+            else if (status == 0x25F)
+            {
+                value = (ushort)status;
+                x.Width = 160;
+                x.Tag = "1";
+                x2.Tag = "1";
+                x3.Tag = "1";
+                Panel.SetZIndex(x, 1);
+            }
+            else if (status == 0x2C8)
+            {
+                value = (ushort)status;
+                x1.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+                x3.Tag = "1";
+            }
+            else if (status == 0x2DF)
+            {
+                value = (ushort)status;
+                x.Width = 160;
+                x.Tag = "1";
+                x2.Width = 80;
+                x2.Tag = "1";
+                x3.Tag = "1";
+                Panel.SetZIndex(x, 1);
+            }
         }
 
         /// <summary>

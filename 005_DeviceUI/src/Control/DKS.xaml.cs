@@ -561,6 +561,91 @@ namespace DeviceUI.Control
                 x.Tag = "1"; x.Width = 80;
                 x1.Tag = "1"; x1.Width = 80;
             }
+            else if (status == 65)
+            {
+                value = (UInt16)status;
+                x.Tag = "1"; x2.Tag = "1";
+            }
+            else if (status == 67)
+            {
+                value = (UInt16)status;
+                x.Width = 80; x.Tag = "1"; x2.Tag = "1";
+            }
+            else if (status == 72)
+            {
+                value = (UInt16)status;
+                x1.Tag = "1"; x2.Tag = "1";
+            }
+            else if (status == 91)
+            {
+                value = (UInt16)status;
+                x.Width = 80; x.Tag = "1"; x1.Width = 80; x1.Tag = "1"; x2.Tag = "1";
+            }
+            else if (status == 200)
+            {
+                value = (UInt16)status;
+                x1.Tag = "1"; x2.Width = 80; x2.Tag = "1";
+            }
+            else if (status == 203)
+            {
+                value = (UInt16)status;
+                x.Width = 80; x.Tag = "1"; x1.Tag = "1"; x2.Width = 80; x2.Tag = "1";
+            }
+            else if (status == 216)
+            {
+                value = (UInt16)status;
+                x1.Width = 80; x1.Tag = "1"; x2.Width = 80; x2.Tag = "1";
+            }
+            else if (status == 219)
+            {
+                value = (UInt16)status;
+                x.Width = 80; x.Tag = "1"; x1.Width = 80; x1.Tag = "1"; x2.Width = 80; x2.Tag = "1";
+            }
+            else if (status == 223)
+            {
+                value = (UInt16)status;
+                x.Width = 160; x.Tag = "1"; x2.Width = 80; x2.Tag = "1"; Panel.SetZIndex(x, 1);
+            }
+            else if (status == 504)
+            {
+                value = (UInt16)status;
+                x1.Width = 160; x1.Tag = "1"; Panel.SetZIndex(x1, 1);
+            }
+            else if (status == 523)
+            {
+                value = (UInt16)status;
+                x.Width = 80; x.Tag = "1"; x1.Tag = "1"; x3.Tag = "1";
+            }
+            else if (status == 537)
+            {
+                value = (UInt16)status;
+                x.Tag = "1"; x1.Width = 80; x1.Tag = "1"; x3.Tag = "1";
+            }
+            else if (status == 577)
+            {
+                value = (UInt16)status;
+                x.Tag = "1"; x2.Tag = "1"; x3.Tag = "1";
+            }
+            else if (status == 579)
+            {
+                value = (UInt16)status;
+                x.Width = 80; x.Tag = "1"; x2.Tag = "1"; x3.Tag = "1";
+            }
+            else if (status == 607)
+            {
+                value = (UInt16)status;
+                x.Width = 160; x.Tag = "1"; x2.Tag = "1"; x3.Tag = "1"; Panel.SetZIndex(x, 1);
+            }
+            else if (status == 712)
+            {
+                value = (UInt16)status;
+                x1.Tag = "1"; x2.Width = 80; x2.Tag = "1"; x3.Tag = "1";
+            }
+            else if (status == 735)
+            {
+                value = (UInt16)status;
+                x.Width = 160; x.Tag = "1"; x2.Width = 80; x2.Tag = "1"; x3.Tag = "1"; Panel.SetZIndex(x, 1);
+            }
         }
        
         /// <summary>
