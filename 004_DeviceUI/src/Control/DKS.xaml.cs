@@ -323,7 +323,7 @@ namespace DeviceUI.Control
                 x.Width = 80;
                 x.Tag = "1";
                 x3.Tag = "1";
-                Panel.SetZIndex(x1, 1);
+                Panel.SetZIndex(x, 1);
             }
             else if (status == 0x218)
             {

@@ -312,7 +312,7 @@ namespace DeviceUI.Control
             }
             else if (status == 515)
             {
-                x.Width = 80; x.Tag = "1"; x3.Tag = "1"; Panel.SetZIndex(x1, 1);
+                x.Width = 80; x.Tag = "1"; x3.Tag = "1"; Panel.SetZIndex(x, 1);
             }
             else if (status == 536)
             {
