@@ -103,8 +103,10 @@ namespace DeviceUI
         {
             try
             {
-                // Same teardown as the "隐藏设备UI" branch of OnShow: detach the handler, then close
-                // the device.
+                // Same teardown as the "隐藏设备UI" branch of OnShow: release and remove the screen,
+                // detach the handler, then close the device.
+                foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
+                this.gdFarent.Children.Clear();
                 _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
             }
@@ -181,8 +183,8 @@ namespace DeviceUI
         }
 
         /// <summary>
-        /// Static, so the handler list is shared by every ParentUI instance. Each "显示设备UI" adds one
-        /// handler, and each hide or exit removes one.
+        /// Static, so the handler list is shared by every ParentUI instance. "显示设备UI" adds this
+        /// instance's handler once (a repeated show replaces it), and a hide or exit removes it.
         /// </summary>
         public static event LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
 
@@ -218,17 +220,23 @@ namespace DeviceUI
                         }
                     }
                 }
-                // Reverses the subscription made on show before closing, so the handler count
-                // stays balanced.
+                // Releases and removes the screen the show added and reverses its subscription
+                // before closing, so the handler count stays balanced.
                 if (strContext == "隐藏设备UI")
                 {
+                    foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
+                    this.gdFarent.Children.Clear();
                     _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 }
                 if (strContext == "显示设备UI")
                 {
+                    // A screen from an earlier show is released and replaced, not stacked.
+                    foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
+                    this.gdFarent.Children.Clear();
                     // Subscribe before opening: the delegate passed to DeviceApi_OpenDevice is the
                     // event's current value, which is null with no handlers.
+                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     _lpfnDeviceDataProc += Device__lpfnDeviceDataProc;
                     if (Device_SDK.DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), _lpfnDeviceDataProc))
                     {

@@ -87,8 +87,10 @@ namespace DeviceUI
         {
             try
             {
-                // Unsubscribe before closing so the close does not leave this method attached to
-                // the shared static event.
+                // Release and remove the page a show added, then unsubscribe before closing so
+                // the close does not leave this method attached to the shared static event.
+                foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
+                gdFarent.Children.Clear();
                 _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
             }
@@ -210,13 +212,19 @@ namespace DeviceUI
                 {
                     // Removing a new delegate for the same method and target takes off the one
                     // added when shown. The event is static, so every ParentUI instance shares it.
+                    // The page the show added is released and removed first.
+                    foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
+                    gdFarent.Children.Clear();
                     _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 }
                 if (strContext == @"显示设备UI")
                 {
-                    // Each show adds one more subscription, which is balanced only by the hide
-                    // branch or OnExit.
+                    // A page from an earlier show is released and replaced, not stacked, and a
+                    // repeated show replaces the subscription; the hide branch or OnExit removes it.
+                    foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
+                    gdFarent.Children.Clear();
+                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     _lpfnDeviceDataProc += new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     // The callback is subscribed first so the current static event delegate can be
                     // passed to the open call. The device is opened only long enough to read the
