@@ -241,9 +241,9 @@ namespace DeviceUI
                     if (Device_SDK.DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), _lpfnDeviceDataProc))
                     {
                         Thread.Sleep(20);
-                        // The version is read only while DeviceVer is 0. After one successful
-                        // read, later shows skip the read and reuse the cached value.
-                        if (DeviceVer == 0)
+                        // The version is read only while DeviceVer is 0 or below (none read yet, or
+                        // a failed read). After one successful read, later shows reuse it.
+                        if (DeviceVer <= 0)
                             DeviceVer = Device_SDK.GetFirmwareVersion(mDeviceCLS.DEVICE_ID);
                         // The device is closed straight after the version read, whether or not a
                         // version came back.

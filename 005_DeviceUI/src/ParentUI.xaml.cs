@@ -234,10 +234,10 @@ namespace DeviceUI
                         // Wait 20 ms after a successful open before asking for the firmware
                         // version.
                         System.Threading.Thread.Sleep(20);
-                        // The version is read only while it is still 0, so one nonzero read is
-                        // kept for the life of this panel. A 0 result is read again on the next
-                        // show.
-                        if (DeviceVer == 0)
+                        // The version is read only while it is still 0 or below, so one positive
+                        // read is kept for the life of this panel. A 0 or negative (failed) result
+                        // is read again on the next show.
+                        if (DeviceVer <= 0)
                         {
                             DeviceVer = SDK.Device_SDK.GetFirmwareVersion(mDeviceCLS.DEVICE_ID);
                         }
