@@ -193,30 +193,30 @@ namespace DeviceUI
             try
             {
                 // Forwards to the screen chosen by the same PID and version rule used when it was
-                // built. The target field is only set once "显示设备UI" has created it. Devices with
-                // neither PID ignore this context.
+                // built. The target field is only set once "显示设备UI" has created it; until then
+                // nothing is forwarded. Devices with neither PID ignore this context.
                 if (strContext == "InitMacro")
                 {
                     if(mDeviceCLS.DEVICE_ID.Contains("pid_5035"))
                     {
                         if (mDeviceCLS.DEVICE_ID.Contains("pid_5035") && DeviceVer >= 5)
                         {
-                            ucDeviceSOCD.OnShow(bShow, strContext);
+                            ucDeviceSOCD?.OnShow(bShow, strContext);
                         }
                         else
                         {
-                            ucDevice.OnShow(bShow, strContext);
+                            ucDevice?.OnShow(bShow, strContext);
                         }
                     }
                     else if (mDeviceCLS.DEVICE_ID.Contains("pid_5025"))
                     {
                         if (mDeviceCLS.DEVICE_ID.Contains("pid_5025") && DeviceVer >= 551)
                         {
-                            ucDeviceSOCD_1K.OnShow(bShow, strContext);
+                            ucDeviceSOCD_1K?.OnShow(bShow, strContext);
                         }
                         else
                         {
-                            ucDevice.OnShow(bShow, strContext);
+                            ucDevice?.OnShow(bShow, strContext);
                         }
                     }
                 }

@@ -181,30 +181,30 @@ namespace DeviceUI
             {
                 // "InitMacro" goes to the page chosen by the same tests as in the "显示设备UI" branch.
                 // Only the field of the page that was created is set. If this runs before a page
-                // exists, the target field is null. IDs other than pid_5036 and pid_5026 are not
-                // forwarded here.
+                // exists, the target field is null and nothing is forwarded. IDs other than
+                // pid_5036 and pid_5026 are not forwarded here.
                 if (strContext == "InitMacro")
                 {
                     if (mDeviceCLS.DEVICE_ID.Contains(@"pid_5036"))
                     {
                         if(mDeviceCLS.DEVICE_ID.Contains(@"pid_5036") && DeviceVer >= 5)
                         {
-                            ucDeviceSOCD.OnShow(bShow, strContext);
+                            ucDeviceSOCD?.OnShow(bShow, strContext);
                         }
                         else
                         {
-                            ucDevice.OnShow(bShow, strContext);
+                            ucDevice?.OnShow(bShow, strContext);
                         }
                     }
                     else if (mDeviceCLS.DEVICE_ID.Contains(@"pid_5026"))
                     {
                         if (mDeviceCLS.DEVICE_ID.Contains(@"pid_5026") && DeviceVer >= 551)
                         {
-                            ucDeviceSOCD_1K.OnShow(bShow, strContext);
+                            ucDeviceSOCD_1K?.OnShow(bShow, strContext);
                         }
                         else
                         {
-                            ucDevice.OnShow(bShow, strContext);
+                            ucDevice?.OnShow(bShow, strContext);
                         }
                     }
                 }
