@@ -591,6 +591,7 @@ namespace DeviceUI
                 // The updater starts in its own folder, so relative paths inside it resolve there.
                 process.StartInfo.WorkingDirectory = pocFolder;
                 process.Start();
+                process.Dispose();
             }
             catch (Exception)
             {

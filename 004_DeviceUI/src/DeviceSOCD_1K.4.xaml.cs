@@ -556,11 +556,13 @@ namespace DeviceUI
                     // OnExit runs before the updater starts.
                     OnExit();
                     p.Start();
+                    p.Dispose();
                 }
                 else
                 {
                     string programData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    fileName = string.Format(@"{0}\\Fabrikam\\GamingUtility\\{1}", programData, @"Tools\DeviceUpdate.exe");
+                    // Falls back to the updater in the host's own Tools folder.
+                    fileName = AppDomain.CurrentDomain.BaseDirectory + @"Tools\DeviceUpdate.exe";
 
                     Process p = new Process();
                     ProcessStartInfo psi = new ProcessStartInfo(fileName, param);
@@ -569,6 +571,7 @@ namespace DeviceUI
                     p.StartInfo.WorkingDirectory = Path.GetDirectoryName(fileName);
                     OnExit();
                     p.Start();
+                    p.Dispose();
                 }
             }
             catch (Exception)
