@@ -414,9 +414,14 @@ namespace DeviceUI
                             break;
 
                         case 0x9E:
-                            // This waits 200 ms before reading the new profile. SwitchProfile must
-                            // run first, because the steps after it read mPROFILE_TYPE.
+                            // This waits 200 ms before reading the new profile. The combo box is
+                            // first moved to the device's new current profile, with bFlag off so the
+                            // selection is not sent back to the device. SwitchProfile must run next,
+                            // because the steps after it read mPROFILE_TYPE.
                             Thread.Sleep(200);
+                            bFlag = false;
+                            comPofile.SelectedIndex = (ProfileList.ToList()).FindIndex(v => v.Name == FindOnBoard(Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID)));
+                            bFlag = true;
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
