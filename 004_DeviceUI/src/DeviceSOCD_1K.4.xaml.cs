@@ -52,6 +52,7 @@ namespace DeviceUI
                                 item.Tag = cbMakeDistance.Value.ToString();
                                 var index = (byte)KeySettingList.FindIndex(v => v == item);
                                 mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[index].cbMakeDistance = (byte)cbMakeDistance.Value;
+                                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[index].cbBreakDistance = (byte)cbBreakDistance.Value;
                             }
                         }
                     }
