@@ -134,9 +134,6 @@ namespace DeviceUI
                 rAPIDTRIGGERRT4INFOs[i].Data.cbMakePos = (byte)cbRTKey.Value;
                 rAPIDTRIGGERRT4INFOs[i].Data.cbBreakPos = (byte)cbRTKey.Value;
                 rAPIDTRIGGERRT4INFOs[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbTriggerDistance;
-                // The cache takes the new positions here, ahead of the device write below.
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                 rAPIDTRIGGERRT4INFOs[i].Data.cbFlag = (msRTSwitch.IsChecked == true ? (byte)0x03 : (byte)0x02);
                 // fDeleteOld is false because the scratch block starts uninitialized, so nothing
                 // in it may be released before the struct is written over it.
@@ -149,6 +146,16 @@ namespace DeviceUI
             {
 
                 System.Windows.MessageBox.Show("RT设置失败");
+            }
+            else
+            {
+                // The cache and labels take the new positions only once the device accepts them.
+                for (int i = 0; i < tempList.Count; i++)
+                {
+                    tempList[i].Tag = cbRTKey.Value.ToString();
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
+                }
             }
             ReleasKeyRTValue(cbRTKey);
         }
