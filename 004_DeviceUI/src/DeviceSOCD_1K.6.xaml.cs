@@ -450,7 +450,9 @@ namespace DeviceUI
 
         private string LimitMax_Min(string _newText)
         {
-            int _number = int.Parse(_newText);
+            // Only digits reach here, so a number too long for int is clamped like any other above
+            // 255.
+            int _number = int.TryParse(_newText, out int _parsed) ? _parsed : int.MaxValue;
             if (_number > 255)
             {
                 _newText = "255";
