@@ -420,7 +420,7 @@ namespace DeviceUI
 
                         double Left = Math.Max(-(6), Math.Min(actualX - (thumb1.Width / 2),
                         (SpRGB.Width - (thumb1.Width / 2))));
-                        double Top = Math.Max(-(5.5), Math.Min(actualY - (thumb1.Width / 2),
+                        double Top = Math.Max(-(5.5), Math.Min(actualY - (thumb1.Height / 2),
                         (SpRGB.Height - (thumb1.Height / 2))));
 
                         Canvas.SetLeft(thumb1, Left);
