@@ -493,6 +493,7 @@ namespace DeviceUI
             }, new System.Windows.Point(0, 0.5), new System.Windows.Point(1, 0.5));
 
             // Create new g_lightBmp
+            g_lightBmp?.Dispose();
             g_lightBmp = new Bitmap((int)BrightnessBar.Width, 1);
 
             for (int x = 0; x < BrightnessBar.Width; x++)
