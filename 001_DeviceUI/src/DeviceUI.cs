@@ -41,10 +41,10 @@ namespace DeviceUI
         private const int WM_COPYDATA = 0x004A;
 
         /// <summary>
-        /// Static, so every Device panel shares one multicast delegate; OnShow passes the whole
-        /// combined delegate, with every shown panel's handler, to DeviceApi_OpenDevice.
+        /// Each panel has its own, so OnShow passes only this panel's handler to
+        /// DeviceApi_OpenDevice, and the field keeps that delegate alive until the device is closed.
         /// </summary>
-        public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
 
         [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         public static extern bool SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
@@ -233,9 +233,10 @@ namespace DeviceUI
             try
             {
                 // Removing a handler that was never added is a no-op, so calling this after the
-                // panel was hidden leaves the event unchanged.
-                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
+                // panel was hidden leaves the event unchanged. The device is closed first, so
+                // native code no longer holds the delegate when it is removed.
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
             }
             catch (Exception ex)
             {
@@ -368,7 +369,7 @@ namespace DeviceUI
             bool bResult = false;
             try
             {
-                // Closes the channel but leaves this panel's handler on the shared event.
+                // Closes the channel but leaves this panel's handler on its event.
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 bResult = true;
             }
@@ -387,8 +388,8 @@ namespace DeviceUI
                 // changes nothing.
                 if (strContext == "隐藏设备UI")
                 {
-                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
 
                 }
 
