@@ -642,7 +642,8 @@ namespace DeviceUI
                 bool wired = false;
                 string deviceName = mDeviceCLS.DEVICE_NAME;
                 string deviceUpdateStr = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                // The tool is looked up under the machine-wide application data folder.
+                // The tool is looked up under the machine-wide application data folder, else in the
+                // host folder's Tools.
                 string path = string.Format("{0}\\Lanlafen\\GamingUtility\\{1}", deviceUpdateStr, "Tools\\DeviceUpdate.exe");
                 
                 deviceName = deviceName.Replace("\"", "");
@@ -677,7 +678,7 @@ namespace DeviceUI
                 }
                 else
                 {
-                    path = string.Format("{0}\\Lanlafen\\GamingUtility\\{1}", deviceUpdateStr, "Tools\\DeviceUpdate.exe");
+                    path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 
                     Process proc = new Process();
                     ProcessStartInfo info = new ProcessStartInfo(path, strComand);
