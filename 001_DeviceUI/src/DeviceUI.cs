@@ -70,6 +70,10 @@ namespace DeviceUI
         /// Maximum number of characters kept before the name is cut and "..." appended.
         /// </summary>
         int m_iAbbr_DeviceName = 30;
+        /// <summary>
+        /// The name as OnInitialize cut it, which InitName shows.
+        /// </summary>
+        string m_strAbbr_DeviceName = string.Empty;
 
         public string ConfigReadDe_SupportVestion = string.Empty;
         public string ConfigReadDe_Vestion = string.Empty;
@@ -216,6 +220,7 @@ namespace DeviceUI
                 {
                     strAbbr_Device = strAbbr_Device.Substring(0, m_iAbbr_DeviceName) + "...";
                 }
+                m_strAbbr_DeviceName = strAbbr_Device;
 
                 bResult = true;
             }
@@ -359,7 +364,7 @@ namespace DeviceUI
 
         private void InitName()
         {
-            txbDeviceUI.Text = mDeviceCLS.DEVICE_NAME;
+            txbDeviceUI.Text = m_strAbbr_DeviceName;
 
 
         }
