@@ -581,7 +581,9 @@ namespace DeviceUI
             {
 
                 InitControl();
-                // The handler is attached to the application's main window, not to this control.
+                // The handler is attached to the application's main window, not to this control;
+                // it is removed first so a reload does not add it again.
+                System.Windows.Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 System.Windows.Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
             }
             catch (Exception ex)
