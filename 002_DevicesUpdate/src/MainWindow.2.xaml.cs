@@ -208,7 +208,9 @@ namespace DevicesUpdate
             {
                 Thread thread_action_update = new Thread(delegate ()
                 {
-                    this.Dispatcher.BeginInvoke((Action)(() =>
+                    // Only the setup runs on the UI thread; the loop below runs on this thread and
+                    // moves the bar through BarUpdate_Event's dispatcher call.
+                    this.Dispatcher.Invoke((Action)(() =>
                     {
                         CheckVersion.cur_select_index = 3;
                         tabCtrl_main.SelectedIndex = 3;
@@ -217,6 +219,7 @@ namespace DevicesUpdate
                         ms = ms *10;
                         m_progressBar.Maximum = ms;
                         updatePbDelegate = new UpdateProgressBarDelegate(m_progressBar.SetValue);
+                    }));
 
                         for (int i = 0; i < (int)(ms); i++)
                         {
@@ -242,7 +245,6 @@ namespace DevicesUpdate
                         {
                             ChangeStatus(false);
                         }
-                    }));
                 });
                 thread_action_update.Start();
             }
