@@ -277,6 +277,8 @@ namespace DevicesUpdate
         /// </summary>
         public void Upgrade()
         {
+            // A result left from an earlier attempt must not end this one's animation.
+            update_flag = 0;
             Thread thread_update = new Thread(() =>
             {
                 CheckVersion.ShutdownEnable = false;
