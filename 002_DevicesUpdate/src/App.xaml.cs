@@ -11,6 +11,9 @@ namespace DevicesUpdate
     public partial class App : Application
     {
         public static bool test;
+        // Held for the app's life, so the collector cannot close its handle and let a second
+        // instance in.
+        private static Mutex mutex;
         /// <summary>
         /// The named mutex allows one instance. The first instance already owns it, so its
         /// WaitOne(0) succeeds. A second instance times out and requests shutdown, though
@@ -21,7 +24,7 @@ namespace DevicesUpdate
             Internationalization.Instance.Initialize();
             bool createdNew;
             const string appName = "DeviceUpdate";
-            var mutex = new Mutex(true, appName, out createdNew);
+            mutex = new Mutex(true, appName, out createdNew);
             if (!mutex.WaitOne(0, false))
             {
                 Current.Shutdown();
