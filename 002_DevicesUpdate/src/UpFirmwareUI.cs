@@ -214,7 +214,7 @@ namespace DevicesUpdate
                     string device_name = CheckVersion.device_type.Contains(" ") ? "\"" + CheckVersion.device_type + "\"" : CheckVersion.device_type;
                     string device_path = CheckVersion.device_path;
                     string str_arguments1 = String.Format("device_name={0} device_path={1}  ", device_name, device_path);
-                    Process process = CreateProcessTasks(AppDomain.CurrentDomain.BaseDirectory + CheckVersion.fw_update_app, str_arguments1, true);
+                    using Process process = CreateProcessTasks(AppDomain.CurrentDomain.BaseDirectory + CheckVersion.fw_update_app, str_arguments1, true);
                     process.StartInfo.UseShellExecute = true;
                     process.Start();
                     // The progress tab appears only after Start succeeds. If the start fails, the

@@ -47,7 +47,7 @@ namespace DevicesUpdate.SDK
                 try
                 {
                     int seconds = Convert.ToInt32(fw_update_elapsed_time);
-                    Process process = new Process();
+                    using Process process = new Process();
                     process.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + fw_update_app;
                     process.StartInfo.Arguments = arguments;
                     process.Start();
