@@ -18,6 +18,8 @@ namespace UtilityUI.GarlaTor
             e2.RoutedEvent = UserControl.MouseWheelEvent;
             e2.Source = sender;
             UserControl c = (sender as UserControl);
+            // The original is marked handled, so only the forwarded event scrolls.
+            e.Handled = true;
             // Raised on the panel itself, so only ancestors receive it; the inner ScrollViewer,
             // being a descendant, does not.
             c.RaiseEvent(e2);

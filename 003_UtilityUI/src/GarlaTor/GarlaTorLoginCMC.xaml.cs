@@ -24,6 +24,8 @@ namespace UtilityUI.GarlaTor
             e2.Source = sender;
             // Null unless sender is a UserControl.
             UserControl c = (sender as UserControl);
+            // The original is marked handled, so only the forwarded event scrolls.
+            e.Handled = true;
             c.RaiseEvent(e2);
         }
     }
