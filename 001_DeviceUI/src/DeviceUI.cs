@@ -41,10 +41,10 @@ namespace DeviceUI
         private const int WM_COPYDATA = 0x004A;
 
         /// <summary>
-        /// Static, so every Device panel shares one multicast delegate; OnShow passes the whole
-        /// combined delegate, with every shown panel's handler, to DeviceApi_OpenDevice.
+        /// Each panel has its own, so OnShow passes only this panel's handler to
+        /// DeviceApi_OpenDevice, and the field keeps that delegate alive until the device is closed.
         /// </summary>
-        public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
 
         [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         public static extern bool SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
@@ -70,6 +70,10 @@ namespace DeviceUI
         /// Maximum number of characters kept before the name is cut and "..." appended.
         /// </summary>
         int m_iAbbr_DeviceName = 30;
+        /// <summary>
+        /// The name as OnInitialize cut it, which InitName shows.
+        /// </summary>
+        string m_strAbbr_DeviceName = string.Empty;
 
         public string ConfigReadDe_SupportVestion = string.Empty;
         public string ConfigReadDe_Vestion = string.Empty;
@@ -216,6 +220,7 @@ namespace DeviceUI
                 {
                     strAbbr_Device = strAbbr_Device.Substring(0, m_iAbbr_DeviceName) + "...";
                 }
+                m_strAbbr_DeviceName = strAbbr_Device;
 
                 bResult = true;
             }
@@ -233,9 +238,10 @@ namespace DeviceUI
             try
             {
                 // Removing a handler that was never added is a no-op, so calling this after the
-                // panel was hidden leaves the event unchanged.
-                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
+                // panel was hidden leaves the event unchanged. The device is closed first, so
+                // native code no longer holds the delegate when it is removed.
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
             }
             catch (Exception ex)
             {
@@ -358,7 +364,7 @@ namespace DeviceUI
 
         private void InitName()
         {
-            txbDeviceUI.Text = mDeviceCLS.DEVICE_NAME;
+            txbDeviceUI.Text = m_strAbbr_DeviceName;
 
 
         }
@@ -368,7 +374,7 @@ namespace DeviceUI
             bool bResult = false;
             try
             {
-                // Closes the channel but leaves this panel's handler on the shared event.
+                // Closes the channel but leaves this panel's handler on its event.
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 bResult = true;
             }
@@ -387,8 +393,8 @@ namespace DeviceUI
                 // changes nothing.
                 if (strContext == "隐藏设备UI")
                 {
-                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
 
                 }
 
@@ -575,7 +581,9 @@ namespace DeviceUI
             {
 
                 InitControl();
-                // The handler is attached to the application's main window, not to this control.
+                // The handler is attached to the application's main window, not to this control;
+                // it is removed first so a reload does not add it again.
+                System.Windows.Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 System.Windows.Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
             }
             catch (Exception ex)
@@ -641,7 +649,8 @@ namespace DeviceUI
                 bool wired = false;
                 string deviceName = mDeviceCLS.DEVICE_NAME;
                 string deviceUpdateStr = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                // The tool is looked up under the machine-wide application data folder.
+                // The tool is looked up under the machine-wide application data folder, else in the
+                // host folder's Tools.
                 string path = string.Format("{0}\\Lanlafen\\GamingUtility\\{1}", deviceUpdateStr, "Tools\\DeviceUpdate.exe");
                 
                 deviceName = deviceName.Replace("\"", "");
@@ -676,7 +685,7 @@ namespace DeviceUI
                 }
                 else
                 {
-                    path = string.Format("{0}\\Lanlafen\\GamingUtility\\{1}", deviceUpdateStr, "Tools\\DeviceUpdate.exe");
+                    path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 
                     Process proc = new Process();
                     ProcessStartInfo info = new ProcessStartInfo(path, strComand);
