@@ -733,13 +733,23 @@ namespace DeviceUI
             {
                 ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0]].IsChecked = true;
                 btnSOCD1.Content = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0]].Content;
-                btnSOCD1.Tag = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0];
+                btnSOCD1.Tag = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0]].Tag;
+            }
+            else
+            {
+                btnSOCD1.Tag = 0;
+                btnSOCD1.Content = Internationalization.FindString("Utility.SOCD.Assign");
             }
             if (mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1] < this.ckSOCDList.Count)
             {
                 ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]].IsChecked = true;
                 btnSOCD2.Content = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]].Content;
-                btnSOCD2.Tag = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]; 
+                btnSOCD2.Tag = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]].Tag; 
+            }
+            else
+            {
+                btnSOCD2.Tag = 0;
+                btnSOCD2.Content = Internationalization.FindString("Utility.SOCD.Assign");
             }
             msSOCD.IsChecked = (mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbCheckFlag == 1);
         }
