@@ -222,19 +222,19 @@ namespace DeviceUI
                         // 媒體熱鍵設置
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabMediaList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabMediaList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         // 燈光設置
                         if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabLightSetting.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabLightSetting.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         // 鍵鼠設置
                         if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabMouseList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                     }
