@@ -403,6 +403,10 @@ namespace DeviceUI
                 // The run count must parse as a byte from 0 to 255, or Convert.ToByte throws.
                 MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
             }
+            if (Applybtn == null)
+            {
+                return;
+            }
             byte keyIndex = Convert.ToByte(KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == Applybtn));
             if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, keyIndex, 0x98, MACRO_DATA))
             {

@@ -1741,6 +1741,10 @@ namespace DeviceUI
                 // Convert.ToByte throws unless the text is a whole number from 0 to 255.
                 MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
             }
+            if (Applybtn == null)
+            {
+                return;
+            }
             var result = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
             if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, result, 152, MACRO_DATA))
             {
