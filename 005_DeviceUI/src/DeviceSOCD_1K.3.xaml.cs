@@ -514,10 +514,11 @@ namespace DeviceUI
                 {
                     ObservableCollection<ProfileName> list = (ObservableCollection<ProfileName>)comPofile.ItemsSource;
                     ProfileName profile = list.ToList<ProfileName>().Find(v => v.Name == bt.Tag.ToString());
-                    // The entry is removed from the list before the device call, and the device
-                    // result is not checked.
-                    list.Remove(profile);
-                    Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, bt.Tag.ToString());
+                    // The entry is removed from the list only after the device deletes it.
+                    if (Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, bt.Tag.ToString()))
+                    {
+                        list.Remove(profile);
+                    }
                 }
                 else
                 {

@@ -1860,8 +1860,10 @@ namespace DeviceUI
                 {
                     ObservableCollection<SDK.ProfileName> Itemsource = (ObservableCollection<SDK.ProfileName>)comPofile.ItemsSource;
                     SDK.ProfileName mSDK = Itemsource.ToList().Find(v => v.Name == btn.Tag.ToString());
-                    Itemsource.Remove(mSDK);
-                    SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString());
+                    if (SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString()))
+                    {
+                        Itemsource.Remove(mSDK);
+                    }
 
                    
 
