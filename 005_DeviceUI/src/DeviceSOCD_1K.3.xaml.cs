@@ -357,7 +357,7 @@ namespace DeviceUI
                         // The low 15 bits hold the delay in 5 ms units, and bit 15 is the key
                         // state, where 1 means down. For example, 0x8064 gives key down with 100 ×
                         // 5 = 500 ms.
-                        ushort Delay = (ushort)((ushort)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFF) * 5);
+                        int Delay = (int)((ushort)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFF) * 5);
                         byte KeyState = (byte)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState >> 15 & 1);
                         if (KeyState == 0x01)
                         {

@@ -1666,7 +1666,7 @@ namespace DeviceUI
                         string txt = keycode == 0 ? "" : SDK.WinSDK.DataTable.Rows[0]["CODE_" + keycode.ToString("X2")].ToString();
                         // The low 15 bits hold the delay in 5 ms units. For example, a state word
                         // of 0x8064 has low bits 0x64 = 100, so the delay is 100 × 5 = 500 ms.
-                        ushort delay = (ushort)((MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFFu) * 5);
+                        int delay = (int)((MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFFu) * 5);
                         // Bit 15 is the key direction: 1 adds a KeyDown item, 0 adds a KeyUp item.
                         // For 0x8064 this bit is 1, so the entry is a key press.
                         byte action = (byte)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState >> 15 & 1);
