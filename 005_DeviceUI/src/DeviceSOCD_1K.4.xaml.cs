@@ -404,7 +404,7 @@ namespace DeviceUI
 		{
 			mPROFILE_TYPE.LightInfo.cbLightSpeed = lv;
 			btnSpeed.Tag = lv;
-			if (radiosBrightness.Count <= 0)
+			if (radiosSpeed.Count <= 0)
 			{
 				return;
 			}
