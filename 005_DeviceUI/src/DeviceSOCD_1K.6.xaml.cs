@@ -303,7 +303,7 @@ namespace DeviceUI
                         = System.Drawing.Color.FromArgb(255, _targetR, _targetG, _targetB);
             // The brightness is the largest channel over 255; (100,50,0) gives 0.392 and scales to
             // (255,127,0), the full-brightness hue looked up in the palette.
-            double _brightness = Math.Max(targtColor.R, Math.Max(targtColor.G, targtColor.B)) / 255.0;
+            double _brightness = Math.Max(targtColor.R, Math.Max(targtColor.G, Math.Max(targtColor.B, (byte)1))) / 255.0;
             System.Drawing.Color brightestColor = System.Drawing.Color.FromArgb(255,
                 (byte)(_targetR / _brightness),
                 (byte)(_targetG / _brightness),

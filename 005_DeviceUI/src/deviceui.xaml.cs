@@ -3143,7 +3143,7 @@ namespace DeviceUI
         {
             System.Drawing.Color _targetColor = System.Drawing.Color.FromArgb(255, _targetR, _targetG, _targetB); //目标颜色
             double maxValue = Math.Max(_targetColor.R, Math.Max(_targetColor.G, _targetColor.B));
-            double scaleFactor = maxValue / 255;
+            double scaleFactor = Math.Max(maxValue, 1) / 255;
             // Each channel is divided by max/255, so the brightest channel becomes 255 and the
             // ratios are kept. For example, (100,50,0) has max 100 and factor 0.392, giving
             // (255,127,0), which is then looked up on the colour picker image.
