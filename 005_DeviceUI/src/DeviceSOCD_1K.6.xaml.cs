@@ -418,6 +418,7 @@ namespace DeviceUI
             { new GradientStop(_startColor, 0), new GradientStop(_endColor, 1) }
             , new System.Windows.Point(0.0, 0.5), new System.Windows.Point(1.0, 0.5));
             //以亮度值为配置设置
+            g_lightBmp?.Dispose();
             g_lightBmp = new Bitmap((int)BrightnessBar.Width, 1); //获取当前亮度图片 
 
             for (int i = 0; i < BrightnessBar.Width; i++)

@@ -3291,6 +3291,7 @@ namespace DeviceUI
             }, new System.Windows.Point(0, .5), new System.Windows.Point(1, .5));
             // The one-pixel-high bitmap mirrors the gradient pixel for pixel. The drag and click
             // handlers read colours from it instead of from the brush.
+            g_lightBmp?.Dispose();
             g_lightBmp = new Bitmap((int)BrightnessBar.Width, 1);
             for (int x = 0; x < BrightnessBar.Width; x++)
             {
