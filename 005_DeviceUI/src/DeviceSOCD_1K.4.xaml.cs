@@ -701,7 +701,7 @@ namespace DeviceUI
 					return;
 				}
 				string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-				path = string.Format("{0}\\Fabrikam\\GamingUtility\\{1}", folderPath2, "Tools\\DeviceUpdate.exe");
+				path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 				Process process2 = new Process();
 				ProcessStartInfo startInfo2 = new ProcessStartInfo(path, arguments);
 				process2.StartInfo = startInfo2;

@@ -2548,7 +2548,7 @@ namespace DeviceUI
                 else
                 {
                     string userName2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    exe_path = $"{userName2}\\Fabrikam\\GamingUtility\\{@"Tools\DeviceUpdate.exe"}";
+                    exe_path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                     Process cmd = new Process();
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
                     cmd.StartInfo = pstart;
