@@ -652,6 +652,7 @@ namespace DeviceUI
                 p1.StartInfo.UseShellExecute = true; // 使用 Shell 执行
                 p1.StartInfo.WorkingDirectory = workingDirectory;
                 p1.Start();
+                p1.Dispose();
             }
             catch (Exception)
             {

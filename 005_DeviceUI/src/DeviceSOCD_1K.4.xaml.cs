@@ -698,6 +698,7 @@ namespace DeviceUI
 					// updater takes the device.
 					OnExit();
 					process.Start();
+					process.Dispose();
 					return;
 				}
 				string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
@@ -709,6 +710,7 @@ namespace DeviceUI
 				process2.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
 				OnExit();
 				process2.Start();
+				process2.Dispose();
 			}
 			catch (Exception)
 			{

@@ -1115,6 +1115,7 @@ namespace DeviceUI
                 cmd.StartInfo.UseShellExecute = true;
                 cmd.StartInfo.WorkingDirectory = exe_path;
                 cmd.Start();
+                cmd.Dispose();
 
             }
             catch (Exception)
@@ -2544,6 +2545,7 @@ namespace DeviceUI
                     // The device is closed before the updater process starts.
                     this.OnExit();
                     cmd.Start();
+                    cmd.Dispose();
                 }
                 else
                 {
@@ -2556,6 +2558,7 @@ namespace DeviceUI
                     cmd.StartInfo.WorkingDirectory = Path.GetDirectoryName(exe_path);
                     this.OnExit();
                     cmd.Start();
+                    cmd.Dispose();
                     
                 }
 
