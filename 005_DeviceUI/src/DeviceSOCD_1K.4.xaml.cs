@@ -307,10 +307,6 @@ namespace DeviceUI
 					array[i].Data.cbMakePos = (byte)cbRTKey.Value;
 					array[i].Data.cbBreakPos = (byte)cbRTKey.Value;
 					array[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbTriggerDistance;
-					// The local table takes the new positions before the device call, so it holds
-					// them even if the call fails.
-					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
 					array[i].Data.cbFlag = (byte)(((ToggleButton)msRTSwitch).IsChecked.GetValueOrDefault() ? 3 : 2);
 					Marshal.StructureToPtr(array[i], intPtr, false);
 					Marshal.Copy(intPtr, array2, i * num, num);
@@ -327,6 +323,15 @@ namespace DeviceUI
 			if (!Device_SDK.DeviceApi_SetRapidTriggle(a2, array5, length4, isChecked.GetValueOrDefault()))
 			{
 				MessageBox.Show("RT设置失败");
+			}
+			else
+			{
+				// The local table takes the new positions only once the device has them.
+				for (int i = 0; i < array.Length; i++)
+				{
+					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
+				}
 			}
 			ReleasKeyRTValue(cbRTKey);
 		}
