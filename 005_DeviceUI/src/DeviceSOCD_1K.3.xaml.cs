@@ -222,19 +222,19 @@ namespace DeviceUI
                         // 媒體熱鍵設置
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabMediaList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabMediaList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         // 燈光設置
                         if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabLightSetting.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabLightSetting.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         // 鍵鼠設置
                         if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabMouseList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                     }
@@ -357,7 +357,7 @@ namespace DeviceUI
                         // The low 15 bits hold the delay in 5 ms units, and bit 15 is the key
                         // state, where 1 means down. For example, 0x8064 gives key down with 100 ×
                         // 5 = 500 ms.
-                        ushort Delay = (ushort)((ushort)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFF) * 5);
+                        int Delay = (int)((ushort)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFF) * 5);
                         byte KeyState = (byte)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState >> 15 & 1);
                         if (KeyState == 0x01)
                         {
@@ -402,6 +402,10 @@ namespace DeviceUI
             {
                 // The run count must parse as a byte from 0 to 255, or Convert.ToByte throws.
                 MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
+            }
+            if (Applybtn == null)
+            {
+                return;
             }
             byte keyIndex = Convert.ToByte(KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == Applybtn));
             if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, keyIndex, 0x98, MACRO_DATA))
@@ -510,10 +514,11 @@ namespace DeviceUI
                 {
                     ObservableCollection<ProfileName> list = (ObservableCollection<ProfileName>)comPofile.ItemsSource;
                     ProfileName profile = list.ToList<ProfileName>().Find(v => v.Name == bt.Tag.ToString());
-                    // The entry is removed from the list before the device call, and the device
-                    // result is not checked.
-                    list.Remove(profile);
-                    Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, bt.Tag.ToString());
+                    // The entry is removed from the list only after the device deletes it.
+                    if (Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, bt.Tag.ToString()))
+                    {
+                        list.Remove(profile);
+                    }
                 }
                 else
                 {

@@ -307,10 +307,6 @@ namespace DeviceUI
 					array[i].Data.cbMakePos = (byte)cbRTKey.Value;
 					array[i].Data.cbBreakPos = (byte)cbRTKey.Value;
 					array[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbTriggerDistance;
-					// The local table takes the new positions before the device call, so it holds
-					// them even if the call fails.
-					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
 					array[i].Data.cbFlag = (byte)(((ToggleButton)msRTSwitch).IsChecked.GetValueOrDefault() ? 3 : 2);
 					Marshal.StructureToPtr(array[i], intPtr, false);
 					Marshal.Copy(intPtr, array2, i * num, num);
@@ -327,6 +323,15 @@ namespace DeviceUI
 			if (!Device_SDK.DeviceApi_SetRapidTriggle(a2, array5, length4, isChecked.GetValueOrDefault()))
 			{
 				MessageBox.Show("RT设置失败");
+			}
+			else
+			{
+				// The local table takes the new positions only once the device has them.
+				for (int i = 0; i < array.Length; i++)
+				{
+					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
+				}
 			}
 			ReleasKeyRTValue(cbRTKey);
 		}
@@ -404,7 +409,7 @@ namespace DeviceUI
 		{
 			mPROFILE_TYPE.LightInfo.cbLightSpeed = lv;
 			btnSpeed.Tag = lv;
-			if (radiosBrightness.Count <= 0)
+			if (radiosSpeed.Count <= 0)
 			{
 				return;
 			}
@@ -698,10 +703,11 @@ namespace DeviceUI
 					// updater takes the device.
 					OnExit();
 					process.Start();
+					process.Dispose();
 					return;
 				}
 				string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-				path = string.Format("{0}\\Fabrikam\\GamingUtility\\{1}", folderPath2, "Tools\\DeviceUpdate.exe");
+				path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 				Process process2 = new Process();
 				ProcessStartInfo startInfo2 = new ProcessStartInfo(path, arguments);
 				process2.StartInfo = startInfo2;
@@ -709,6 +715,7 @@ namespace DeviceUI
 				process2.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
 				OnExit();
 				process2.Start();
+				process2.Dispose();
 			}
 			catch (Exception)
 			{

@@ -303,7 +303,7 @@ namespace DeviceUI
                         = System.Drawing.Color.FromArgb(255, _targetR, _targetG, _targetB);
             // The brightness is the largest channel over 255; (100,50,0) gives 0.392 and scales to
             // (255,127,0), the full-brightness hue looked up in the palette.
-            double _brightness = Math.Max(targtColor.R, Math.Max(targtColor.G, targtColor.B)) / 255.0;
+            double _brightness = Math.Max(targtColor.R, Math.Max(targtColor.G, Math.Max(targtColor.B, (byte)1))) / 255.0;
             System.Drawing.Color brightestColor = System.Drawing.Color.FromArgb(255,
                 (byte)(_targetR / _brightness),
                 (byte)(_targetG / _brightness),
@@ -418,6 +418,7 @@ namespace DeviceUI
             { new GradientStop(_startColor, 0), new GradientStop(_endColor, 1) }
             , new System.Windows.Point(0.0, 0.5), new System.Windows.Point(1.0, 0.5));
             //以亮度值为配置设置
+            g_lightBmp?.Dispose();
             g_lightBmp = new Bitmap((int)BrightnessBar.Width, 1); //获取当前亮度图片 
 
             for (int i = 0; i < BrightnessBar.Width; i++)

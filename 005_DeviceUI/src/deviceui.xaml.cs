@@ -1115,6 +1115,7 @@ namespace DeviceUI
                 cmd.StartInfo.UseShellExecute = true;
                 cmd.StartInfo.WorkingDirectory = exe_path;
                 cmd.Start();
+                cmd.Dispose();
 
             }
             catch (Exception)
@@ -1518,20 +1519,20 @@ namespace DeviceUI
                         // with base 16 before comparing.
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabMediaList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabMediaList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
 
                         }
 
                         if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabLightSetting.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabLightSetting.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
 
                         }
                         if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                            unCheck(RabMouseList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                             RabMouseList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                     }
@@ -1666,7 +1667,7 @@ namespace DeviceUI
                         string txt = keycode == 0 ? "" : SDK.WinSDK.DataTable.Rows[0]["CODE_" + keycode.ToString("X2")].ToString();
                         // The low 15 bits hold the delay in 5 ms units. For example, a state word
                         // of 0x8064 has low bits 0x64 = 100, so the delay is 100 × 5 = 500 ms.
-                        ushort delay = (ushort)((MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFFu) * 5);
+                        int delay = (int)((MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFFu) * 5);
                         // Bit 15 is the key direction: 1 adds a KeyDown item, 0 adds a KeyUp item.
                         // For 0x8064 this bit is 1, so the entry is a key press.
                         byte action = (byte)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState >> 15 & 1);
@@ -1740,6 +1741,10 @@ namespace DeviceUI
             {
                 // Convert.ToByte throws unless the text is a whole number from 0 to 255.
                 MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
+            }
+            if (Applybtn == null)
+            {
+                return;
             }
             var result = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
             if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, result, 152, MACRO_DATA))
@@ -1856,8 +1861,10 @@ namespace DeviceUI
                 {
                     ObservableCollection<SDK.ProfileName> Itemsource = (ObservableCollection<SDK.ProfileName>)comPofile.ItemsSource;
                     SDK.ProfileName mSDK = Itemsource.ToList().Find(v => v.Name == btn.Tag.ToString());
-                    Itemsource.Remove(mSDK);
-                    SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString());
+                    if (SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString()))
+                    {
+                        Itemsource.Remove(mSDK);
+                    }
 
                    
 
@@ -2207,7 +2214,7 @@ namespace DeviceUI
         {
             mPROFILE_TYPE.LightInfo.cbLightSpeed = lv;
             btnSpeed.Tag = lv;
-            if (radiosBrightness.Count > 0)
+            if (radiosSpeed.Count > 0)
             {
                 foreach (var ck in radiosSpeed)
                 {
@@ -2538,11 +2545,12 @@ namespace DeviceUI
                     // The device is closed before the updater process starts.
                     this.OnExit();
                     cmd.Start();
+                    cmd.Dispose();
                 }
                 else
                 {
                     string userName2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    exe_path = $"{userName2}\\Fabrikam\\GamingUtility\\{@"Tools\DeviceUpdate.exe"}";
+                    exe_path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                     Process cmd = new Process();
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
                     cmd.StartInfo = pstart;
@@ -2550,6 +2558,7 @@ namespace DeviceUI
                     cmd.StartInfo.WorkingDirectory = Path.GetDirectoryName(exe_path);
                     this.OnExit();
                     cmd.Start();
+                    cmd.Dispose();
                     
                 }
 
@@ -3137,7 +3146,7 @@ namespace DeviceUI
         {
             System.Drawing.Color _targetColor = System.Drawing.Color.FromArgb(255, _targetR, _targetG, _targetB); //目标颜色
             double maxValue = Math.Max(_targetColor.R, Math.Max(_targetColor.G, _targetColor.B));
-            double scaleFactor = maxValue / 255;
+            double scaleFactor = Math.Max(maxValue, 1) / 255;
             // Each channel is divided by max/255, so the brightest channel becomes 255 and the
             // ratios are kept. For example, (100,50,0) has max 100 and factor 0.392, giving
             // (255,127,0), which is then looked up on the colour picker image.
@@ -3285,6 +3294,7 @@ namespace DeviceUI
             }, new System.Windows.Point(0, .5), new System.Windows.Point(1, .5));
             // The one-pixel-high bitmap mirrors the gradient pixel for pixel. The drag and click
             // handlers read colours from it instead of from the brush.
+            g_lightBmp?.Dispose();
             g_lightBmp = new Bitmap((int)BrightnessBar.Width, 1);
             for (int x = 0; x < BrightnessBar.Width; x++)
             {
