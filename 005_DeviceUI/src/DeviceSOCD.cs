@@ -68,8 +68,8 @@ namespace DeviceUI
                     btnSOCD2.Content = ck_sender.Content;
                 }
 
-                // Compares by numeric value because Tag can hold a string from a checkbox or a
-                // byte from InitSocdFuntion.
+                // Compares by numeric value because Tag can hold a string from a checkbox or the
+                // int 0 from btnsocdedit_Click.
                 if (Convert.ToInt16(btnSOCD1.Tag) != 0 && Convert.ToInt16(btnSOCD2.Tag) != 0)
                 {
                     foreach (CheckBox item in ckSOCDList)
@@ -811,21 +811,29 @@ namespace DeviceUI
 
                 cnt++;
             }
-            // Stored indices outside the list, such as 0xFF, are skipped. That slot keeps whatever
-            // Tag it already had.
+            // Stored indices outside the list, such as 0xFF, leave that slot free.
             if (mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0] < ckSOCDList.Count)
             {
                 ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0]].IsChecked = true;
                 btnSOCD1.Content = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0]].Content;
-                // Tag receives the raw byte here, while Ck_Click stores a checkbox's Tag.
-                // Comparisons elsewhere convert both with Convert.ToInt16.
-                btnSOCD1.Tag = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0];
+                // Tag takes the checkbox's Tag, as Ck_Click stores it, so Confirm finds the key.
+                btnSOCD1.Tag = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0]].Tag;
+            }
+            else
+            {
+                btnSOCD1.Tag = "0";
+                btnSOCD1.Content = Internationalization.FindString("Utility.SOCD.Assign");
             }
             if (mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1] < ckSOCDList.Count)
             {
                 ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]].IsChecked = true;
                 btnSOCD2.Content = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]].Content;
-                btnSOCD2.Tag = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1];
+                btnSOCD2.Tag = ckSOCDList[mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[1]].Tag;
+            }
+            else
+            {
+                btnSOCD2.Tag = "0";
+                btnSOCD2.Content = Internationalization.FindString("Utility.SOCD.Assign");
             }
             msSOCD.IsChecked = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbCheckFlag == 1 ? true : false;
 
