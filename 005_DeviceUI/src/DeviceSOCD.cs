@@ -197,9 +197,8 @@ namespace DeviceUI
         #region IDeviceAction 介面實作
 
         /// <summary>
-        /// Handles a WM_COPYDATA message. The payload is read as UTF-16 from after twice the struct
-        /// size. For example, a 24-byte struct gives an offset of 48, and 10 data bytes give a
-        /// 58-byte copy. The text is only shown in test mode.
+        /// Handles a WM_COPYDATA message. The cbData payload bytes at lpData are read as UTF-16,
+        /// placed after twice the struct size in the array. The text is only shown in test mode.
         /// </summary>
         public void OnCopyData(COPYDATASTRUCT stuCopyData, IntPtr lParam)
         {
@@ -215,8 +214,8 @@ namespace DeviceUI
                 int iStuCopyDataFullSize = iStuCopyDataSize + stuCopyData.cbData;
                 byte[] bStuCopyDataInfo = new byte[iStuCopyDataFullSize];
 
-                // 把 COPYDATASTRUCT Structure 的內容，M存到  bStuCopyDataInfo 這個陣列內
-                Marshal.Copy(lParam, bStuCopyDataInfo, 0, iStuCopyDataFullSize);
+                // 把 COPYDATASTRUCT.lpData 的內容，M存到  bStuCopyDataInfo 這個陣列內
+                Marshal.Copy(stuCopyData.lpData, bStuCopyDataInfo, iStuCopyDataSize, stuCopyData.cbData);
 
                 // 重 bStuCopyDataInfo 陣列內取得配  COPYDATASTRUCT.lpData 的 byte[] 陣列
                 // 並且用實用的資料 restore 成 string type
