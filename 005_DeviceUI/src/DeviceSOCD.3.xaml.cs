@@ -232,19 +232,21 @@ namespace DeviceUI
                     Data[i].Data.cbMakePos = (byte)cbRTKey.Value;
                     Data[i].Data.cbBreakPos = (byte)cbRTKey.Value;
                     Data[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbTriggerDistance;
-                    // The local table takes the new position before the device call returns, even
-                    // if that call fails.
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                     Data[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                     byte[] buffer = kmp_SDK.StructToBytes(Data[i]);
   
                     // Each selected key is sent as its own request. A failure shows a message and
-                    // the loop carries on with the remaining keys.
+                    // the loop carries on with the remaining keys; the local table takes the new
+                    // position only when the device accepts it.
                     if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), buffer, buffer.Length, false))
                     {
                         System.Windows.MessageBox.Show("RT设置失败");
 
+                    }
+                    else
+                    {
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                     }
                 }
                 ReleasKeyRTValue(cbRTKey);

@@ -430,12 +430,11 @@ namespace DeviceUI
                     sdkDataMode[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbMakePos;
                     sdkDataMode[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbTriggerDistance;
                     sdkDataMode[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].wDeadZone;
-                    // The local flag is changed before the device call, so it stays changed even
-                    // when the write fails.
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbFlag = sdkDataMode[i].Data.cbFlag;
                     byte[] data = kmp_SDK.StructToBytes(sdkDataMode[i]);
                     if (Device_SDK.DeviceApi_SetRapidTriggle(new System.Text.StringBuilder(mDeviceCLS.DEVICE_ID), data, data.Length, false))
                     {
+                        // The local flag changes only once the device accepts the write.
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbFlag = sdkDataMode[i].Data.cbFlag;
                         if (kmp_SDK.getIntegerSomeBit(sdkDataMode[i].Data.cbFlag, 0) == 1)
                         {
                             // With RT on, the Tag holds "makePos make break", for example "20 4
@@ -570,14 +569,16 @@ namespace DeviceUI
                 sdkDataMode[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbMakePos;
                 sdkDataMode[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbTriggerDistance;
                 sdkDataMode[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].wDeadZone;
-                // The local table and the Tag are updated before the device call and are not
-                // rolled back on failure.
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbMakeDistance = cbMakeDistance;
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbMakePos.ToString() + " " + cbMakeDistance.ToString() + " " + sdkDataMode[i].Data.cbBreakDistance.ToString();
                 byte[] data = kmp_SDK.StructToBytes(sdkDataMode[i]);
                 if (!Device_SDK.DeviceApi_SetRapidTriggle(new System.Text.StringBuilder(mDeviceCLS.DEVICE_ID), data, data.Length, false))
                 {
                     MessageBox.Show("RT设置失败");
+                }
+                else
+                {
+                    // The local table and the Tag are updated only once the device accepts the write.
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbMakeDistance = cbMakeDistance;
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[sdkDataMode[i].cbIndex].cbMakePos.ToString() + " " + cbMakeDistance.ToString() + " " + sdkDataMode[i].Data.cbBreakDistance.ToString();
                 }
             }
         }

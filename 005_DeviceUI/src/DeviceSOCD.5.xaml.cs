@@ -49,14 +49,17 @@ namespace DeviceUI
                 RapidTriggers[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos;
                 RapidTriggers[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbTriggerDistance;
                 RapidTriggers[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].wDeadZone;
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
-                // Tag holds "makePos makeDistance breakDistance" separated by spaces.
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
                 byte[] RTCtrlData = StructToBytes(RapidTriggers[i]);
                 // A failure is reported for each key and does not stop the loop; the stored table
-                // has already been updated for that key.
+                // and the Tag are updated only for a key the device accepted.
                 if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), RTCtrlData, RTCtrlData.Length, false))
                     MessageBox.Show("RT设置失败");
+                else
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
+                    // Tag holds "makePos makeDistance breakDistance" separated by spaces.
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
+                }
             }
         }
         /// <summary>
