@@ -157,16 +157,14 @@ namespace DeviceUI
                             out num))
                     {
                         list_Functon.SelectedIndex = num;
-                        // Tags in these lists are hex strings, so Convert.ToByte uses base 16,
-                        // while the unCheck lookups compare Tag text with the decimal index.
+                        // Tags in these lists are hex strings, so Convert.ToByte uses base 16.
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                      mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
                                                          .KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.ToList().Find(v => v.Tag.ToString() ==
+                            unCheck(RabMediaList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
-                                                                        .KeyTable[keyIndex].cbFunctionIndex
-                                                                        .ToString()));
+                                                                        .KeyTable[keyIndex].cbFunctionIndex));
                             RabMediaList.Find(
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
@@ -178,10 +176,9 @@ namespace DeviceUI
                                                         mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
                                                             .KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList().Find(v => v.Tag.ToString() ==
+                            unCheck(RabLightSetting.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
-                                                                        .KeyTable[keyIndex].cbFunctionIndex
-                                                                        .ToString()));
+                                                                        .KeyTable[keyIndex].cbFunctionIndex));
                             RabLightSetting.Find(
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
@@ -193,10 +190,9 @@ namespace DeviceUI
                                                      mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
                                                          .KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList().Find(v => v.Tag.ToString() ==
+                            unCheck(RabMouseList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
-                                                                        .KeyTable[keyIndex].cbFunctionIndex
-                                                                        .ToString()));
+                                                                        .KeyTable[keyIndex].cbFunctionIndex));
                             RabMouseList.Find(
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]

@@ -337,7 +337,7 @@ namespace DeviceUI
         {
             mPROFILE_TYPE.LightInfo.cbLightSpeed = lv;
             btnSpeed.Tag = lv;
-            if (radiosBrightness.Count > 0)
+            if (radiosSpeed.Count > 0)
             {
 
                 foreach (CheckBox check in radiosSpeed)
