@@ -212,9 +212,10 @@ namespace DeviceUI
         {
             // 目标颜色
             System.Drawing.Color targetColor = System.Drawing.Color.FromArgb(255, (int)_targetR, (int)_targetG, (int)_targetB);
-            // An all-zero colour gives ratio 0, and dividing by it yields infinity or NaN before
-            // the byte cast.
+            // An all-zero colour gives ratio 0; it is taken as 1 so black stays black instead of
+            // dividing by zero.
             double ratio = Math.Max(targetColor.R, Math.Max(targetColor.G, targetColor.B)) / 255.0;
+            if (ratio == 0) ratio = 1;
             System.Drawing.Color targetColor2 = System.Drawing.Color.FromArgb(255, (byte)((int)_targetR / ratio), (byte)((int)_targetG / ratio), (byte)((int)_targetB / ratio));
             settingColorBar(System.Windows.Media.Color.FromArgb(255, targetColor2.R, targetColor2.G, targetColor2.B));
             //找RGB窗口
@@ -361,6 +362,7 @@ namespace DeviceUI
                   new Point(0, 0.5),
                   new Point(1, 0.5)
                   );
+            g_lightBmp?.Dispose();
             g_lightBmp = new System.Drawing.Bitmap((int)BrightnessBar.Width, 1);
             //亮度線性漸變
             for (int x = 0; x < BrightnessBar.Width; x++)
