@@ -431,8 +431,9 @@ namespace DeviceUI
             {
                 InitControl();
                 InitMacro();
-                // The handler is added on every Loaded event, so loading the control again
-                // subscribes it once more.
+                // Removed before it is added, so loading the control again does not subscribe
+                // it twice.
+                System.Windows.Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 System.Windows.Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 // The image is copied into a premultiplied 32-bit GDI+ bitmap for Map; the stride
                 // times height sets the buffer size.
@@ -444,6 +445,7 @@ namespace DeviceUI
                 bitmapSource.CopyPixels(Int32Rect.Empty, bitmapData.Scan0, bitmapData.Height * bitmapData.Stride,
                     bitmapData.Stride);
                 bitmap.UnlockBits(bitmapData);
+                Map?.Dispose();
                 Map = bitmap;
             }
             catch (Exception ex)

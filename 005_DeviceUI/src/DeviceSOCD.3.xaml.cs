@@ -361,8 +361,8 @@ namespace DeviceUI
         private void G_Loaded(object sender, RoutedEventArgs e)
         {
             // The grid named "g" holds the speed boxes and any other grid holds the brightness
-            // boxes. Clearing each list first means a second Loaded does not add duplicates, but
-            // the Click handler is attached again.
+            // boxes. Clearing each list first means a second Loaded does not add duplicates, and
+            // the Click handler is removed before it is attached again.
             if ((sender as Grid).Name == "g")
             {
                 radiosSpeed.Clear();
@@ -371,6 +371,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox check = (item as CheckBox);
+                        check.Click -= new RoutedEventHandler(RadioButton_Click2);
                         check.Click += new RoutedEventHandler(RadioButton_Click2);
                         radiosSpeed.Add(check);
                     }
@@ -384,6 +385,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox check = (item as CheckBox);
+                        check.Click -= new RoutedEventHandler(RadioButton_Click3);
                         check.Click += new RoutedEventHandler(RadioButton_Click3);
                         radiosBrightness.Add(check);
                     }

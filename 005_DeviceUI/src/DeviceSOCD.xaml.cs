@@ -231,6 +231,7 @@ namespace DeviceUI
                     {
                         var ckbox = (CheckBox)item;
                         ckbox.IsEnabled = false;
+                        ckbox.Click -= Ck_Click;
                         ckbox.Click += Ck_Click;
                         ckSOCDList.Add(ckbox);
                     }
