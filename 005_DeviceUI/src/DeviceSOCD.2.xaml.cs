@@ -157,16 +157,14 @@ namespace DeviceUI
                             out num))
                     {
                         list_Functon.SelectedIndex = num;
-                        // Tags in these lists are hex strings, so Convert.ToByte uses base 16,
-                        // while the unCheck lookups compare Tag text with the decimal index.
+                        // Tags in these lists are hex strings, so Convert.ToByte uses base 16.
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                      mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
                                                          .KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.ToList().Find(v => v.Tag.ToString() ==
+                            unCheck(RabMediaList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
-                                                                        .KeyTable[keyIndex].cbFunctionIndex
-                                                                        .ToString()));
+                                                                        .KeyTable[keyIndex].cbFunctionIndex));
                             RabMediaList.Find(
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
@@ -178,10 +176,9 @@ namespace DeviceUI
                                                         mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
                                                             .KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList().Find(v => v.Tag.ToString() ==
+                            unCheck(RabLightSetting.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
-                                                                        .KeyTable[keyIndex].cbFunctionIndex
-                                                                        .ToString()));
+                                                                        .KeyTable[keyIndex].cbFunctionIndex));
                             RabLightSetting.Find(
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
@@ -193,10 +190,9 @@ namespace DeviceUI
                                                      mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
                                                          .KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList().Find(v => v.Tag.ToString() ==
+                            unCheck(RabMouseList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
-                                                                        .KeyTable[keyIndex].cbFunctionIndex
-                                                                        .ToString()));
+                                                                        .KeyTable[keyIndex].cbFunctionIndex));
                             RabMouseList.Find(
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
@@ -435,8 +431,9 @@ namespace DeviceUI
             {
                 InitControl();
                 InitMacro();
-                // The handler is added on every Loaded event, so loading the control again
-                // subscribes it once more.
+                // Removed before it is added, so loading the control again does not subscribe
+                // it twice.
+                System.Windows.Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 System.Windows.Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 // The image is copied into a premultiplied 32-bit GDI+ bitmap for Map; the stride
                 // times height sets the buffer size.
@@ -448,6 +445,7 @@ namespace DeviceUI
                 bitmapSource.CopyPixels(Int32Rect.Empty, bitmapData.Scan0, bitmapData.Height * bitmapData.Stride,
                     bitmapData.Stride);
                 bitmap.UnlockBits(bitmapData);
+                Map?.Dispose();
                 Map = bitmap;
             }
             catch (Exception ex)

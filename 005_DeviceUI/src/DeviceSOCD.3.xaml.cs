@@ -202,6 +202,8 @@ namespace DeviceUI
                         KeySettingList[i].Tag = cbRTKey.Value.ToString();
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakPos = (byte)cbRTKey.Value;
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos = (byte)cbRTKey.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance = (byte)cbMakeDistance.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance = (byte)cbBreakDistance.Value;
                     }
                     
                    
@@ -230,19 +232,21 @@ namespace DeviceUI
                     Data[i].Data.cbMakePos = (byte)cbRTKey.Value;
                     Data[i].Data.cbBreakPos = (byte)cbRTKey.Value;
                     Data[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbTriggerDistance;
-                    // The local table takes the new position before the device call returns, even
-                    // if that call fails.
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                     Data[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                     byte[] buffer = kmp_SDK.StructToBytes(Data[i]);
   
                     // Each selected key is sent as its own request. A failure shows a message and
-                    // the loop carries on with the remaining keys.
+                    // the loop carries on with the remaining keys; the local table takes the new
+                    // position only when the device accepts it.
                     if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), buffer, buffer.Length, false))
                     {
                         System.Windows.MessageBox.Show("RT设置失败");
 
+                    }
+                    else
+                    {
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                     }
                 }
                 ReleasKeyRTValue(cbRTKey);
@@ -333,7 +337,7 @@ namespace DeviceUI
         {
             mPROFILE_TYPE.LightInfo.cbLightSpeed = lv;
             btnSpeed.Tag = lv;
-            if (radiosBrightness.Count > 0)
+            if (radiosSpeed.Count > 0)
             {
 
                 foreach (CheckBox check in radiosSpeed)
@@ -357,8 +361,8 @@ namespace DeviceUI
         private void G_Loaded(object sender, RoutedEventArgs e)
         {
             // The grid named "g" holds the speed boxes and any other grid holds the brightness
-            // boxes. Clearing each list first means a second Loaded does not add duplicates, but
-            // the Click handler is attached again.
+            // boxes. Clearing each list first means a second Loaded does not add duplicates, and
+            // the Click handler is removed before it is attached again.
             if ((sender as Grid).Name == "g")
             {
                 radiosSpeed.Clear();
@@ -367,6 +371,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox check = (item as CheckBox);
+                        check.Click -= new RoutedEventHandler(RadioButton_Click2);
                         check.Click += new RoutedEventHandler(RadioButton_Click2);
                         radiosSpeed.Add(check);
                     }
@@ -380,6 +385,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox check = (item as CheckBox);
+                        check.Click -= new RoutedEventHandler(RadioButton_Click3);
                         check.Click += new RoutedEventHandler(RadioButton_Click3);
                         radiosBrightness.Add(check);
                     }

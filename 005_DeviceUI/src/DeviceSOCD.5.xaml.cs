@@ -49,14 +49,17 @@ namespace DeviceUI
                 RapidTriggers[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos;
                 RapidTriggers[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbTriggerDistance;
                 RapidTriggers[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].wDeadZone;
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
-                // Tag holds "makePos makeDistance breakDistance" separated by spaces.
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
                 byte[] RTCtrlData = StructToBytes(RapidTriggers[i]);
                 // A failure is reported for each key and does not stop the loop; the stored table
-                // has already been updated for that key.
+                // and the Tag are updated only for a key the device accepted.
                 if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), RTCtrlData, RTCtrlData.Length, false))
                     MessageBox.Show("RT设置失败");
+                else
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
+                    // Tag holds "makePos makeDistance breakDistance" separated by spaces.
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
+                }
             }
         }
         /// <summary>
@@ -84,6 +87,8 @@ namespace DeviceUI
                     {
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance = (byte)cbMakeDistance.Value;
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance = (byte)cbBreakDistance.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos = (byte)cbRTKey.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakPos = (byte)cbRTKey.Value;
                     }
                 }
             }
@@ -209,9 +214,10 @@ namespace DeviceUI
         {
             // 目标颜色
             System.Drawing.Color targetColor = System.Drawing.Color.FromArgb(255, (int)_targetR, (int)_targetG, (int)_targetB);
-            // An all-zero colour gives ratio 0, and dividing by it yields infinity or NaN before
-            // the byte cast.
+            // An all-zero colour gives ratio 0; it is taken as 1 so black stays black instead of
+            // dividing by zero.
             double ratio = Math.Max(targetColor.R, Math.Max(targetColor.G, targetColor.B)) / 255.0;
+            if (ratio == 0) ratio = 1;
             System.Drawing.Color targetColor2 = System.Drawing.Color.FromArgb(255, (byte)((int)_targetR / ratio), (byte)((int)_targetG / ratio), (byte)((int)_targetB / ratio));
             settingColorBar(System.Windows.Media.Color.FromArgb(255, targetColor2.R, targetColor2.G, targetColor2.B));
             //找RGB窗口
@@ -358,6 +364,7 @@ namespace DeviceUI
                   new Point(0, 0.5),
                   new Point(1, 0.5)
                   );
+            g_lightBmp?.Dispose();
             g_lightBmp = new System.Drawing.Bitmap((int)BrightnessBar.Width, 1);
             //亮度線性漸變
             for (int x = 0; x < BrightnessBar.Width; x++)
