@@ -146,13 +146,13 @@ namespace DeviceUI
        
             try
             {
-                // A header of twice the marshalled struct size is skipped before the text. With a
-                // 24-byte struct and cbData 10, it copies 58 bytes and decodes the last 10 as 5
-                // UTF-16 characters.
+                // The cbData bytes at lpData (none without a payload) are placed after a header of
+                // twice the marshalled struct size and decoded as UTF-16.
                 int cbHdr = System.Runtime.InteropServices.Marshal.SizeOf(stuCopyData) * 2;
                 int length = cbHdr + stuCopyData.cbData;
                 byte[] pDataRaw = new byte[length];
-                Marshal.Copy(lParam, pDataRaw, 0, length);
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, pDataRaw, cbHdr, stuCopyData.cbData);
 
                 // The decoded text is only used by the test-mode message box below.
                 txt = Encoding.Unicode.GetString(pDataRaw.Skip(cbHdr).Take(length - cbHdr).ToArray());
@@ -487,6 +487,7 @@ namespace DeviceUI
                 proc.StartInfo.UseShellExecute = true;
                 proc.StartInfo.WorkingDirectory = path;
                 proc.Start();
+                proc.Dispose();
             }
             catch (Exception ex)
             {
@@ -682,6 +683,7 @@ namespace DeviceUI
                     // even if Start then fails; an exception from OnExit skips the launch.
                     OnExit();
                     proc.Start();
+                    proc.Dispose();
                 }
                 else
                 {
@@ -694,6 +696,7 @@ namespace DeviceUI
                     proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
                     OnExit();
                     proc.Start();
+                    proc.Dispose();
                 }
 
             }
