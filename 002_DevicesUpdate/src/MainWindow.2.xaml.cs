@@ -52,7 +52,7 @@ namespace DevicesUpdate
             {
                 // If Start throws, the catch skips Close and Shutdown, so the window stays open.
                 string exeName = AppDomain.CurrentDomain.BaseDirectory.Replace("\\POC_KMP", "") + "ZenviBex.exe";
-                Process process = Process.Start(exeName, "--show");
+                using Process process = Process.Start(exeName, "--show");
                 Close();
                 System.Windows.Application.Current.Shutdown();
             }
@@ -90,7 +90,7 @@ namespace DevicesUpdate
             try
             {
                 string exeName = AppDomain.CurrentDomain.BaseDirectory.Replace("\\POC_KMP", "") + "ZenviBex.exe";
-                Process process = Process.Start(exeName, "--exit");
+                using Process process = Process.Start(exeName, "--exit");
                 
                 Activate();
                 Show();

@@ -87,7 +87,7 @@ namespace DevicesUpdate
                     string exe_path = CheckVersion.RunPath;
                     if (File.Exists(exe_path))
                     {
-                        Process process = Process.Start(exe_path, "--show");
+                        using Process process = Process.Start(exe_path, "--show");
                     }
                     Close();
                     System.Windows.Application.Current.Shutdown();
@@ -145,7 +145,7 @@ namespace DevicesUpdate
                 if (File.Exists(exe_path))
                 {
                     btnUpdate.IsEnabled = true;
-                    Process process = Process.Start(exe_path, "--exit");
+                    using Process process = Process.Start(exe_path, "--exit");
                 }
                 else
                 {
