@@ -85,10 +85,10 @@ namespace DeviceUI
         /// </summary>
         public Bitmap Map;
         /// <summary>
-        /// Static, so subscribers are shared across every instance of this page and stay referenced
-        /// until they unsubscribe.
+        /// Each page has its own, so OnShow passes only this page's handler to
+        /// DeviceApi_OpenDevice, and the field keeps that delegate alive until the device is closed.
         /// </summary>
-        public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
 
         /// <summary>
         /// Current profile selection for the device; it decides which stored profile reads and

@@ -140,7 +140,7 @@ namespace DeviceUI
 		#endregion
 
 		#region 事件
-		public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc = null;
+		public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc = null;
 		#endregion
 
 		public Device()
@@ -718,8 +718,8 @@ namespace DeviceUI
         {
             try
             {
-                _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
             }
             catch (Exception ex)
             {
@@ -993,8 +993,8 @@ namespace DeviceUI
                 if (strContext == "隐藏设备UI")
                 {
                     //Add by 2017-0309
-                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 }
 
                 //右键菜单[显示设备UI] 或 配置文件中[DEVICE_DISPLAY]设定为1的场合
