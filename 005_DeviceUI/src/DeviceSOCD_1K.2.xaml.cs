@@ -461,6 +461,10 @@ namespace DeviceUI
                             break;
                         case 0x9e:
                             System.Threading.Thread.Sleep(200);
+                            // Select the device's new profile first, with bFlag off so it is not sent back.
+                            bFlag = false;
+                            comPofile.SelectedIndex = ProfileList.ToList<ProfileName>().FindIndex(new Predicate<ProfileName>(v => v.Name == FindOnBoard(Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID))));
+                            bFlag = true;
                             SwitchProfile();
                             InitKeyFunction();
                             this.InitLight();

@@ -881,8 +881,13 @@ namespace DeviceUI
                             break;
                         case 0x9E:
 
-                            // The short wait gives the device time before the profile is reread.
+                            // The short wait gives the device time before the profile is reread. The
+                            // combo box is first moved to the device's new current profile, with bFlag
+                            // off so the selection is not sent back to the device.
                             System.Threading.Thread.Sleep(200);
+                            bFlag = false;
+                            comPofile.SelectedIndex = ProfileList.ToList().FindIndex(v => v.Name == FindOnBoard(SDK.Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID)));
+                            bFlag = true;
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
