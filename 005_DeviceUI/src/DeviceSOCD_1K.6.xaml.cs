@@ -385,8 +385,9 @@ namespace DeviceUI
 
         private string LimitMax_Min(string _newText)
         {
-            // The caller passes digits only, so the value is never negative here.
-            int numbr = int.Parse(_newText);
+            // The caller passes digits only, so the value is never negative here; a number too
+            // long for int is clamped like any other above 255.
+            int numbr = int.TryParse(_newText, out int _parsed) ? _parsed : int.MaxValue;
             if (numbr > 255)
             {
                 _newText = "255";

@@ -3259,8 +3259,9 @@ namespace DeviceUI
         private string LimitMax_Min(string _newText)
         {
             // The input holds only digits and at most 3 characters, so values from 256 to 999 are
-            // capped at 255. The negative branch cannot be reached from the text boxes.
-            int finalVal = int.Parse(_newText);
+            // capped at 255. A text int cannot parse is clamped the same way instead of throwing.
+            // The negative branch cannot be reached from the text boxes.
+            int finalVal = int.TryParse(_newText, out int _parsed) ? _parsed : int.MaxValue;
             if (finalVal > 255)
             {
                 _newText = "255";
