@@ -583,20 +583,6 @@ namespace DeviceUI
                 structArray[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[structArray[i].cbIndex].cbTriggerDistance;
                 structArray[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[structArray[i].cbIndex].wDeadZone;
 
-                // The profile copy is updated before the device call and is not rolled back if
-                // DeviceApi_SetRapidTriggle fails.
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[structArray[i].cbIndex].cbFlag = structArray[i].Data.cbFlag;
-                if ((bool)msRTSwitch.IsChecked)
-                {
-                    tempList[i].Tag = structArray[i].Data.cbMakePos + " " + structArray[i].Data.cbMakeDistance + " " + structArray[i].Data.cbBreakDistance;
-                    tempList[i].FontSize = 8;
-                }
-                else
-                {
-                    tempList[i].Tag = structArray[i].Data.cbMakePos;
-                    tempList[i].FontSize = 9.5;
-                }
-
 
 
                 Marshal.StructureToPtr(structArray[i], structPtr, false);
@@ -612,6 +598,25 @@ namespace DeviceUI
             if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), bytes, size, (bool)LowTime_Flag.IsChecked))
             {
                 MessageBox.Show("RT设置失败");
+            }
+            else
+            {
+                // The profile copy and the key labels take the new RT flag only once the device
+                // accepts the write.
+                for (int i = 0; i < tempList.Count; i++)
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[structArray[i].cbIndex].cbFlag = structArray[i].Data.cbFlag;
+                    if ((bool)msRTSwitch.IsChecked)
+                    {
+                        tempList[i].Tag = structArray[i].Data.cbMakePos + " " + structArray[i].Data.cbMakeDistance + " " + structArray[i].Data.cbBreakDistance;
+                        tempList[i].FontSize = 8;
+                    }
+                    else
+                    {
+                        tempList[i].Tag = structArray[i].Data.cbMakePos;
+                        tempList[i].FontSize = 9.5;
+                    }
+                }
             }
 
             // Enable rules: with RT on, all three sliders follow whether there is something to

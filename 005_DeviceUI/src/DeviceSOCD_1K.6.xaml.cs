@@ -59,14 +59,6 @@ namespace DeviceUI
                 _RapidTriggersStruct[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakePos;
                 _RapidTriggersStruct[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbTriggerDistance;
                 _RapidTriggersStruct[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].wDeadZone;
-                // The local profile is updated before the device call and stays updated even if
-                // that call fails.
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakeDistance = cbMakeDistance;
-                // The tag holds "makePos makeDistance breakDistance"; for example, 20, 5 and 8
-                // give "20 5 8".
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakePos.ToString()
-                         + " " + cbMakeDistance.ToString() + " " + _RapidTriggersStruct[i].Data.cbBreakDistance.ToString();
-
                 // fDeleteOld is false because the block holds plain bytes copied from a blittable
                 // struct and has nothing to release.
                 Marshal.StructureToPtr(_RapidTriggersStruct[i], _BufferPointer, false);
@@ -78,6 +70,19 @@ namespace DeviceUI
             if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), _BufferData, _MaxBufferSize, LowTime_Flag.IsChecked ?? false))
             {
                 System.Windows.MessageBox.Show("RT设置失败");
+            }
+            else
+            {
+                // The local profile and the tags take the new make distance only once the device
+                // accepts the write.
+                for (int i = 0; i < tempList.Count; i += 1)
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakeDistance = cbMakeDistance;
+                    // The tag holds "makePos makeDistance breakDistance"; for example, 20, 5 and 8
+                    // give "20 5 8".
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakePos.ToString()
+                             + " " + cbMakeDistance.ToString() + " " + _RapidTriggersStruct[i].Data.cbBreakDistance.ToString();
+                }
             }
         }
         /// <summary>
@@ -107,12 +112,6 @@ namespace DeviceUI
                 _RapidTriggersStruct[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakePos;
                 _RapidTriggersStruct[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbTriggerDistance;
                 _RapidTriggersStruct[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].wDeadZone;
-                // Written to the profile before the device reports success, and not rolled back on
-                // failure.
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbBreakDistance = cbBreakDistance;
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakePos.ToString()
-                        + " " + _RapidTriggersStruct[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
-
                 Marshal.StructureToPtr(_RapidTriggersStruct[i], _BufferPointer, false);
                 Marshal.Copy(_BufferPointer, _BufferData, i * _StructureSize, _StructureSize);
             }
@@ -120,6 +119,16 @@ namespace DeviceUI
             if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), _BufferData, _MaxBufferSize, LowTime_Flag.IsChecked ?? false))
             {
                 System.Windows.MessageBox.Show("RT设置失败");
+            }
+            else
+            {
+                // Written to the profile and the tags only once the device accepts the write.
+                for (int i = 0; i < tempList.Count; i += 1)
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbBreakDistance = cbBreakDistance;
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[_RapidTriggersStruct[i].cbIndex].cbMakePos.ToString()
+                            + " " + _RapidTriggersStruct[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
+                }
             }
         }
         private void SettingKeyRTAllPos()
