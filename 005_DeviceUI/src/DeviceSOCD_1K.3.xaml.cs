@@ -474,6 +474,8 @@ namespace DeviceUI
             {
                 InitControl();
                 InitMacro();
+                // Removed before it is added, so loading the control again does not subscribe it twice.
+                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 // ii.Source must be a BitmapSource, or h is null and the catch below reports the
                 // error.
@@ -484,6 +486,7 @@ namespace DeviceUI
                 // example, 100 rows with a 400-byte stride need 40000 bytes.
                 h.CopyPixels(System.Windows.Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
                 _bitmap.UnlockBits(data);
+                Map?.Dispose();
                 Map = _bitmap;
             }
             catch (Exception ex)

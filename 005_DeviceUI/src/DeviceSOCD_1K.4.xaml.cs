@@ -430,7 +430,8 @@ namespace DeviceUI
 		private void G_Loaded(object sender, RoutedEventArgs e)
 		{
 			// The grid named "g" holds the speed boxes; any other grid is taken as the brightness
-			// row. The lists are cleared first so a repeat Loaded doesn't duplicate entries.
+			// row. The lists are cleared first so a repeat Loaded doesn't duplicate entries, and each
+			// Click handler is removed before it is attached again.
 			if ((sender as Grid).Name == "g")
 			{
 				radiosSpeed.Clear();
@@ -439,6 +440,7 @@ namespace DeviceUI
 					if (child is CheckBox)
 					{
 						CheckBox checkBox = child as CheckBox;
+						checkBox.Click -= RadioButton_Click2;
 						checkBox.Click += RadioButton_Click2;
 						radiosSpeed.Add(checkBox);
 					}
@@ -452,6 +454,7 @@ namespace DeviceUI
 					if (child2 is CheckBox)
 					{
 						CheckBox checkBox2 = child2 as CheckBox;
+						checkBox2.Click -= RadioButton_Click3;
 						checkBox2.Click += RadioButton_Click3;
 						radiosBrightness.Add(checkBox2);
 					}

@@ -1823,6 +1823,8 @@ namespace DeviceUI
             {
                 InitControl();
                 InitMacro();
+                // Removed before it is added, so loading the control again does not subscribe it twice.
+                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 #region LoadMap
                 BitmapSource source = (BitmapSource)ii.Source;
@@ -1831,6 +1833,7 @@ namespace DeviceUI
                 BitmapData m = _map.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, _map.Size), ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb);
                 source.CopyPixels(System.Windows.Int32Rect.Empty, m.Scan0, (m.Height * m.Stride), m.Stride);
                 _map.UnlockBits(m);
+                Map?.Dispose();
                 Map = _map; 
             #endregion
 
@@ -2254,6 +2257,7 @@ namespace DeviceUI
                     if (btn is CheckBox)
                     {
                         CheckBox tempbtn = (btn as CheckBox);
+                        tempbtn.Click -= RadioButton_Click2;
                         tempbtn.Click += RadioButton_Click2;
                         radiosSpeed.Add(tempbtn);
                     }
@@ -2267,6 +2271,7 @@ namespace DeviceUI
                     if (btn is CheckBox)
                     {
                         CheckBox tempbtn = (btn as CheckBox);
+                        tempbtn.Click -= RadioButton_Click3;
                         tempbtn.Click += RadioButton_Click3;
                         radiosBrightness.Add(tempbtn);
                     }
