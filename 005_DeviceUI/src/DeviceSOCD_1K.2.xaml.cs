@@ -205,7 +205,7 @@ namespace DeviceUI
                 int Size = Marshal.SizeOf(stuCopyData) * 2, DataSize = stuCopyData.cbData + Size;
                 byte[] arr = new byte[DataSize];
 
-                Marshal.Copy(lParam, arr, 0, DataSize);
+                Marshal.Copy(stuCopyData.lpData, arr, Size, stuCopyData.cbData);
                 strMsgContent = System.Text.Encoding.Unicode.GetString(arr.Skip(Size).Take((DataSize - Size)).ToArray());
 
                 Int32 iDevice = (Int32)stuCopyData.dwData;
@@ -273,8 +273,8 @@ namespace DeviceUI
         {
             try
             {
-                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
             }
             catch (Exception ex)
             {
@@ -461,6 +461,10 @@ namespace DeviceUI
                             break;
                         case 0x9e:
                             System.Threading.Thread.Sleep(200);
+                            // Select the device's new profile first, with bFlag off so it is not sent back.
+                            bFlag = false;
+                            comPofile.SelectedIndex = ProfileList.ToList<ProfileName>().FindIndex(new Predicate<ProfileName>(v => v.Name == FindOnBoard(Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID))));
+                            bFlag = true;
                             SwitchProfile();
                             InitKeyFunction();
                             this.InitLight();
@@ -545,8 +549,8 @@ namespace DeviceUI
                 
                 if (strContext == "隐藏设备UI")
                 {
-                    _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 }
                 else if (strContext == "显示设备UI")
                 {

@@ -140,7 +140,7 @@ namespace DeviceUI
 		#endregion
 
 		#region 事件
-		public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc = null;
+		public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc = null;
 		#endregion
 
 		public Device()
@@ -604,7 +604,7 @@ namespace DeviceUI
                 int intStructSize = Marshal.SizeOf(stuCopyData) * 2;//因使用@"bytes\u0000\u0000lpData",所以内存大小需*2
                 int intBuffSize = intStructSize + stuCopyData.cbData;
                 byte[] data = new byte[intBuffSize];
-                Marshal.Copy(lParam, data, 0, intBuffSize);//总数据
+                Marshal.Copy(stuCopyData.lpData, data, intStructSize, stuCopyData.cbData);//lpData 的数据
 
                 //获取实际字符串数据
                 strMsgContent = Encoding.Unicode.GetString(data.Skip(intStructSize).Take(intBuffSize - intStructSize).ToArray());
@@ -718,8 +718,8 @@ namespace DeviceUI
         {
             try
             {
-                _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
             }
             catch (Exception ex)
             {
@@ -881,8 +881,13 @@ namespace DeviceUI
                             break;
                         case 0x9E:
 
-                            // The short wait gives the device time before the profile is reread.
+                            // The short wait gives the device time before the profile is reread. The
+                            // combo box is first moved to the device's new current profile, with bFlag
+                            // off so the selection is not sent back to the device.
                             System.Threading.Thread.Sleep(200);
+                            bFlag = false;
+                            comPofile.SelectedIndex = ProfileList.ToList().FindIndex(v => v.Name == FindOnBoard(SDK.Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID)));
+                            bFlag = true;
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
@@ -993,8 +998,8 @@ namespace DeviceUI
                 if (strContext == "隐藏设备UI")
                 {
                     //Add by 2017-0309
-                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 }
 
                 //右键菜单[显示设备UI] 或 配置文件中[DEVICE_DISPLAY]设定为1的场合
@@ -1818,6 +1823,8 @@ namespace DeviceUI
             {
                 InitControl();
                 InitMacro();
+                // Removed before it is added, so loading the control again does not subscribe it twice.
+                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 #region LoadMap
                 BitmapSource source = (BitmapSource)ii.Source;
@@ -1826,6 +1833,7 @@ namespace DeviceUI
                 BitmapData m = _map.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, _map.Size), ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb);
                 source.CopyPixels(System.Windows.Int32Rect.Empty, m.Scan0, (m.Height * m.Stride), m.Stride);
                 _map.UnlockBits(m);
+                Map?.Dispose();
                 Map = _map; 
             #endregion
 
@@ -2249,6 +2257,7 @@ namespace DeviceUI
                     if (btn is CheckBox)
                     {
                         CheckBox tempbtn = (btn as CheckBox);
+                        tempbtn.Click -= RadioButton_Click2;
                         tempbtn.Click += RadioButton_Click2;
                         radiosSpeed.Add(tempbtn);
                     }
@@ -2262,6 +2271,7 @@ namespace DeviceUI
                     if (btn is CheckBox)
                     {
                         CheckBox tempbtn = (btn as CheckBox);
+                        tempbtn.Click -= RadioButton_Click3;
                         tempbtn.Click += RadioButton_Click3;
                         radiosBrightness.Add(tempbtn);
                     }
@@ -3254,8 +3264,9 @@ namespace DeviceUI
         private string LimitMax_Min(string _newText)
         {
             // The input holds only digits and at most 3 characters, so values from 256 to 999 are
-            // capped at 255. The negative branch cannot be reached from the text boxes.
-            int finalVal = int.Parse(_newText);
+            // capped at 255. A text int cannot parse is clamped the same way instead of throwing.
+            // The negative branch cannot be reached from the text boxes.
+            int finalVal = int.TryParse(_newText, out int _parsed) ? _parsed : int.MaxValue;
             if (finalVal > 255)
             {
                 _newText = "255";
