@@ -150,13 +150,13 @@ namespace DeviceUI
 
             try
             {
-                // The message text is read from after twice the marshalled struct size. For
-                // example, a 24-byte struct gives offset 48, and with cbData 10 it copies 58 bytes
-                // and decodes the last 10 as UTF-16, which is 5 characters.
+                // The cbData bytes at lpData are placed after twice the marshalled struct size in
+                // the array (offset 48 for a 24-byte struct) and decoded as UTF-16; with cbData 10
+                // that is 5 characters.
                 var partialOffset = Marshal.SizeOf(stuCopyData) * 2;
                 var headerSize = partialOffset + stuCopyData.cbData;
                 var allBytes = new byte[headerSize];
-                Marshal.Copy(lParam, allBytes, 0, headerSize);
+                Marshal.Copy(stuCopyData.lpData, allBytes, partialOffset, stuCopyData.cbData);
                 strMsgContent = Encoding.Unicode.GetString(allBytes.Skip(partialOffset).Take(headerSize - partialOffset).ToArray());
 
                 int myNumber = (Int32)stuCopyData.dwData;

@@ -42,13 +42,12 @@ namespace DeviceUI
             string strText = string.Empty;
             try
             {
-                // The text is read after the first two structure sizes of bytes at lParam. For
-                // example, a 24-byte structure skips 48 bytes, and the next cbData bytes are
-                // decoded as UTF-16.
+                // The cbData bytes at lpData are placed after the first two structure sizes of the
+                // array (for example, 48 bytes for a 24-byte structure) and decoded as UTF-16.
                 int nStructureSize = Marshal.SizeOf(stuCopyData) * 2;
                 int nTotalSize = nStructureSize + stuCopyData.cbData;
                 byte[] btData = new byte[nTotalSize];
-                Marshal.Copy(lParam, btData, 0, nTotalSize);
+                Marshal.Copy(stuCopyData.lpData, btData, nStructureSize, stuCopyData.cbData);
                 strText = System.Text.Encoding.Unicode.GetString(btData.Skip(nStructureSize).Take(nTotalSize - nStructureSize).ToArray());
                 int nData = (int)stuCopyData.dwData;
             }

@@ -27,14 +27,14 @@ namespace DeviceUI
             string strCmd = string.Empty;
             try
             {
-                // The command text starts after twice the marshalled size of COPYDATASTRUCT, and
-                // cbData bytes are read from there. With a size of 24, bytes 48 to 48 + cbData − 1
+                // The cbData command bytes at lpData are placed after twice the marshalled size of
+                // COPYDATASTRUCT in the array. With a size of 24, bytes 48 to 48 + cbData − 1
                 // are decoded as UTF-16.
                 int iBufLen_DeviceID = Marshal.SizeOf(stuCopyData);
                 int CommandLen = iBufLen_DeviceID * 2;
                 int iLen = CommandLen + stuCopyData.cbData;
                 byte[] bReceivedData = new byte[iLen];
-                Marshal.Copy(lParam, bReceivedData, 0, iLen);
+                Marshal.Copy(stuCopyData.lpData, bReceivedData, CommandLen, stuCopyData.cbData);
                 strCmd = System.Text.Encoding.Unicode.GetString(bReceivedData.Skip(CommandLen).Take(iLen - CommandLen).ToArray());
                 var cpyData = (uint)stuCopyData.dwData;
             }
