@@ -227,11 +227,12 @@ namespace DeviceUI
         {
             try
             {
-                // Detach the notice handler, then close the handle. The same pair runs on removal
-                // and on hide, matching the open in OnShow.
-                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
-
+                // Close the handle, then detach the notice handler, so native code no longer holds
+                // it when it is removed. The same pair runs on removal and on hide, matching the
+                // open in OnShow.
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+
+                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
             }
             catch (Exception ex)
             {
@@ -481,9 +482,9 @@ namespace DeviceUI
 
             try
             {
-                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
-
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+
+                _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 bReturn = true;
             }
             catch (Exception ex)
@@ -503,13 +504,13 @@ namespace DeviceUI
                     InitMacro();
                 }
 
-                // The context strings are compared exactly. Hide detaches the handler and closes
-                // the device; show reattaches and reopens it.
+                // The context strings are compared exactly. Hide closes the device and detaches
+                // the handler; show reattaches and reopens it.
                 if (strContext == "隐藏设备UI")
                 {
-                    _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
-
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+
+                    _lpfnDeviceDataProc -= new Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 }
 
                 if (strContext == "显示设备UI")

@@ -63,7 +63,7 @@ namespace DeviceUI
         [DllImport("user32.dll", EntryPoint = "RegisterWindowMessage", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern int RegisterWindowMessage(string lpString);
 
-        public static event Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        public event Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
 
         private RadioButton? Applybtn = null;
 

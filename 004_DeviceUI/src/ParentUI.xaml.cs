@@ -103,11 +103,11 @@ namespace DeviceUI
             try
             {
                 // Same teardown as the "隐藏设备UI" branch of OnShow: release and remove the screen,
-                // detach the handler, then close the device.
+                // close the device, then detach the handler.
                 foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
                 this.gdFarent.Children.Clear();
-                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
             }
             catch (Exception error)
             {
@@ -182,10 +182,10 @@ namespace DeviceUI
         }
 
         /// <summary>
-        /// Static, so the handler list is shared by every ParentUI instance. "显示设备UI" adds this
-        /// instance's handler once (a repeated show replaces it), and a hide or exit removes it.
+        /// Per instance, so DeviceApi_OpenDevice gets only this panel's handler. "显示设备UI" adds it
+        /// once (a repeated show replaces it), and a hide or exit removes it after closing.
         /// </summary>
-        public static event LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        public event LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
 
         public void OnShow(bool bShow, string strContext)
         {
@@ -219,14 +219,14 @@ namespace DeviceUI
                         }
                     }
                 }
-                // Releases and removes the screen the show added and reverses its subscription
-                // before closing, so the handler count stays balanced.
+                // Releases and removes the screen the show added, closes the device, then
+                // reverses its subscription, so the handler count stays balanced.
                 if (strContext == "隐藏设备UI")
                 {
                     foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
                     this.gdFarent.Children.Clear();
-                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 }
                 if (strContext == "显示设备UI")
                 {

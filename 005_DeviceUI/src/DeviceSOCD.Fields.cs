@@ -24,7 +24,7 @@ namespace DeviceUI
         #endregion
 
         #region 事件
-        public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc = null;
+        public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc = null;
         #endregion
     }
 }

@@ -287,15 +287,15 @@ namespace DeviceUI
         }
 
         /// <summary>
-        /// Unsubscribes from notifications before closing the device, so no callback arrives for a
-        /// closed handle.
+        /// Closes the device before unsubscribing from notifications, so native code no longer
+        /// holds this page's delegate when it is removed.
         /// </summary>
         public void OnExit()
         {
             try
             {
-                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
             }
             catch (Exception ex)
             {
@@ -603,8 +603,8 @@ namespace DeviceUI
 
                 if (strContext == "隐藏设备UI")
                 {
-                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 }
                 if (strContext == "显示设备UI")
                 {

@@ -87,12 +87,12 @@ namespace DeviceUI
         {
             try
             {
-                // Release and remove the page a show added, then unsubscribe before closing so
-                // the close does not leave this method attached to the shared static event.
+                // Release and remove the page a show added, then close before unsubscribing, so
+                // native code no longer holds this panel's delegate when it is removed.
                 foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
                 gdFarent.Children.Clear();
-                _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
             }
             catch (Exception ex)
             {
@@ -170,7 +170,7 @@ namespace DeviceUI
         /// </summary>
         public int DeviceVer = 0;
 
-        public static event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        public event SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
         public DeviceSOCD ucDeviceSOCD;
         public Device ucDevice;
         public DeviceSOCD_1K ucDeviceSOCD_1K;
@@ -211,12 +211,12 @@ namespace DeviceUI
                 if (strContext == @"隐藏设备UI")
                 {
                     // Removing a new delegate for the same method and target takes off the one
-                    // added when shown. The event is static, so every ParentUI instance shares it.
-                    // The page the show added is released and removed first.
+                    // added when shown. The event is per ParentUI instance, and it is removed only
+                    // after the device is closed. The page the show added is released and removed first.
                     foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
                     gdFarent.Children.Clear();
-                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 }
                 if (strContext == @"显示设备UI")
                 {
@@ -226,7 +226,7 @@ namespace DeviceUI
                     gdFarent.Children.Clear();
                     _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     _lpfnDeviceDataProc += new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
-                    // The callback is subscribed first so the current static event delegate can be
+                    // The callback is subscribed first so this panel's event delegate can be
                     // passed to the open call. The device is opened only long enough to read the
                     // firmware version, then closed again just below.
                     if (SDK.Device_SDK.DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), _lpfnDeviceDataProc))
