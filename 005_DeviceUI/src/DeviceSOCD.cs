@@ -504,6 +504,12 @@ namespace DeviceUI
                             // finished switching.
                             Thread.Sleep(200);
 
+                            // The combo box is first moved to the device's new current profile,
+                            // with bFlag off so the selection is not sent back to the device.
+                            bFlag = false;
+                            comPofile.SelectedIndex = ProfileList.ToList().FindIndex(v => v.Name == FindOnBoard(Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID)));
+                            bFlag = true;
+
                             // Full reload for this event. SwitchProfile must run first because
                             // every Init step below reads the mPROFILE_TYPE it replaces.
                             // InitlowlatencwMode must run before InitDistance because it sets
