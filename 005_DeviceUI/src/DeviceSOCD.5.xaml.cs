@@ -319,9 +319,9 @@ namespace DeviceUI
         /// <returns></returns>
         private string LimitMax_Min(string _newText)
         {
-            // Only digits reach here, so the value is never negative; a string of more than 10
-            // digits would overflow int.Parse and throw.
-            int newText = int.Parse(_newText);
+            // Only digits reach here, so the value is never negative; a number too long for int
+            // is clamped like any other above 255.
+            int newText = int.TryParse(_newText, out int parsed) ? parsed : int.MaxValue;
             if (newText > 255)
                 _newText = "255";
             else if (newText < 0)
