@@ -357,8 +357,7 @@ namespace DeviceUI
             for (int i = 0; i < tempList.Count; i++)
             {
                 // Flag 3 sends rapid trigger on and 2 sends it off. The same flag is written back
-                // into the profile below, so the stored state follows what was sent even if the
-                // device call fails.
+                // into the profile below once the device accepts the write.
                 arr[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                 // cbIndex is the key's position in KeySettingList, not in tempList, and it also
                 // indexes the profile's KEY_MAGNETISMs table, so both lists must keep the same key
@@ -371,22 +370,6 @@ namespace DeviceUI
                 arr[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbTriggerDistance;
                 arr[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].wDeadZone;
 
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbFlag = arr[i].Data.cbFlag;
-                if (msRTSwitch.IsChecked == true)
-                {
-                    // With rapid trigger on, the key label shows press position, press distance
-                    // and release distance separated by spaces, e.g. "20 4 4"; with it off, only
-                    // the press position is shown, and a larger font is used because the text is
-                    // shorter.
-                    tempList[i].Tag = arr[i].Data.cbMakePos + " " + arr[i].Data.cbMakeDistance + " " + arr[i].Data.cbBreakDistance;
-                    tempList[i].FontSize = 8;
-                }
-                else
-                {
-                    tempList[i].Tag = arr[i].Data.cbMakePos;
-                    tempList[i].FontSize = 9.5;
-                }
-
                 // 转换结构体为字节数组
                 Marshal.StructureToPtr(arr[i], ptr, false);
                 // 复制到目标位置
@@ -396,6 +379,28 @@ namespace DeviceUI
             if (Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), data, totalSize, ckLowTime.IsChecked == true) == false)
             {
                 MessageBox.Show("RT设置失败");
+            }
+            else
+            {
+                // The profile's flag and the key labels change only once the device has the write.
+                for (int i = 0; i < tempList.Count; i++)
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbFlag = arr[i].Data.cbFlag;
+                    if (msRTSwitch.IsChecked == true)
+                    {
+                        // With rapid trigger on, the key label shows press position, press distance
+                        // and release distance separated by spaces, e.g. "20 4 4"; with it off, only
+                        // the press position is shown, and a larger font is used because the text is
+                        // shorter.
+                        tempList[i].Tag = arr[i].Data.cbMakePos + " " + arr[i].Data.cbMakeDistance + " " + arr[i].Data.cbBreakDistance;
+                        tempList[i].FontSize = 8;
+                    }
+                    else
+                    {
+                        tempList[i].Tag = arr[i].Data.cbMakePos;
+                        tempList[i].FontSize = 9.5;
+                    }
+                }
             }
 
             // The slider states after toggling: with rapid trigger on, every slider is usable
@@ -470,7 +475,7 @@ namespace DeviceUI
             {
                 // The new press distance is sent while every other field is taken from the stored
                 // profile, so the keys keep their own release distance and positions. The profile
-                // is then updated whether or not the device accepts the change.
+                // and the labels are updated only once the device accepts the change.
                 arr[i].Data.cbMakeDistance = cbMakeDistance;
                 arr[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                 arr[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
@@ -479,10 +484,6 @@ namespace DeviceUI
                 arr[i].Data.cbMakePos = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakePos;
                 arr[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbTriggerDistance;
                 arr[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].wDeadZone;
-
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakeDistance = cbMakeDistance;
-                // This label always uses the three-value form, even when rapid trigger is off.
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakePos + " " + cbMakeDistance + " " + arr[i].Data.cbBreakDistance;
 
                 // 转换结构体为字节数组
                 Marshal.StructureToPtr(arr[i], ptr, false);
@@ -493,6 +494,15 @@ namespace DeviceUI
             if (Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), data, totalSize, ckLowTime.IsChecked == true) == false)
             {
                 MessageBox.Show("RT设置失败");
+            }
+            else
+            {
+                for (int i = 0; i < tempList.Count; i++)
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakeDistance = cbMakeDistance;
+                    // This label always uses the three-value form, even when rapid trigger is off.
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakePos + " " + cbMakeDistance + " " + arr[i].Data.cbBreakDistance;
+                }
             }
 
         }
@@ -515,14 +525,16 @@ namespace DeviceUI
 
             if (Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), data, data.Length, ckLowTime.IsChecked == true))
             {
-                // The profile is updated only after the device accepts the change, and only for
-                // distances; positions stay as stored.
+                // The profile is updated only after the device accepts the change, with the
+                // distances and the make/break position that were sent.
                 for (int i = 0; i < KeySettingList.Count; i++)
                 {
                     if (ckSetting.IsChecked == false)
                     {
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance = (byte)cbMakeDistance.Value;
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance = (byte)cbBreakDistance.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos = (byte)cbRTKey.Value;
+                        mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakPos = (byte)cbRTKey.Value;
                     }
                 }
             }

@@ -58,12 +58,6 @@ namespace DeviceUI
                 RapidTriggers[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbTriggerDistance;
                 RapidTriggers[i].Data.wDeadZone = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].wDeadZone;
 
-                // The cached profile takes the new distance before the device call, so it holds
-                // the new value even when the call fails.
-                mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
-
-                //辅助数据
-                tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos.ToString() + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
                 // false: the buffer's earlier contents are not released before it is overwritten.
                 Marshal.StructureToPtr(RapidTriggers[i], structPtr, false);
                 Marshal.Copy(structPtr, structsAsBytes, i * structSize, structSize);
@@ -72,6 +66,18 @@ namespace DeviceUI
 
             if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), structsAsBytes, dataSizeInBytes, ckLowTime.IsChecked == true))
             { MessageBox.Show("RT设置失败"); }
+            else
+            {
+                // The cached profile and the key labels take the new distance only once the
+                // device has it.
+                for (int i = 0; i < tempList.Count; i++)
+                {
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
+
+                    //辅助数据
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos.ToString() + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
+                }
+            }
         }
         #endregion
 
