@@ -411,6 +411,8 @@ namespace DeviceUI
             {
                 InitMacro();
 
+                // Removed first so a reload does not add it again.
+                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
 
                 // The WPF image is copied into a GDI bitmap. CopyPixels writes Height * Stride
@@ -427,8 +429,10 @@ namespace DeviceUI
                                             data.Scan0,
                                             data.Height * data.Stride,
                                             data.Stride);
-                // The bits are unlocked before the bitmap is stored in Map.
+                // The bits are unlocked before the bitmap is stored in Map, and the bitmap from an
+                // earlier load is released.
                 bmp.UnlockBits(data);
+                Map?.Dispose();
                 Map = bmp;
             }
             catch (Exception ex)

@@ -266,7 +266,8 @@ namespace DeviceUI
 
         /// <summary>
         /// The grid named "g" holds the speed boxes, and any other grid holds the brightness boxes.
-        /// The list is cleared first so a repeated Loaded does not add boxes twice.
+        /// The list is cleared and each box's handler removed first, so a repeated Loaded does not
+        /// add boxes or handlers twice.
         /// </summary>
         private void G_Loaded(object sender, RoutedEventArgs e)
         {
@@ -278,6 +279,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox xx = item as CheckBox;
+                        xx.Click -= RadioButton_Click2;
                         xx.Click += RadioButton_Click2;
                         radiosSpeed.Add(xx);
                     }
@@ -291,6 +293,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox xx = item as CheckBox;
+                        xx.Click -= RadioButton_Click3;
                         xx.Click += RadioButton_Click3;
                         radiosBrightness.Add(xx);
                     }
