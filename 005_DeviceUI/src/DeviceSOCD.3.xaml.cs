@@ -665,6 +665,7 @@ namespace DeviceUI
                     // OnExit runs before the tool starts, and it runs in both branches.
                     OnExit();
                     process.Start();
+                    process.Dispose();
                 }
                 else
                 {
@@ -677,6 +678,7 @@ namespace DeviceUI
                     process.StartInfo.WorkingDirectory = Path.GetDirectoryName(strFilePath);
                     OnExit();
                     process.Start();
+                    process.Dispose();
                 }
             }
             catch (Exception)

@@ -721,6 +721,7 @@ namespace DeviceUI
                 p.StartInfo.UseShellExecute = true;
                 p.StartInfo.WorkingDirectory = strExeFilePath;
                 p.Start();
+                p.Dispose();
 
             }
             catch (Exception)
