@@ -649,8 +649,8 @@ namespace DeviceUI
                 }
                 string strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                 string strCommonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                // This replaces the path above, so the tool is always looked for under
-                // CommonApplicationData.
+                // The tool is looked for under CommonApplicationData first; the path above, in
+                // the host's own Tools folder, is the fallback when it is missing there.
                 strFilePath = string.Format(@"{0}\Northwind\GamingUtility\{1}", strCommonApplicationData, "Tools\\DeviceUpdate.exe");
                 string aaa = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe") + "\"";
                 string tempArg = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", TextboxDeviceName, TextBoxDevicePath, boolwired ? "wired" : "wireless", MyXml.int_elapsed_time, 1, aaa);
@@ -670,7 +670,7 @@ namespace DeviceUI
                 else
                 {
                     string strCommonApplicationData2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    strFilePath = string.Format(@"{0}\Northwind\GamingUtility\{1}", strCommonApplicationData2, "Tools\\DeviceUpdate.exe");
+                    strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                     Process process = new Process();
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(strFilePath, tempArg);
                     process.StartInfo = processStartInfo;
