@@ -287,15 +287,15 @@ namespace DeviceUI
         }
 
         /// <summary>
-        /// Unsubscribes from notifications before closing the device, so no callback arrives for a
-        /// closed handle.
+        /// Closes the device before unsubscribing from notifications, so native code no longer
+        /// holds this page's delegate when it is removed.
         /// </summary>
         public void OnExit()
         {
             try
             {
-                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
             }
             catch (Exception ex)
             {
@@ -504,6 +504,12 @@ namespace DeviceUI
                             // finished switching.
                             Thread.Sleep(200);
 
+                            // The combo box is first moved to the device's new current profile,
+                            // with bFlag off so the selection is not sent back to the device.
+                            bFlag = false;
+                            comPofile.SelectedIndex = ProfileList.ToList().FindIndex(v => v.Name == FindOnBoard(Device_SDK.GetCurrentProfile(mDeviceCLS.DEVICE_ID)));
+                            bFlag = true;
+
                             // Full reload for this event. SwitchProfile must run first because
                             // every Init step below reads the mPROFILE_TYPE it replaces.
                             // InitlowlatencwMode must run before InitDistance because it sets
@@ -603,8 +609,8 @@ namespace DeviceUI
 
                 if (strContext == "隐藏设备UI")
                 {
-                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
+                    _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 }
                 if (strContext == "显示设备UI")
                 {
@@ -715,6 +721,7 @@ namespace DeviceUI
                 p.StartInfo.UseShellExecute = true;
                 p.StartInfo.WorkingDirectory = strExeFilePath;
                 p.Start();
+                p.Dispose();
 
             }
             catch (Exception)
