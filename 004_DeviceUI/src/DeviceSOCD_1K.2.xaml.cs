@@ -156,7 +156,8 @@ namespace DeviceUI
                 var partialOffset = Marshal.SizeOf(stuCopyData) * 2;
                 var headerSize = partialOffset + stuCopyData.cbData;
                 var allBytes = new byte[headerSize];
-                Marshal.Copy(stuCopyData.lpData, allBytes, partialOffset, stuCopyData.cbData);
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, allBytes, partialOffset, stuCopyData.cbData);
                 strMsgContent = Encoding.Unicode.GetString(allBytes.Skip(partialOffset).Take(headerSize - partialOffset).ToArray());
 
                 int myNumber = (Int32)stuCopyData.dwData;

@@ -47,7 +47,8 @@ namespace DeviceUI
                 int nStructureSize = Marshal.SizeOf(stuCopyData) * 2;
                 int nTotalSize = nStructureSize + stuCopyData.cbData;
                 byte[] btData = new byte[nTotalSize];
-                Marshal.Copy(stuCopyData.lpData, btData, nStructureSize, stuCopyData.cbData);
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, btData, nStructureSize, stuCopyData.cbData);
                 strText = System.Text.Encoding.Unicode.GetString(btData.Skip(nStructureSize).Take(nTotalSize - nStructureSize).ToArray());
                 int nData = (int)stuCopyData.dwData;
             }

@@ -215,7 +215,8 @@ namespace DeviceUI
                 byte[] bStuCopyDataInfo = new byte[iStuCopyDataFullSize];
 
                 // 把 COPYDATASTRUCT.lpData 的內容，M存到  bStuCopyDataInfo 這個陣列內
-                Marshal.Copy(stuCopyData.lpData, bStuCopyDataInfo, iStuCopyDataSize, stuCopyData.cbData);
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, bStuCopyDataInfo, iStuCopyDataSize, stuCopyData.cbData);
 
                 // 重 bStuCopyDataInfo 陣列內取得配  COPYDATASTRUCT.lpData 的 byte[] 陣列
                 // 並且用實用的資料 restore 成 string type

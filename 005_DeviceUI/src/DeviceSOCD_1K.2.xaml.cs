@@ -205,7 +205,8 @@ namespace DeviceUI
                 int Size = Marshal.SizeOf(stuCopyData) * 2, DataSize = stuCopyData.cbData + Size;
                 byte[] arr = new byte[DataSize];
 
-                Marshal.Copy(stuCopyData.lpData, arr, Size, stuCopyData.cbData);
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, arr, Size, stuCopyData.cbData);
                 strMsgContent = System.Text.Encoding.Unicode.GetString(arr.Skip(Size).Take((DataSize - Size)).ToArray());
 
                 Int32 iDevice = (Int32)stuCopyData.dwData;

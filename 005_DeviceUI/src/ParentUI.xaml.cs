@@ -34,7 +34,8 @@ namespace DeviceUI
                 int CommandLen = iBufLen_DeviceID * 2;
                 int iLen = CommandLen + stuCopyData.cbData;
                 byte[] bReceivedData = new byte[iLen];
-                Marshal.Copy(stuCopyData.lpData, bReceivedData, CommandLen, stuCopyData.cbData);
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, bReceivedData, CommandLen, stuCopyData.cbData);
                 strCmd = System.Text.Encoding.Unicode.GetString(bReceivedData.Skip(CommandLen).Take(iLen - CommandLen).ToArray());
                 var cpyData = (uint)stuCopyData.dwData;
             }

@@ -604,7 +604,8 @@ namespace DeviceUI
                 int intStructSize = Marshal.SizeOf(stuCopyData) * 2;//因使用@"bytes\u0000\u0000lpData",所以内存大小需*2
                 int intBuffSize = intStructSize + stuCopyData.cbData;
                 byte[] data = new byte[intBuffSize];
-                Marshal.Copy(stuCopyData.lpData, data, intStructSize, stuCopyData.cbData);//lpData 的数据
+                if (stuCopyData.cbData > 0)
+                    Marshal.Copy(stuCopyData.lpData, data, intStructSize, stuCopyData.cbData);//lpData 的数据
 
                 //获取实际字符串数据
                 strMsgContent = Encoding.Unicode.GetString(data.Skip(intStructSize).Take(intBuffSize - intStructSize).ToArray());
