@@ -213,6 +213,7 @@ namespace DeviceUI
                 {
                     strDeviceName = strDeviceName.Substring(0, m_iAbbr_DeviceName) + "...";
                 }
+                m_strAbbr_DeviceName = strDeviceName;
 
                 bReturn = true;
             }
@@ -474,7 +475,7 @@ namespace DeviceUI
 
         private void InitName()
         {
-            this.txbDeviceUI.Text = mDeviceCLS.DEVICE_NAME;
+            this.txbDeviceUI.Text = m_strAbbr_DeviceName;
         }
 
         public bool OnDeviceRemoved(string strDevicePath)

@@ -26,6 +26,10 @@ namespace DeviceUI
         private List<RadioButton> RabKeySetting = new List<RadioButton>();
         private List<RadioButton> RabLightSetting = new List<RadioButton>();
         private int m_iAbbr_DeviceName = 30;
+        /// <summary>
+        /// The name as OnInitialize cut it, which InitName shows.
+        /// </summary>
+        private string m_strAbbr_DeviceName = string.Empty;
         public string ConfigReadDe_SupportVestion = string.Empty;
         public string ConfigReadDe_Vestion = string.Empty;
         public string fw_update_elapsed_time = string.Empty;

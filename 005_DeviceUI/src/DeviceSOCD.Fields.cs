@@ -21,6 +21,8 @@ namespace DeviceUI
         int DeviceVer;
         RadioButton Applybtn;
         public Bitmap Map = null;
+        // The name as OnInitialize cut it, which InitName shows.
+        string m_strAbbr_DeviceName = string.Empty;
         #endregion
 
         #region 事件

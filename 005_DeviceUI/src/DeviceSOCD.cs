@@ -239,8 +239,7 @@ namespace DeviceUI
 
         /// <summary>
         /// Stores the device descriptor and builds the display name. Names longer than
-        /// m_iAbbr_DeviceName are cut and given "..."; the shortened value is kept only in a local
-        /// variable.
+        /// m_iAbbr_DeviceName are cut and given "..."; InitName shows the shortened value.
         /// </summary>
         public bool OnInitialize(object objJson, string strTheme, string strLanguage)
         {
@@ -276,6 +275,7 @@ namespace DeviceUI
                 {
                     strName = strName.Substring(0, m_iAbbr_DeviceName) + "...";
                 }
+                m_strAbbr_DeviceName = strName;
 
             }
             catch (Exception ex)
@@ -572,7 +572,7 @@ namespace DeviceUI
 
         private void InitName()
         {
-            txbDeviceUI.Text = mDeviceCLS.DEVICE_NAME;
+            txbDeviceUI.Text = m_strAbbr_DeviceName;
         }
 
         /// <summary>

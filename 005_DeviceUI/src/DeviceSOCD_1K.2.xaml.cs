@@ -260,6 +260,7 @@ namespace DeviceUI
                 {
                     strNewCaption = strNewCaption.Substring(0, m_iAbbr_DeviceName) + "...";
                 }
+                m_strAbbr_DeviceName = strNewCaption;
                 bRet = true;
             }
             catch (Exception ex)
@@ -515,7 +516,7 @@ namespace DeviceUI
         }
         private void InitName()
         {
-            this.txbDeviceUI.Text = mDeviceCLS.DEVICE_NAME;
+            this.txbDeviceUI.Text = m_strAbbr_DeviceName;
 
         }
         public bool OnDeviceRemoved(string strDevicePath)

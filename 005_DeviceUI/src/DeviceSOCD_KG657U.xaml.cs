@@ -52,6 +52,10 @@ namespace DeviceUI
         private List<RadioButton> RabLightSetting = new List<RadioButton>();
 
         private int m_iAbbr_DeviceName = 30;
+        /// <summary>
+        /// The name as OnInitialize cut it, which InitName shows.
+        /// </summary>
+        private string m_strAbbr_DeviceName = string.Empty;
         public string ConfigReadDe_SupportVestion = string.Empty;
         public string ConfigReadDe_Vestion = string.Empty;
 

@@ -100,6 +100,10 @@ namespace DeviceUI
         public MacroAPI.MACRO_DATA_EX MACRO_DATA;
         public DataTable table;
         private readonly int m_iAbbr_DeviceName = 30;
+        /// <summary>
+        /// The name as OnInitialize cut it, which InitName shows.
+        /// </summary>
+        private string m_strAbbr_DeviceName = string.Empty;
         public string ConfigReadDe_SupportVestion = string.Empty;
         public string ConfigReadDe_Vestion = string.Empty;
         public string fw_update_elapsed_time = string.Empty;
@@ -700,6 +704,7 @@ namespace DeviceUI
                 {
                     strTitle = strTitle.Substring(0, m_iAbbr_DeviceName) + "...";
                 }
+                m_strAbbr_DeviceName = strTitle;
 
                 //
                 flag = true;
@@ -947,7 +952,7 @@ namespace DeviceUI
 
         private void InitName()
         {
-            txbDeviceUI.Text = mDeviceCLS.DEVICE_NAME;
+            txbDeviceUI.Text = m_strAbbr_DeviceName;
         }
 
         /// <summary>
