@@ -221,9 +221,9 @@ public class DeviceSdkTests
         Assert.Equal("No.Such.Key", Internationalization.FindString("No.Such.Key"));
         // Every function radio of the Device page has a name and a function page.
         string root = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(root, "005_DeviceUI")))
+        while (!Directory.Exists(Path.Combine(root, "DeviceUI_US")))
             root = Path.GetDirectoryName(root.TrimEnd('/'));
-        string xaml = File.ReadAllText(Path.Combine(root, "005_DeviceUI", "src", "deviceui.xaml"));
+        string xaml = File.ReadAllText(Path.Combine(root, "DeviceUI_US", "src", "deviceui.xaml"));
         var codes = Regex.Matches(xaml, "Tag=\"([CEF][0-9A-F])\"").Select(m => Convert.ToInt32(m.Groups[1].Value, 16)).ToList();
         Assert.Equal(18, codes.Count);
         Assert.All(codes, c => Assert.True(FunctionClass.GetFunctionName.ContainsKey(c) && FunctionClass.MediaList.ContainsKey(c)));

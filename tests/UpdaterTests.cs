@@ -77,7 +77,7 @@ public class UpdaterTests
     public void StartupUriNamesTheCompiledStartWindow()
     {
         // App.xaml compiles to no BAML, so WPF resolves its StartupUri from the root of the assembly's resources.
-        string app = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../002_DevicesUpdate/src/App.xaml"));
+        string app = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../DevicesUpdate/src/App.xaml"));
         string baml = Path.ChangeExtension(Regex.Match(app, "StartupUri=\"([^\"]+)\"").Groups[1].Value.ToLowerInvariant(), ".baml");
         using (ResourceReader reader = new ResourceReader(typeof(CheckVersion).Assembly.GetManifestResourceStream("DeviceUpdate.g.resources")))
             Assert.Contains(baml, reader.Cast<DictionaryEntry>().Select(entry => (string)entry.Key));
