@@ -39,7 +39,7 @@ namespace DevicesUpdate
                 btnRetry.Content = Internationalization.FindString("Utility.FwUpdate.Retry");
                 btnExit.Content = Internationalization.FindString("Utility.FwUpdate.Exit");
                 lbTips.Text = Internationalization.FindString("Utility.FW.UpResetTips");
-                tbl_tisk.Text = Internationalization.FindString("Utility.Main.WarningStr");
+                tbl_warning.Text = Internationalization.FindString("Utility.Main.WarningStr");
 
                 // Only "en" and "zh-Hans" adjust the margins. Any other culture keeps the layout
                 // defaults.
@@ -58,10 +58,10 @@ namespace DevicesUpdate
                 // only this exact casing matches.
                 if (CheckVersion.device_type.Contains("Bootloader"))
                 {
-                    tbl_tisk.Visibility=Visibility.Hidden;
+                    tbl_warning.Visibility=Visibility.Hidden;
                 }
                 else
-                    tbl_tisk.Visibility = Visibility.Visible;
+                    tbl_warning.Visibility = Visibility.Visible;
             }
             catch (Exception)
             {
@@ -206,15 +206,15 @@ namespace DevicesUpdate
         /// </summary>
         public void UpgradeNew()
         {
-            Thread tthread = new Thread(() => {
+            Thread thread_upgrade = new Thread(() => {
                 try
                 {
                     // A name with a space is quoted to stay one argument. For example, My Pad
                     // gives device_name="My Pad". The path is passed unquoted.
                     string device_name = CheckVersion.device_type.Contains(" ") ? "\"" + CheckVersion.device_type + "\"" : CheckVersion.device_type;
                     string device_path = CheckVersion.device_path;
-                    string str_arguments1 = String.Format("device_name={0} device_path={1}  ", device_name, device_path);
-                    using Process process = CreateProcessTasks(AppDomain.CurrentDomain.BaseDirectory + CheckVersion.fw_update_app, str_arguments1, true);
+                    string str_arguments = String.Format("device_name={0} device_path={1}  ", device_name, device_path);
+                    using Process process = CreateProcessTasks(AppDomain.CurrentDomain.BaseDirectory + CheckVersion.fw_update_app, str_arguments, true);
                     process.StartInfo.UseShellExecute = true;
                     process.Start();
                     // The progress tab appears only after Start succeeds. If the start fails, the
@@ -229,7 +229,7 @@ namespace DevicesUpdate
                     MessageBox.Show(ex.ToString());
                 }
             });
-            tthread.Start();
+            thread_upgrade.Start();
         }
         /// <summary>
         /// Tab 2 is the progress page. Close stays disabled while the updater runs.
@@ -238,7 +238,7 @@ namespace DevicesUpdate
         {
             Dispatcher.Invoke(new System.Action(() =>
             {
-                tbContrl.SelectedIndex = 2;
+                tbControl.SelectedIndex = 2;
                 btnClose.IsEnabled = false;
             }));
         }
@@ -259,11 +259,11 @@ namespace DevicesUpdate
                 btnClose.IsEnabled = true;
                 if (code == 0)
                 {
-                    tbContrl.SelectedIndex = 3;
+                    tbControl.SelectedIndex = 3;
                 }
                 else
                 {
-                    tbContrl.SelectedIndex = 1;
+                    tbControl.SelectedIndex = 1;
                 }
             }));
         }
@@ -272,7 +272,7 @@ namespace DevicesUpdate
         /// <summary>
         /// Swallowing every key stops the keyboard from switching tabs.
         /// </summary>
-        private void tbContrl_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void tbControl_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             e.Handled = true;
         }
@@ -280,11 +280,11 @@ namespace DevicesUpdate
         /// Only the current tab stays enabled, so its headers cannot be clicked to jump between
         /// steps.
         /// </summary>
-        private void tbContrl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void tbControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            foreach (TabItem tb in tbContrl.Items)
+            foreach (TabItem tb in tbControl.Items)
             {
-                if (tb == tbContrl.SelectedItem)
+                if (tb == tbControl.SelectedItem)
                 {
                     tb.IsEnabled = true;
                 }
