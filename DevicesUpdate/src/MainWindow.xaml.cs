@@ -86,7 +86,7 @@ namespace DevicesUpdate
         {
             chk.ActionUpdate_Event += Chk_ActionUpdate_Event;
             chk.Update_Event += Chk_Update_Event;
-            GetFont();
+            ShowUpdateTime();
             try
             {
                 string exeName = AppDomain.CurrentDomain.BaseDirectory.Replace("\\POC_KMP", "") + "ZenviBex.exe";
@@ -106,7 +106,7 @@ namespace DevicesUpdate
         /// 1, 60 gives 1, 61 gives 2 and 150 gives 3. A non-numeric value or one above 32767
         /// throws, and the label keeps its previous text.
         /// </summary>
-        public void GetFont()
+        public void ShowUpdateTime()
         {
             try
             {
@@ -291,12 +291,12 @@ namespace DevicesUpdate
                     // straight to the failure tab.
                     string device_name = CheckVersion.device_type != null && CheckVersion.device_type.Contains(" ") ? "\"" + CheckVersion.device_type + "\"" : CheckVersion.device_type;
                     string device_path = CheckVersion.device_path;
-                    string str_arguments1 = String.Format("device_name={0} device_path={1}  ", device_name, device_path);
+                    string str_arguments = String.Format("device_name={0} device_path={1}  ", device_name, device_path);
                     if (CheckVersion.device_type != null && CheckVersion.device_path != null)
                     {
                         Thread.Sleep(50);
                         Show();
-                        chk.Fw_Update(str_arguments1);
+                        chk.Fw_Update(str_arguments);
                     }
                     else
                         Chk_Update_Event(-1);

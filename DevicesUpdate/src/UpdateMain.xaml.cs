@@ -20,7 +20,7 @@ namespace DevicesUpdate
 
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {
-            bool ret = CheckPowerStarus(30);
+            bool ret = CheckPowerStatus(30);
             if (!ret)
             {
                 ConfirmDialog messageBox = new ConfirmDialog();
@@ -29,7 +29,7 @@ namespace DevicesUpdate
             return;
         }
 
-        public bool CheckPowerStarus(int MinBattery)
+        public bool CheckPowerStatus(int MinBattery)
         {
             // False only when running on battery with charge under MinBattery; on AC power the
             // level is not checked. Example: 25% on battery with 30 gives false.
