@@ -46,7 +46,7 @@ namespace DevicesUpdate
         {
             try
             {
-                Get(e.Args);
+                ReadArguments(e.Args);
             }
             catch (Exception)
             {
@@ -58,7 +58,7 @@ namespace DevicesUpdate
         /// between the first and second '=' becomes the value. An argument without '=' throws,
         /// which stops parsing of the rest. Unknown keys are ignored.
         /// </summary>
-        private static void Get(string[] Args)
+        private static void ReadArguments(string[] Args)
         {
             // When test is set, fixed sample values replace the command line.
             if (test)
@@ -76,36 +76,36 @@ namespace DevicesUpdate
                 {
                     for (int i = 0; i < Args.Length; i++)
                     {
-                        string Type = Args[i].Replace("--", "").Split('=')[0];
-                        string Value = Args[i].Replace("--", "").Split('=')[1];
-                        if (Type == "device")
+                        string argName = Args[i].Replace("--", "").Split('=')[0];
+                        string argValue = Args[i].Replace("--", "").Split('=')[1];
+                        if (argName == "device")
                         {
-                            CheckVersion.device_type = Value;
+                            CheckVersion.device_type = argValue;
                         }
-                        else if (Type == "device_path")
+                        else if (argName == "device_path")
                         {
-                            CheckVersion.device_path = Value;
+                            CheckVersion.device_path = argValue;
                         }
-                        else if (Type == "extra")
+                        else if (argName == "extra")
                         {
-                            CheckVersion.extra = Value;
+                            CheckVersion.extra = argValue;
                         }
-                        else if (Type == "TestDeviceUIFlag")
+                        else if (argName == "TestDeviceUIFlag")
                         {
-                            CheckVersion.TestDeviceUIFlag = Value;
+                            CheckVersion.TestDeviceUIFlag = argValue;
                         }
-                        else if (Type == "time")
+                        else if (argName == "time")
                         {
-                            CheckVersion.fw_update_elapsed_time = Value;
+                            CheckVersion.fw_update_elapsed_time = argValue;
                         }
-                        else if (Type == "pair")
+                        else if (argName == "pair")
                         {
                             // Any value other than "0", including an empty one, counts as paired.
-                            CheckVersion.pair = (Value == "0" ? false : true);
+                            CheckVersion.pair = (argValue == "0" ? false : true);
                         }
-                        else if (Type == "RunPath")
+                        else if (argName == "RunPath")
                         {
-                            CheckVersion.RunPath = Value;
+                            CheckVersion.RunPath = argValue;
                         }
                     }
                 }

@@ -5,7 +5,7 @@ using System.Threading;
 namespace DevicesUpdate.SDK
 {
     /// <summary>
-    /// What the command line tells the updater (App.Get fills it), the state the windows share,
+    /// What the command line tells the updater (App.ReadArguments fills it), the state the windows share,
     /// and the firmware flash itself (Fw_Update).
     /// </summary>
     public class CheckVersion
