@@ -101,7 +101,7 @@ namespace DevicesUpdate
                         else if (argName == "pair")
                         {
                             // Any value other than "0", including an empty one, counts as paired.
-                            CheckVersion.pair = (argValue == "0" ? false : true);
+                            CheckVersion.pair = argValue != "0";
                         }
                         else if (argName == "RunPath")
                         {

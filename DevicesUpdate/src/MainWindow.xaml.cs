@@ -118,7 +118,7 @@ namespace DevicesUpdate
                 }
                 else
                 {
-                    time = Math.Ceiling((double)(t / (double)60.0)).ToString();
+                    time = Math.Ceiling(t / 60.0).ToString();
                 }
                 
                 tbl_updatetime.Text = string.Format("固件更新可能需要{0}分钟", time);
@@ -221,7 +221,7 @@ namespace DevicesUpdate
                         updatePbDelegate = new UpdateProgressBarDelegate(m_progressBar.SetValue);
                     }));
 
-                        for (int i = 0; i < (int)(ms); i++)
+                        for (int i = 0; i < ms; i++)
                         {
                             // The first 31 steps always run. After that, a false
                             // CheckVersion.action jumps the bar to full and ends the loop early.

@@ -20,8 +20,7 @@ namespace DevicesUpdate
 
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {
-            bool ret = CheckPowerStatus(30);
-            if (!ret)
+            if (!CheckPowerStatus(30))
             {
                 ConfirmDialog messageBox = new ConfirmDialog();
                 messageBox.ShowDialog();
@@ -48,7 +47,7 @@ namespace DevicesUpdate
             {
                 // Wraps a name containing spaces in quotes so it stays one argument.
                 string type_update = CheckVersion.device_type.Contains(" ") ? $"\"{CheckVersion.device_type}\"" : CheckVersion.device_type;
-                string path_update = (string)CheckVersion.device_path;
+                string path_update = CheckVersion.device_path;
                 string args = $"device_name={type_update} device_path={path_update}  ";
 
             }
