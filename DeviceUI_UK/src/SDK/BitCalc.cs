@@ -15,7 +15,7 @@ namespace DeviceUI.SDK
         /// <summary>
         /// High nibble shifted down: 0xA7 gives 10.
         /// </summary>
-        public static int getHeight4(byte data)
+        public static int GetHigh4(byte data)
         {
             return (data & 0xF0) >> 4;
         }
@@ -68,7 +68,7 @@ namespace DeviceUI.SDK
             }
             // Index is one-based here, unlike GetBit: 1 maps to 0x01, 3 to 2<<1 = 0x04, 8 to 2<<6
             // = 0x80.
-            int a = index < 2 ? index : ((int)2 << (index - 2));
+            int a = index < 2 ? index : (2 << (index - 2));
             if (!flag)
             {
                 return (byte)(data & ~a); //置0 取反后相与，去掉这一位的1 其他位不变             
