@@ -18,11 +18,11 @@ namespace DeviceUI.Control
         /// <summary>
         /// The OK caption is localized, the message is shown as given.
         /// </summary>
-        public MsgBox(string st2)
+        public MsgBox(string strMessage)
         {
             this.InitializeComponent();
             btnOK.Content = Internationalization.FindString("Utility.SwUpdate.OK");
-            str2.Text = st2;
+            txbMessage.Text = strMessage;
         }
 
         private void btnNG_Click(object sender, RoutedEventArgs e)
