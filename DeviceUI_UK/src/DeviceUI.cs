@@ -269,10 +269,10 @@ namespace DeviceUI
         {
             // The native buffer is copied on the callback thread before the Invoke, so the
             // UI-thread code reads only the managed copy.
-            int iSendLenth = (int)_dwDataBytes;
-            byte[] sendDataRaw = new byte[iSendLenth];
+            int iSendLength = (int)_dwDataBytes;
+            byte[] sendDataRaw = new byte[iSendLength];
             // 在托管代码中分配空间以保存 unsigned_char 
-            Marshal.Copy(_lpcbData, sendDataRaw, 0, iSendLenth);
+            Marshal.Copy(_lpcbData, sendDataRaw, 0, iSendLength);
 
             #region 
             // Invoke blocks the callback thread until the UI thread has handled the report.
@@ -480,9 +480,9 @@ namespace DeviceUI
                 }
                 string path = System.AppDomain.CurrentDomain.BaseDirectory + "\\POC_KMP";
                 string runPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("LANLAFEN GEAR.exe", "GamingUtility.exe");
-                string strComand = String.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}", deviceName, device_path, (wired ? "wired" : "wireless"), MyXml.int_elapsed_time, "1", runPath);
+                string strCommand = String.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}", deviceName, device_path, (wired ? "wired" : "wireless"), MyXml.int_elapsed_time, "1", runPath);
                 Process proc = new Process();
-                ProcessStartInfo info = new ProcessStartInfo(path + "\\DeviceUpdate.exe", strComand);
+                ProcessStartInfo info = new ProcessStartInfo(path + "\\DeviceUpdate.exe", strCommand);
                 proc.StartInfo = info;
                 proc.StartInfo.UseShellExecute = true;
                 proc.StartInfo.WorkingDirectory = path;
@@ -664,7 +664,7 @@ namespace DeviceUI
                 // for another executable's name.
                 string runPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("LANLAFEN GEAR.exe", "GamingUtility.exe");
 
-                string strComand = String.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}",
+                string strCommand = String.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}",
                     deviceName,
                     device_path,
                     (wired ? "wired" : "wireless"),
@@ -675,7 +675,7 @@ namespace DeviceUI
                 if (File.Exists(path))
                 {
                     Process proc = new Process();
-                    ProcessStartInfo info = new ProcessStartInfo(path, strComand);
+                    ProcessStartInfo info = new ProcessStartInfo(path, strCommand);
                     proc.StartInfo = info;
                     proc.StartInfo.UseShellExecute = true;
                     proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
@@ -690,7 +690,7 @@ namespace DeviceUI
                     path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 
                     Process proc = new Process();
-                    ProcessStartInfo info = new ProcessStartInfo(path, strComand);
+                    ProcessStartInfo info = new ProcessStartInfo(path, strCommand);
                     proc.StartInfo = info;
                     proc.StartInfo.UseShellExecute = true;
                     proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(path);
