@@ -24,11 +24,9 @@ namespace DeviceUI
 	{
 		private void cbMakeDistance_MouseEnter(object sender, MouseEventArgs e)
 		{
-			bool? isChecked = ckSetting.IsChecked;
-			bool flag = false;
-			// This reads as (value == false) == HasValue, so it is true only when ckSetting is
-			// explicitly unchecked (all-keys mode). Null and true both skip the block.
-			if (isChecked.GetValueOrDefault() == flag == isChecked.HasValue)
+			// True only when ckSetting is explicitly unchecked (all-keys mode). Null and true both
+			// skip the block.
+			if (ckSetting.IsChecked == false)
 			{
 				for (int i = 0; i < KeySettingList.Count; i++)
 				{
@@ -43,10 +41,8 @@ namespace DeviceUI
 
 		private void cbBreakDistance_MouseEnter(object sender, MouseEventArgs e)
 		{
-			bool? isChecked = ckSetting.IsChecked;
-			bool flag = false;
 			// True only when ckSetting is explicitly false, as in the make-distance hover handler.
-			if (isChecked.GetValueOrDefault() == flag == isChecked.HasValue)
+			if (ckSetting.IsChecked == false)
 			{
 				ShowRTValue();
 			}
@@ -121,14 +117,11 @@ namespace DeviceUI
 		/// </summary>
 		private void ckSetting_Click(object sender, RoutedEventArgs e)
 		{
-			bool? isChecked = ckSetting.IsChecked;
-			bool flag = false;
-			if (isChecked.GetValueOrDefault() == flag == isChecked.HasValue)
+			if (ckSetting.IsChecked == false)
 			{
 				ckSetting.Content = Internationalization.FindString("Utility.Main.SetRelaxKey");
 				cbRTKey.IsEnabled = true;
-				isChecked = ((ToggleButton)msRTSwitch).IsChecked;
-				if (isChecked.GetValueOrDefault())
+				if (msRTSwitch.IsChecked.GetValueOrDefault())
 				{
 					cbBreakDistance.IsEnabled = true;
 					cbMakeDistance.IsEnabled = true;
@@ -186,7 +179,7 @@ namespace DeviceUI
 			cbRTKey.Value = 15.0;
 			cbMakeDistance.Value = 10.0;
 			cbBreakDistance.Value = 10.0;
-			((ToggleButton)msRTSwitch).IsChecked = true;
+			msRTSwitch.IsChecked = true;
 			ckSetting.IsChecked = false;
 		}
 
@@ -207,7 +200,7 @@ namespace DeviceUI
 				{
 					for (int i = 0; i < KeySettingList.Count; i++)
 					{
-						if (((ToggleButton)msRTSwitch).IsChecked.GetValueOrDefault())
+						if (msRTSwitch.IsChecked.GetValueOrDefault())
 						{
 							if (KeySettingList[i].IsChecked.GetValueOrDefault())
 							{
@@ -225,7 +218,7 @@ namespace DeviceUI
 				}
 				for (int j = 0; j < KeySettingList.Count; j++)
 				{
-					if (((ToggleButton)msRTSwitch).IsChecked.GetValueOrDefault())
+					if (msRTSwitch.IsChecked.GetValueOrDefault())
 					{
 						KeySettingList[j].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[j].cbMakePos + " " + mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[j].cbMakeDistance + " " + mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[j].cbBreakDistance;
 						KeySettingList[j].FontSize = 8.0;
@@ -241,11 +234,9 @@ namespace DeviceUI
 
 		private void cbBreakDistance_PreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
-			bool? isChecked = ckSetting.IsChecked;
-			bool flag = false;
 			// All-keys mode, same test as above: one struct is sent and every key in the layer
 			// takes its values.
-			if (isChecked.GetValueOrDefault() == flag == isChecked.HasValue)
+			if (ckSetting.IsChecked == false)
 			{
 				DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = default(DeviceApi_KeyCollaboration_Case.RapidTriggersStruct);
 				// In all-keys mode a single record goes out with index 255 instead of one record
@@ -260,15 +251,11 @@ namespace DeviceUI
 				rapidTriggersStruct.Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbTriggerDistance;
 				// 3 when the RT switch is on, 2 when it is off. ShowRTValue relies on bit 0 of
 				// this value.
-				rapidTriggersStruct.Data.cbFlag = (byte)(((ToggleButton)msRTSwitch).IsChecked.GetValueOrDefault() ? 3 : 2);
-				byte[] array3 = kmp_SDK.StructToBytes(rapidTriggersStruct);
-				StringBuilder a = new StringBuilder(mDeviceCLS.DEVICE_ID);
-				byte[] array4 = array3;
-				int length3 = array3.Length;
-				isChecked = LowTime_Flag.IsChecked;
+				rapidTriggersStruct.Data.cbFlag = (byte)(msRTSwitch.IsChecked.GetValueOrDefault() ? 3 : 2);
+				byte[] allKeysBytes = kmp_SDK.StructToBytes(rapidTriggersStruct);
 				// The local table and labels change only if the device call succeeds. A failure
 				// leaves them untouched and shows no message on this path.
-				if (Device_SDK.DeviceApi_SetRapidTriggle(a, array4, length3, isChecked.GetValueOrDefault()))
+				if (Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), allKeysBytes, allKeysBytes.Length, LowTime_Flag.IsChecked.GetValueOrDefault()))
 				{
 					for (int j = 0; j < KeySettingList.Count; j++)
 					{
@@ -285,52 +272,48 @@ namespace DeviceUI
 			// Selected-keys mode: one record per checked key. Distances come from the stored
 			// table, and only the positions come from cbRTKey.
 			List<CheckBox> tempList = KeySettingList.FindAll((CheckBox v) => v.IsChecked.GetValueOrDefault());
-			DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[] array = new DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[tempList.Count];
-			// Records are packed back to back. With 3 selected keys the buffer is 3 * num bytes
-			// and record i starts at i * num. With no keys selected, a zero-length buffer is still
+			DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[] keyRecords = new DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[tempList.Count];
+			// Records are packed back to back. With 3 selected keys the buffer is 3 * recordSize bytes
+			// and record i starts at i * recordSize. With no keys selected, a zero-length buffer is still
 			// sent.
-			int num = Marshal.SizeOf(typeof(DeviceApi_KeyCollaboration_Case.RapidTriggersStruct));
-			int num2 = num * array.Length;
-			byte[] array2 = new byte[num2];
+			int recordSize = Marshal.SizeOf(typeof(DeviceApi_KeyCollaboration_Case.RapidTriggersStruct));
+			int bufferSize = recordSize * keyRecords.Length;
+			byte[] recordBytes = new byte[bufferSize];
 			// One unmanaged scratch block of a single record's size is reused for every record. It
 			// is freed in finally even if marshalling throws.
-			IntPtr intPtr = Marshal.AllocHGlobal(num);
+			IntPtr recordPtr = Marshal.AllocHGlobal(recordSize);
 			try
 			{
 				for (int i = 0; i < tempList.Count; i++)
 				{
 					// The index is the key's position in KeySettingList, cast to byte, so
 					// positions above 255 wrap. The table below is indexed with this same byte.
-					array[i].cbIndex = (byte)KeySettingList.FindIndex((CheckBox v) => v == tempList[i]);
-					array[i].Data.cbMakeDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbMakeDistance;
-					array[i].Data.cbBreakDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbBreakDistance;
-					array[i].Data.cbMakePos = (byte)cbRTKey.Value;
-					array[i].Data.cbBreakPos = (byte)cbRTKey.Value;
-					array[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbTriggerDistance;
-					array[i].Data.cbFlag = (byte)(((ToggleButton)msRTSwitch).IsChecked.GetValueOrDefault() ? 3 : 2);
-					Marshal.StructureToPtr(array[i], intPtr, false);
-					Marshal.Copy(intPtr, array2, i * num, num);
+					keyRecords[i].cbIndex = (byte)KeySettingList.FindIndex((CheckBox v) => v == tempList[i]);
+					keyRecords[i].Data.cbMakeDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyRecords[i].cbIndex].cbMakeDistance;
+					keyRecords[i].Data.cbBreakDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyRecords[i].cbIndex].cbBreakDistance;
+					keyRecords[i].Data.cbMakePos = (byte)cbRTKey.Value;
+					keyRecords[i].Data.cbBreakPos = (byte)cbRTKey.Value;
+					keyRecords[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyRecords[i].cbIndex].cbTriggerDistance;
+					keyRecords[i].Data.cbFlag = (byte)(msRTSwitch.IsChecked.GetValueOrDefault() ? 3 : 2);
+					Marshal.StructureToPtr(keyRecords[i], recordPtr, false);
+					Marshal.Copy(recordPtr, recordBytes, i * recordSize, recordSize);
 				}
 			}
 			finally
 			{
-				Marshal.FreeHGlobal(intPtr);
+				Marshal.FreeHGlobal(recordPtr);
 			}
-			StringBuilder a2 = new StringBuilder(mDeviceCLS.DEVICE_ID);
-			byte[] array5 = array2;
-			int length4 = num2;
-			isChecked = LowTime_Flag.IsChecked;
-			if (!Device_SDK.DeviceApi_SetRapidTriggle(a2, array5, length4, isChecked.GetValueOrDefault()))
+			if (!Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), recordBytes, bufferSize, LowTime_Flag.IsChecked.GetValueOrDefault()))
 			{
 				MessageBox.Show("RT设置失败");
 			}
 			else
 			{
 				// The local table takes the new positions only once the device has them.
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < keyRecords.Length; i++)
 				{
-					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[array[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
+					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyRecords[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyRecords[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
 				}
 			}
 			ReleasKeyRTValue(cbRTKey);
@@ -584,20 +567,20 @@ namespace DeviceUI
 
 		private void lb_ApplyMacro_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if ((object)Applybtn != null && KeyFunctionList.Count > 0)
+			if (Applybtn != null && KeyFunctionList.Count > 0)
 			{
 				byte cbKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => v == Applybtn));
 				if (lb_ApplyMacro.SelectedIndex >= 0)
 				{
 					MacroData macroData = lb_ApplyMacro.SelectedItem as MacroData;
 					string mtid = macroData.ID.ToString();
-					MacroAPI.MACRO_DATA_EX mACRO_DATA_EX = macroSDK.Get_MACRO_DATA_EX(mtid);
+					MacroAPI.MACRO_DATA_EX chosenMacro = macroSDK.Get_MACRO_DATA_EX(mtid);
 					// Function index 152 marks a key that already holds a macro. In that case the
 					// device copy is read back, and the write is skipped when it matches.
 					if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex == 152)
 					{
-						MacroAPI.MACRO_DATA_EX mACRO_DATA_EX2 = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, cbKeyIndex, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex);
-						if (CheckMacro(mACRO_DATA_EX2, mACRO_DATA_EX) && Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, cbKeyIndex, 152, mACRO_DATA_EX))
+						MacroAPI.MACRO_DATA_EX deviceMacro = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, cbKeyIndex, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex);
+						if (CheckMacro(deviceMacro, chosenMacro) && Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, cbKeyIndex, 152, chosenMacro))
 						{
 							rbMacro.IsChecked = true;
 							unCheck(rbMacro);
@@ -606,17 +589,17 @@ namespace DeviceUI
 							Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#99FDC415"));
 							Applybtn.ToolTip = macroData.Name;
 							mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex = 152;
-							ShowMacroList(mACRO_DATA_EX);
+							ShowMacroList(chosenMacro);
 						}
 					}
-					else if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, cbKeyIndex, 152, mACRO_DATA_EX))
+					else if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, cbKeyIndex, 152, chosenMacro))
 					{
 						rbMacro.IsChecked = true;
 						unCheck(rbMacro);
 						Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#99FDC415"));
 						Applybtn.ToolTip = macroData.Name;
 						mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex = 152;
-						ShowMacroList(mACRO_DATA_EX);
+						ShowMacroList(chosenMacro);
 					}
 				}
 			}
@@ -681,20 +664,20 @@ namespace DeviceUI
 		{
 			try
 			{
-				bool flag = false;
-				string text = mDeviceCLS.DEVICE_NAME;
+				bool isWired = false;
+				string nameArg = mDeviceCLS.DEVICE_NAME;
 				// The device ID is stored with NUL padding, which must be stripped before it goes
 				// on a command line.
-				string text2 = mDeviceCLS.DEVICE_ID.Replace("\0", "");
-				if (text.Contains(" "))
+				string pathArg = mDeviceCLS.DEVICE_ID.Replace("\0", "");
+				if (nameArg.Contains(" "))
 				{
 					// Quoted so a name with spaces stays one argument.
-					text = "\"" + text + "\"";
+					nameArg = "\"" + nameArg + "\"";
 				}
 				string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 				string path = string.Format("{0}\\Fabrikam\\GamingUtility\\{1}", folderPath, "Tools\\DeviceUpdate.exe");
-				string text3 = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM STUDIO.exe", "GamingUtility.exe") + "\"";
-				string arguments = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", text, text2, flag ? "wired" : "wireless", MyXml.int_elapsed_time, "1", text3);
+				string runPathArg = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM STUDIO.exe", "GamingUtility.exe") + "\"";
+				string arguments = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", nameArg, pathArg, isWired ? "wired" : "wireless", MyXml.int_elapsed_time, "1", runPathArg);
 				if (File.Exists(path))
 				{
 					Process process = new Process();
@@ -709,7 +692,6 @@ namespace DeviceUI
 					process.Dispose();
 					return;
 				}
-				string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 				path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 				Process process2 = new Process();
 				ProcessStartInfo startInfo2 = new ProcessStartInfo(path, arguments);
