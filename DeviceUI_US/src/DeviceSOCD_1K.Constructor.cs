@@ -540,7 +540,7 @@ namespace DeviceUI
 
                                     // The lookup works because the key is added to KeySettingList
                                     // before any mouse event can fire.
-                                    int CheckIndex = this.KeySettingList.FindIndex((v) => v == (CheckBox)(s as CheckBox));
+                                    int CheckIndex = this.KeySettingList.FindIndex((v) => v == (s as CheckBox));
 
                                     DeviceApi_KeyCollaboration_Case.RapidTriggersStruct RapidTriggersData = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, ((byte)CheckIndex), this.LowTime_Flag.IsChecked.GetValueOrDefault());
                                     // Bit 0 of the key's cbFlag on the current trigger layer means
@@ -548,15 +548,15 @@ namespace DeviceUI
                                     // loaded and shown in the Tag as "makePos makeDistance
                                     // breakDistance" at font size 8. Otherwise only the actuation
                                     // point is shown, at 9.5.
-                                    if ((int)kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[CheckIndex].cbFlag, 0) == 1)
+                                    if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[CheckIndex].cbFlag, 0) == 1)
                                     {
                                         this.msRTSwitch.IsChecked = true;
                                         this.cbBreakDistance.IsEnabled = true;
                                         this.cbMakeDistance.IsEnabled = true;
                                         this.cbRTKey.IsEnabled = true;
-                                        this.cbBreakDistance.Value = (double)RapidTriggersData.Data.cbBreakDistance;
-                                        this.cbMakeDistance.Value = (double)RapidTriggersData.Data.cbMakeDistance;
-                                        this.cbRTKey.Value = (double)RapidTriggersData.Data.cbMakePos;
+                                        this.cbBreakDistance.Value = RapidTriggersData.Data.cbBreakDistance;
+                                        this.cbMakeDistance.Value = RapidTriggersData.Data.cbMakeDistance;
+                                        this.cbRTKey.Value = RapidTriggersData.Data.cbMakePos;
 
                                         this.KeySettingList[CheckIndex].Tag =
                                             RapidTriggersData.Data.cbMakePos.ToString() + " "
@@ -568,7 +568,7 @@ namespace DeviceUI
                                     {
                                         this.msRTSwitch.IsChecked = false;
                                         this.cbRTKey.IsEnabled = true;
-                                        this.cbRTKey.Value = (double)RapidTriggersData.Data.cbMakePos;
+                                        this.cbRTKey.Value = RapidTriggersData.Data.cbMakePos;
 
                                         this.KeySettingList[CheckIndex].Tag = RapidTriggersData.Data.cbMakePos.ToString();
                                         this.KeySettingList[CheckIndex].FontSize = 9.5;
@@ -601,18 +601,18 @@ namespace DeviceUI
                                 {
                                     (s as CheckBox).IsChecked = true;
 
-                                    int CheckIndex = this.KeySettingList.FindIndex((v) => v == (CheckBox)(s as CheckBox));
+                                    int CheckIndex = this.KeySettingList.FindIndex((v) => v == (s as CheckBox));
 
                                     DeviceApi_KeyCollaboration_Case.RapidTriggersStruct RapidTriggersData = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, ((byte)CheckIndex), this.LowTime_Flag.IsChecked.GetValueOrDefault());
-                                    if ((int)kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[CheckIndex].cbFlag, 0) == 1)
+                                    if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[CheckIndex].cbFlag, 0) == 1)
                                     {
                                         this.msRTSwitch.IsChecked = true;
                                         this.cbBreakDistance.IsEnabled = true;
                                         this.cbMakeDistance.IsEnabled = true;
                                         this.cbRTKey.IsEnabled = true;
-                                        this.cbBreakDistance.Value = (double)RapidTriggersData.Data.cbBreakDistance;
-                                        this.cbMakeDistance.Value = (double)RapidTriggersData.Data.cbMakeDistance;
-                                        this.cbRTKey.Value = (double)RapidTriggersData.Data.cbMakePos;
+                                        this.cbBreakDistance.Value = RapidTriggersData.Data.cbBreakDistance;
+                                        this.cbMakeDistance.Value = RapidTriggersData.Data.cbMakeDistance;
+                                        this.cbRTKey.Value = RapidTriggersData.Data.cbMakePos;
 
                                         this.KeySettingList[CheckIndex].Tag =
                                             RapidTriggersData.Data.cbMakePos.ToString() + " "
@@ -624,7 +624,7 @@ namespace DeviceUI
                                     {
                                         this.msRTSwitch.IsChecked = false;
                                         this.cbRTKey.IsEnabled = true;
-                                        this.cbRTKey.Value = (double)RapidTriggersData.Data.cbMakePos;
+                                        this.cbRTKey.Value = RapidTriggersData.Data.cbMakePos;
 
                                         this.KeySettingList[CheckIndex].Tag = RapidTriggersData.Data.cbMakePos.ToString();
                                         this.KeySettingList[CheckIndex].FontSize = 9.5;

@@ -129,7 +129,7 @@ namespace DeviceUI
         {
             GAMING_SOCD_XUN_JIE_MODE_DATA socd = this.mPROFILE_TYPE.cbSocdMode;
             socd.SocdXunJieMode.cbCheckFlag = msSOCD.IsChecked == true ? (byte)1 : (byte)0;
-            socd.SocdXunJieMode.cbMode = (byte)1;
+            socd.SocdXunJieMode.cbMode = 1;
             socd.SocdXunJieMode.cbKeyIndex[0] = Convert.ToByte(ckSOCDList.FindIndex(new Predicate<CheckBox>(v => v.Tag == btnSOCD1.Tag)));
             socd.SocdXunJieMode.cbKeyIndex[1] = Convert.ToByte(ckSOCDList.FindIndex(new Predicate<CheckBox>(v => v.Tag == btnSOCD2.Tag)));
 
@@ -683,15 +683,15 @@ namespace DeviceUI
 
         private void DragDelta(object sender, DragDeltaEventArgs e)
         {
-            double halfWidth = thumb1.ActualWidth;
-            double halfHeight = thumb1.ActualHeight;
+            double thumb1Width = thumb1.ActualWidth;
+            double thumb1Height = thumb1.ActualHeight;
             double maxRight = SpRGB.ActualWidth;
             double maxDown = SpRGB.ActualHeight;
             var point = Mouse.GetPosition(SpRGB);
             double xx = point.X - (thumb1.ActualWidth / 2);
             double yy = point.Y - (thumb1.ActualHeight / 2);
-            double newLeft = Math.Max(-7, Math.Min(xx, maxRight - halfWidth / 2));
-            double newTop = Math.Max(-7, Math.Min(yy, maxDown - halfHeight / 2));
+            double newLeft = Math.Max(-7, Math.Min(xx, maxRight - thumb1Width / 2));
+            double newTop = Math.Max(-7, Math.Min(yy, maxDown - thumb1Height / 2));
 
             Canvas.SetLeft(thumb1, newLeft);
             Canvas.SetTop(thumb1, newTop);
@@ -714,7 +714,7 @@ namespace DeviceUI
 
         public void InitSocdFuntion() 
         {
-            int iex = 0;
+            int keyIndex = 0;
             foreach (var sd in ckSOCDList)
             {
 
@@ -722,18 +722,18 @@ namespace DeviceUI
                 sd.IsEnabled = false;
                 sd.ToolTip = null;
 
-                if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[iex].cbFunctionIndex == 0x98)
+                if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0x98)
                 {
                     sd.ToolTip = "1";
                     sd.IsEnabled = false;
                 }
-                else if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[iex].cbFunctionIndex == 0xDA)
+                else if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0xDA)
                 {
                     sd.ToolTip = "1";
                     sd.IsEnabled = false;
                 }
 
-                iex++;
+                keyIndex++;
             }
 
             if (mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0] < this.ckSOCDList.Count)
@@ -833,9 +833,9 @@ namespace DeviceUI
         }
         public void InitDistance()
         {
-            this.cbRTKey.Value = (double)mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
-            this.cbBreakDistance.Value = (double)mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
-            this.cbMakeDistance.Value = (double)mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
+            this.cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
+            this.cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
+            this.cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
             ckSetting.IsChecked = false;//折断距离与反弹距离
             cbRTKey.IsEnabled = true;//触发距离
             if (DeviceUI.SDK.kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbFlag, 0) == 1)

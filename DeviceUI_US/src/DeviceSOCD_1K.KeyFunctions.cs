@@ -281,7 +281,7 @@ namespace DeviceUI
         {
             if (list_KeyModel.SelectedIndex == 0)
             {
-                if (mPROFILE_TYPE.KeyTableFN[(int)((int)list_KeyModel.SelectedIndex + 1)].KeyTable[keyIndex].cbFunctionIndex == 218)
+                if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex + 1].KeyTable[keyIndex].cbFunctionIndex == 218)
                 {
                     dksEnabled.Visibility = Visibility.Visible;
                 }
@@ -292,7 +292,7 @@ namespace DeviceUI
             }
             else if (list_KeyModel.SelectedIndex == 1)
             {
-                if (mPROFILE_TYPE.KeyTableFN[(int)((int)list_KeyModel.SelectedIndex - 1)].KeyTable[keyIndex].cbFunctionIndex == 218)
+                if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex - 1].KeyTable[keyIndex].cbFunctionIndex == 218)
                 {
                     dksEnabled.Visibility = Visibility.Visible;
                 }
@@ -500,7 +500,7 @@ namespace DeviceUI
             Button bt = sender as Button;
             if (bt.Name == "edit")
             {
-                EditProfileName Dialog = new EditProfileName((ComboBox)comPofile, mDeviceCLS.DEVICE_ID, bt.Tag.ToString(), (ObservableCollection<ProfileName>)comPofile.ItemsSource);
+                EditProfileName Dialog = new EditProfileName(comPofile, mDeviceCLS.DEVICE_ID, bt.Tag.ToString(), (ObservableCollection<ProfileName>)comPofile.ItemsSource);
                 Dialog.Owner = Application.Current.MainWindow;
                 Dialog.ShowDialog();
                 // The profile is looked up again by the name the dialog returns, so the combo box

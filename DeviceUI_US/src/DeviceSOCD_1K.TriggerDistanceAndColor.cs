@@ -240,16 +240,12 @@ namespace DeviceUI
             TextBox textBox = (TextBox)sender;
             string newText = textBox.Text;
             // The Tag selects the channel: 0 is R, 1 is G, 2 is B.
-            int number = Convert.ToUInt16(textBox.Tag);
-            int cursorPosition = textBox.CaretIndex;             //检索光标位置
-
-            // 创建正则表达式规则
-            Regex regex = new Regex("[^0-9]+"); 
+            int rgbChannel = Convert.ToUInt16(textBox.Tag);
 
             //仅保留数字:
             string digitsOnly = new string(newText.Where(char.IsDigit).ToArray());
 
-            switch (number) 
+            switch (rgbChannel) 
             {
                 case 0:
                     // An emptied box falls back to the last accepted value, so the parsed strings
@@ -396,12 +392,12 @@ namespace DeviceUI
         {
             // The caller passes digits only, so the value is never negative here; a number too
             // long for int is clamped like any other above 255.
-            int numbr = int.TryParse(_newText, out int _parsed) ? _parsed : int.MaxValue;
-            if (numbr > 255)
+            int value = int.TryParse(_newText, out int _parsed) ? _parsed : int.MaxValue;
+            if (value > 255)
             {
                 _newText = "255";
             }
-            else if (numbr < 0)
+            else if (value < 0)
             {
                 _newText = "0";
             }
@@ -463,18 +459,18 @@ namespace DeviceUI
             double _maxLimit = BrightnessBar.Width - _halfWidth;
             // Clamped to the range from minus half the thumb width to the bar width minus half the
             // thumb width, so the thumb centre stays on the bar.
-            int _new_newLeft = (int)(_newLeft);
+            int _thumbLeft = (int)(_newLeft);
 
-            if (_new_newLeft > _maxLimit)
-                _new_newLeft = (int)_maxLimit;
+            if (_thumbLeft > _maxLimit)
+                _thumbLeft = (int)_maxLimit;
 
-            if (_new_newLeft < -(int)_halfWidth)
-                _new_newLeft = -(int)_halfWidth;
+            if (_thumbLeft < -(int)_halfWidth)
+                _thumbLeft = -(int)_halfWidth;
 
 
             // Negative positions sample the leftmost pixel.
-            System.Drawing.Color color1 = g_lightBmp.GetPixel(_new_newLeft <= 0 ? 0 : _new_newLeft, 0);
-            Canvas.SetLeft(BrightnessThumb, _new_newLeft);
+            System.Drawing.Color color1 = g_lightBmp.GetPixel(_thumbLeft <= 0 ? 0 : _thumbLeft, 0);
+            Canvas.SetLeft(BrightnessThumb, _thumbLeft);
             // While dragging, the palette thumb is not moved and the lighting is not applied.
             SetRGBText(color1.R, color1.G, color1.B, false,false);
         }
@@ -483,16 +479,16 @@ namespace DeviceUI
         {
             double _halfWidth = BrightnessThumb.Width / 2;
             double _maxLimit = BrightnessBar.Width - _halfWidth;
-            int _new_newLeft = (int)(e.GetPosition(BrightnessBar).X);
+            int _thumbLeft = (int)(e.GetPosition(BrightnessBar).X);
 
-            if (_new_newLeft > _maxLimit)
-                _new_newLeft = (int)(_maxLimit);
+            if (_thumbLeft > _maxLimit)
+                _thumbLeft = (int)(_maxLimit);
 
-            if (_new_newLeft < -_halfWidth)
-                _new_newLeft = -(int)_halfWidth;
+            if (_thumbLeft < -_halfWidth)
+                _thumbLeft = -(int)_halfWidth;
 
-            System.Drawing.Color color1 = g_lightBmp.GetPixel(_new_newLeft <= 0 ? 0 : _new_newLeft, 0);
-            Canvas.SetLeft(BrightnessThumb, _new_newLeft);
+            System.Drawing.Color color1 = g_lightBmp.GetPixel(_thumbLeft <= 0 ? 0 : _thumbLeft, 0);
+            Canvas.SetLeft(BrightnessThumb, _thumbLeft);
             // A click applies the lighting but does not move the palette thumb.
             SetRGBText(color1.R, color1.G, color1.B, true,false);
         }
