@@ -45,19 +45,19 @@ namespace DeviceUI
 
                     // A key whose stored function index equals its own Tag holds its default
                     // function, so it keeps the plain grey background and no tooltip.
-                    if (mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex != Convert.ToByte(KeyFunctionList[i].Tag))
+                    if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex != Convert.ToByte(KeyFunctionList[i].Tag))
                     {
-                        if (mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 0x98)
+                        if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 0x98)
                         {
                             // This overwrites the MACRO_DATA field, so after the loop it holds the
                             // macro of the last macro-assigned key scanned, until ShowMacroList
                             // stores the selected key's macro there for btnStartMacro_Click.
-                            MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, (byte)i, mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex);
+                            MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, (byte)i, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex);
                             // 宏
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                             KeyFunctionList[i].ToolTip = BitCalc.GetStrID(MACRO_DATA.MacroData.Head.chName);
                         }
-                        if (mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 218)
+                        if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 218)
                         {
                             // DKS
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
@@ -67,16 +67,16 @@ namespace DeviceUI
                         // A match in GetFunctionName takes precedence over the key-setting lookup
                         // below. The macro and DKS branches above can also be overwritten here if
                         // their index appears in that dictionary.
-                        if (FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out FunctionName))
+                        if (FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out FunctionName))
                         {
                             // 媒體熱鍵、燈光設置、鍵鼠設置
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            KeyFunctionList[i].ToolTip = FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
+                            KeyFunctionList[i].ToolTip = FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
                         }
                         else
                         {
                             // 按鍵設置
-                            RadioButton radioButton = RabKeySetting.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex.ToString());
+                            RadioButton radioButton = RabKeySetting.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex.ToString());
                             if (radioButton != null)
                             {
                                 KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
@@ -160,21 +160,21 @@ namespace DeviceUI
                 lb_DKS.IsEnabled = false;
             }
 
-            if (mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex != Convert.ToByte(KeyFunctionList[keyIndex].Tag))
+            if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex != Convert.ToByte(KeyFunctionList[keyIndex].Tag))
             {
-                if (mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0x98)
+                if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0x98)
                 {
                     // 点击到宏的按键
                     try
                     {
                         list_Functon.SelectedIndex = 1;
-                        ShowMacroList(Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, keyIndex, mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
+                        ShowMacroList(Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, keyIndex, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
                     }
                     catch (Exception)
                     {
                     }
                 }
-                else if(mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 218)
+                else if(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 218)
                 {
                     // DKS
                     try
@@ -216,34 +216,34 @@ namespace DeviceUI
                 else
                 {
                     int Index = 0;
-                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out Index))
+                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out Index))
                     {
                         list_Functon.SelectedIndex = Index;
                         // 媒體熱鍵設置
-                        if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
+                        if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                            RabMediaList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
+                            unCheck(RabMediaList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
+                            RabMediaList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         // 燈光設置
-                        if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
+                        if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabLightSetting.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                            RabLightSetting.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
+                            unCheck(RabLightSetting.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
+                            RabLightSetting.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         // 鍵鼠設置
-                        if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
+                        if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                            RabMouseList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
+                            unCheck(RabMouseList.ToList<RadioButton>().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
+                            RabMouseList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
                         }
                     }
-                    else if (RabKeySetting.ToList<RadioButton>().Exists(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()))
+                    else if (RabKeySetting.ToList<RadioButton>().Exists(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()))
                     {
                         // 按鍵設置
                         list_Functon.SelectedIndex = 2;
-                        unCheck(RabKeySetting.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
-                        RabKeySetting.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()).IsChecked = true;
+                        unCheck(RabKeySetting.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
+                        RabKeySetting.ToList<RadioButton>().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()).IsChecked = true;
                     }
                 }
             }
@@ -413,7 +413,7 @@ namespace DeviceUI
                 Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                 // The local profile is updated only after the device accepts the macro, so the
                 // screen and the device stay in step.
-                mPROFILE_TYPE.KeyTableFN[(int)list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = 0x98;
+                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = 0x98;
                 MessageBox.Show("修改成功");
             }
             else

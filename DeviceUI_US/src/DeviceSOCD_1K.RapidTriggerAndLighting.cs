@@ -436,10 +436,10 @@ namespace DeviceUI
 				{
 					if (child2 is CheckBox)
 					{
-						CheckBox checkBox2 = child2 as CheckBox;
-						checkBox2.Click -= RadioButton_Click3;
-						checkBox2.Click += RadioButton_Click3;
-						radiosBrightness.Add(checkBox2);
+						CheckBox checkBox = child2 as CheckBox;
+						checkBox.Click -= RadioButton_Click3;
+						checkBox.Click += RadioButton_Click3;
+						radiosBrightness.Add(checkBox);
 					}
 				}
 			}
