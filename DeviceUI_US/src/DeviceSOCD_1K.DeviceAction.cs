@@ -16,7 +16,7 @@ using static DeviceUI.SDK.DeviceApi_KeyCollaboration_Case;
 namespace DeviceUI
 {
     /// <summary>
-    /// DeviceSOCD.xaml 的互動邏輯
+    /// DeviceSOCD_1K.xaml 的互動邏輯
     /// </summary>
     public partial class DeviceSOCD_1K : UserControl, DeviceUILibrary.IDeviceAction
     {
