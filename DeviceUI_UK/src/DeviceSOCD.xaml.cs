@@ -232,11 +232,11 @@ namespace DeviceUI
 					{
 						continue;
 					}
-					foreach (UIElement child2 in ((WrapPanel)child).Children)
+					foreach (UIElement panelChild in ((WrapPanel)child).Children)
 					{
-						if (child2 is RadioButton)
+						if (panelChild is RadioButton)
 						{
-							RadioButton radioButton = child2 as RadioButton;
+							RadioButton radioButton = panelChild as RadioButton;
 							RabKeySetting.Add(radioButton);
 							radiosAll.Add(radioButton);
 							radioButton.Click += delegate (object s, RoutedEventArgs e)
@@ -269,11 +269,11 @@ namespace DeviceUI
 				}
 				// The list is cleared first so the SOCD boxes are not listed twice.
 				ckSOCDList.Clear();
-				foreach (UIElement child3 in ckSOCD.Children)
+				foreach (UIElement socdChild in ckSOCD.Children)
 				{
-					if (child3 is CheckBox)
+					if (socdChild is CheckBox)
 					{
-						CheckBox checkBox = (CheckBox)child3;
+						CheckBox checkBox = (CheckBox)socdChild;
 						checkBox.IsEnabled = false;
 						// The SOCD checkboxes start disabled, and each one shares the Ck_Click
 						// handler.
@@ -281,11 +281,11 @@ namespace DeviceUI
 						ckSOCDList.Add(checkBox);
 					}
 				}
-				foreach (UIElement child4 in wpMouse.Children)
+				foreach (UIElement mouseChild in wpMouse.Children)
 				{
-					if (child4 is RadioButton)
+					if (mouseChild is RadioButton)
 					{
-						RadioButton item = child4 as RadioButton;
+						RadioButton item = mouseChild as RadioButton;
 						RabMouseList.Add(item);
 						radiosAll.Add(item);
 						item.Click += delegate (object s, RoutedEventArgs e)
@@ -313,11 +313,11 @@ namespace DeviceUI
 						};
 					}
 				}
-				foreach (UIElement child5 in wpMedia.Children)
+				foreach (UIElement mediaChild in wpMedia.Children)
 				{
-					if (child5 is RadioButton)
+					if (mediaChild is RadioButton)
 					{
-						RadioButton obj = child5 as RadioButton;
+						RadioButton obj = mediaChild as RadioButton;
 						RabMediaList.Add(obj);
 						radiosAll.Add(obj);
 						obj.Click += delegate (object s, RoutedEventArgs e)
@@ -341,21 +341,21 @@ namespace DeviceUI
 						};
 					}
 				}
-				foreach (UIElement child6 in rabKeyPanel.Children)
+				foreach (UIElement keyChild in rabKeyPanel.Children)
 				{
-					if (child6 is RadioButton)
+					if (keyChild is RadioButton)
 					{
-						RadioButton item2 = child6 as RadioButton;
+						RadioButton rabKey = keyChild as RadioButton;
 						// The child order of rabKeyPanel sets each key's index, and that index is
 						// what gets sent to the device as cbKeyIndex.
-						KeyFunctionList.Add(item2);
+						KeyFunctionList.Add(rabKey);
 					}
 				}
-				foreach (UIElement child7 in ckWPSetting.Children)
+				foreach (UIElement settingChild in ckWPSetting.Children)
 				{
-					if (child7 is CheckBox)
+					if (settingChild is CheckBox)
 					{
-						CheckBox checkBox = (CheckBox)child7;
+						CheckBox checkBox = (CheckBox)settingChild;
 						// A key box can become checked only while ckSetting is on. Any other
 						// attempt is undone right away.
 						checkBox.Checked += delegate (object s, RoutedEventArgs e)
@@ -436,25 +436,25 @@ namespace DeviceUI
 								{
 									(s as CheckBox).IsChecked = true;
 									int num = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
-									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct2 = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num, LowTime_Flag.IsChecked.GetValueOrDefault());
+									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num, LowTime_Flag.IsChecked.GetValueOrDefault());
 									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num].cbFlag, 0) == 1)
 									{
 										msRTSwitch.IsChecked = true;
 										cbRTKey.IsEnabled = true;
-										cbBreakDistance.Value = rapidTriggersStruct2.Data.cbBreakDistance;
-										cbMakeDistance.Value = rapidTriggersStruct2.Data.cbMakeDistance;
-										cbRTKey.Value = rapidTriggersStruct2.Data.cbMakePos;
-										KeySettingList[num].Tag = rapidTriggersStruct2.Data.cbMakePos.ToString() + " " + rapidTriggersStruct2.Data.cbMakeDistance.ToString() + " " + rapidTriggersStruct2.Data.cbBreakDistance.ToString();
+										cbBreakDistance.Value = rapidTriggersStruct.Data.cbBreakDistance;
+										cbMakeDistance.Value = rapidTriggersStruct.Data.cbMakeDistance;
+										cbRTKey.Value = rapidTriggersStruct.Data.cbMakePos;
+										KeySettingList[num].Tag = rapidTriggersStruct.Data.cbMakePos.ToString() + " " + rapidTriggersStruct.Data.cbMakeDistance.ToString() + " " + rapidTriggersStruct.Data.cbBreakDistance.ToString();
 										KeySettingList[num].FontSize = 8.0;
 									}
 									else
 									{
 										msRTSwitch.IsChecked = false;
 										cbRTKey.IsEnabled = true;
-										cbRTKey.Value = rapidTriggersStruct2.Data.cbMakePos;
-										cbBreakDistance.Value = rapidTriggersStruct2.Data.cbBreakDistance;
-										cbMakeDistance.Value = rapidTriggersStruct2.Data.cbMakeDistance;
-										KeySettingList[num].Tag = rapidTriggersStruct2.Data.cbMakePos.ToString();
+										cbRTKey.Value = rapidTriggersStruct.Data.cbMakePos;
+										cbBreakDistance.Value = rapidTriggersStruct.Data.cbBreakDistance;
+										cbMakeDistance.Value = rapidTriggersStruct.Data.cbMakeDistance;
+										KeySettingList[num].Tag = rapidTriggersStruct.Data.cbMakePos.ToString();
 										KeySettingList[num].FontSize = 9.5;
 									}
 									cbBreakDistance.IsEnabled = msRTSwitch.IsChecked.GetValueOrDefault();
@@ -473,16 +473,16 @@ namespace DeviceUI
 						KeySettingList.Add(checkBox);
 					}
 				}
-				foreach (UIElement child8 in wpLight.Children)
+				foreach (UIElement lightChild in wpLight.Children)
 				{
-					if (!(child8 is RadioButton))
+					if (!(lightChild is RadioButton))
 					{
 						continue;
 					}
-					RadioButton item3 = child8 as RadioButton;
-					RabLightSetting.Add(item3);
-					radiosAll.Add(item3);
-					item3.Click += delegate (object s, RoutedEventArgs e)
+					RadioButton rabLight = lightChild as RadioButton;
+					RabLightSetting.Add(rabLight);
+					radiosAll.Add(rabLight);
+					rabLight.Click += delegate (object s, RoutedEventArgs e)
 					{
 						if (Applybtn != null)
 						{
@@ -502,11 +502,11 @@ namespace DeviceUI
 						}
 					};
 				}
-				foreach (UIElement child9 in lightKey.Children)
+				foreach (UIElement lightKeyChild in lightKey.Children)
 				{
-					if (child9 is RadioButton)
+					if (lightKeyChild is RadioButton)
 					{
-						(child9 as RadioButton).Click += delegate (object s, RoutedEventArgs e)
+						(lightKeyChild as RadioButton).Click += delegate (object s, RoutedEventArgs e)
 						{
 							(s as RadioButton).IsChecked = false;
 						};

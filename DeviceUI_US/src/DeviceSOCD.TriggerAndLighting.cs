@@ -637,23 +637,23 @@ namespace DeviceUI
             try
             {
                 bool boolwired = false;
-                string TextboxDeviceName = mDeviceCLS.DEVICE_NAME;
+                string deviceName = mDeviceCLS.DEVICE_NAME;
                 // NUL characters are stripped from the device path so they are not passed on the
                 // command line.
-                string TextBoxDevicePath = mDeviceCLS.DEVICE_ID.Replace("\0", "");
+                string devicePath = mDeviceCLS.DEVICE_ID.Replace("\0", "");
                 // A name with spaces is quoted so the update tool receives it as a single
                 // argument.
-                if (TextboxDeviceName.Contains(" "))
+                if (deviceName.Contains(" "))
                 {
-                    TextboxDeviceName = "\"" + TextboxDeviceName + "\"";
+                    deviceName = "\"" + deviceName + "\"";
                 }
                 string strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                 string strCommonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 // The tool is looked for under CommonApplicationData first; the path above, in
                 // the host's own Tools folder, is the fallback when it is missing there.
                 strFilePath = string.Format(@"{0}\Northwind\GamingUtility\{1}", strCommonApplicationData, "Tools\\DeviceUpdate.exe");
-                string aaa = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe") + "\"";
-                string tempArg = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", TextboxDeviceName, TextBoxDevicePath, boolwired ? "wired" : "wireless", MyXml.int_elapsed_time, 1, aaa);
+                string runPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe") + "\"";
+                string tempArg = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", deviceName, devicePath, boolwired ? "wired" : "wireless", MyXml.int_elapsed_time, 1, runPath);
                 if (File.Exists(strFilePath))
                 {
 

@@ -757,19 +757,19 @@ namespace DeviceUI
         private void DragDelta(object sender, DragDeltaEventArgs e)
         {
             var canWidth = thumb1.ActualWidth;
-            var canHeitht = thumb1.ActualHeight;
+            var canHeight = thumb1.ActualHeight;
             var boxWidth = SpRGB.ActualWidth;
-            var boxHeitht = SpRGB.ActualHeight;
+            var boxHeight = SpRGB.ActualHeight;
             var pos = Mouse.GetPosition(SpRGB);
             var left = pos.X - thumb1.ActualWidth / 2;
             var top = pos.Y - thumb1.ActualHeight / 2;
             var maxWidth = Math.Max(-7, Math.Min(left, boxWidth - canWidth / 2));
-            var maxHeitht = Math.Max(-7, Math.Min(top, boxHeitht - canHeitht / 2));
+            var maxHeight = Math.Max(-7, Math.Min(top, boxHeight - canHeight / 2));
 
             Canvas.SetLeft(thumb1, maxWidth);
-            Canvas.SetTop(thumb1, maxHeitht);
+            Canvas.SetTop(thumb1, maxHeight);
 
-            var color = Map.GetPixel((int)(maxWidth < 0 ? 0 : maxWidth), (int)(maxHeitht < 0 ? 0 : maxHeitht));
+            var color = Map.GetPixel((int)(maxWidth < 0 ? 0 : maxWidth), (int)(maxHeight < 0 ? 0 : maxHeight));
             settingColorBar(Color.FromArgb(color.A, color.R, color.G, color.B));
             SetRGBText(color.R, color.G, color.B, false, false);
 

@@ -431,7 +431,7 @@ namespace DeviceUI
                                     // the box is not found, find is -1, which becomes 255 when
                                     // cast to byte and throws when used as a list index.
                                     var find = KeySettingList.FindIndex(v => v == (s as CheckBox));
-                                    var socdRsetructure = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)find, false);
+                                    var keyRapidTrigger = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)find, false);
                                         
                                     // Bit 0 of the key's flag in the current trigger layer decides
                                     // rapid trigger. When it is set, all three distances are shown
@@ -442,25 +442,25 @@ namespace DeviceUI
                                         cbBreakDistance.IsEnabled = true;
                                         cbMakeDistance.IsEnabled = true;
                                         cbRTKey.IsEnabled = true;
-                                        cbBreakDistance.Value = (double)socdRsetructure.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)socdRsetructure.Data.cbMakeDistance;
-                                        cbRTKey.Value = (double)socdRsetructure.Data.cbMakePos;
+                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
+                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
                                         // With rapid trigger on, the Tag holds "makePos
                                         // makeDistance breakDistance". For example, "20 3 3" uses
                                         // a smaller font (8) so the three numbers fit.
-                                        KeySettingList[find].Tag = socdRsetructure.Data.cbMakePos.ToString() + " " + socdRsetructure.Data.cbMakeDistance.ToString() + " " + socdRsetructure.Data.cbBreakDistance.ToString();
+                                        KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString() + " " + keyRapidTrigger.Data.cbMakeDistance.ToString() + " " + keyRapidTrigger.Data.cbBreakDistance.ToString();
                                         KeySettingList[find].FontSize = 8;
                                     }
                                     else
                                     {
                                         msRTSwitch.IsChecked = false;
                                         cbRTKey.IsEnabled = true;
-                                        cbRTKey.Value = (double)socdRsetructure.Data.cbMakePos;
-                                        cbBreakDistance.Value = (double)socdRsetructure.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)socdRsetructure.Data.cbMakeDistance;
+                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
+                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
                                         // Without rapid trigger, only the actuation point is
                                         // shown, at font 9.5.
-                                        KeySettingList[find].Tag = socdRsetructure.Data.cbMakePos.ToString();
+                                        KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString();
                                         KeySettingList[find].FontSize = 9.5;
                                     }
                                     // The break and make sliders are editable only while rapid
@@ -492,16 +492,16 @@ namespace DeviceUI
                                 {
                                     (s as CheckBox).IsChecked = true;
                                     var find = KeySettingList.FindIndex(v => v == (s as CheckBox));
-                                    var socdRsetructure = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)find, false);
+                                    var keyRapidTrigger = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)find, false);
                                         
                                     if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[find].cbFlag, 0) == 1)
                                     {
                                         msRTSwitch.IsChecked = true;
                                         cbRTKey.IsEnabled = true;
-                                        cbBreakDistance.Value = (double)socdRsetructure.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)socdRsetructure.Data.cbMakeDistance;
-                                        cbRTKey.Value = (double)socdRsetructure.Data.cbMakePos;
-                                        KeySettingList[find].Tag = socdRsetructure.Data.cbMakePos.ToString() + " " + socdRsetructure.Data.cbMakeDistance.ToString() + " " + socdRsetructure.Data.cbBreakDistance.ToString();
+                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
+                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
+                                        KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString() + " " + keyRapidTrigger.Data.cbMakeDistance.ToString() + " " + keyRapidTrigger.Data.cbBreakDistance.ToString();
                                         KeySettingList[find].FontSize = 8;
 
 
@@ -510,10 +510,10 @@ namespace DeviceUI
                                     {
                                         msRTSwitch.IsChecked = false;
                                         cbRTKey.IsEnabled = true;
-                                        cbRTKey.Value = (double)socdRsetructure.Data.cbMakePos;
-                                        cbBreakDistance.Value = (double)socdRsetructure.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)socdRsetructure.Data.cbMakeDistance;
-                                        KeySettingList[find].Tag = socdRsetructure.Data.cbMakePos.ToString();
+                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
+                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
+                                        KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString();
                                         KeySettingList[find].FontSize = 9.5;
                                     }
                                     cbBreakDistance.IsEnabled = msRTSwitch.IsChecked.GetValueOrDefault();
