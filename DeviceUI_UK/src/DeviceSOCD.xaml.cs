@@ -382,7 +382,7 @@ namespace DeviceUI
 									// KeySettingList index is used both as the device key index
 									// and as the KEY_MAGNETISMs index, so the child order of
 									// ckWPSetting must match the device key order.
-									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num2].cbFlag, 0) == 1)
+									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num2].cbFlag, 0) == 1)
 									{
 										msRTSwitch.IsChecked = true;
 										cbBreakDistance.IsEnabled = true;
@@ -437,7 +437,7 @@ namespace DeviceUI
 									(s as CheckBox).IsChecked = true;
 									int num = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
 									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num, LowTime_Flag.IsChecked.GetValueOrDefault());
-									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num].cbFlag, 0) == 1)
+									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num].cbFlag, 0) == 1)
 									{
 										msRTSwitch.IsChecked = true;
 										cbRTKey.IsEnabled = true;
@@ -528,8 +528,7 @@ namespace DeviceUI
 							Msg msg = new Msg();
 							if (msg.ShowDialog().GetValueOrDefault())
 							{
-								string name2 = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
-								if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name2))
+								if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
 								{
 									// InitProfle rebuilds ProfileList, so the imported profile is
 									// looked up again by name before it is selected.
@@ -543,8 +542,7 @@ namespace DeviceUI
 						}
 						else
 						{
-							string name3 = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
-							if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name3))
+							if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
 							{
 								InitProfle();
 								int selectedIndex2 = ProfileList.ToList().FindIndex((ProfileName v) => v.Name == name);

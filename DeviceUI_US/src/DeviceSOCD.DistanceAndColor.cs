@@ -213,12 +213,12 @@ namespace DeviceUI
         private void FindColorPositions(byte _targetR, byte _targetG, byte _targetB)
         {
             // 目标颜色
-            System.Drawing.Color targetColor = System.Drawing.Color.FromArgb(255, (int)_targetR, (int)_targetG, (int)_targetB);
+            System.Drawing.Color targetColor = System.Drawing.Color.FromArgb(255, _targetR, _targetG, _targetB);
             // An all-zero colour gives ratio 0; it is taken as 1 so black stays black instead of
             // dividing by zero.
             double ratio = Math.Max(targetColor.R, Math.Max(targetColor.G, targetColor.B)) / 255.0;
             if (ratio == 0) ratio = 1;
-            System.Drawing.Color targetColor2 = System.Drawing.Color.FromArgb(255, (byte)((int)_targetR / ratio), (byte)((int)_targetG / ratio), (byte)((int)_targetB / ratio));
+            System.Drawing.Color targetColor2 = System.Drawing.Color.FromArgb(255, (byte)(_targetR / ratio), (byte)(_targetG / ratio), (byte)(_targetB / ratio));
             settingColorBar(System.Windows.Media.Color.FromArgb(255, targetColor2.R, targetColor2.G, targetColor2.B));
             //找RGB窗口
             GetColorPosition(targetColor2, 15);
@@ -286,7 +286,7 @@ namespace DeviceUI
                         double top = y * scaleY;
 
                         // 限制在 SpRGB 容器内顯示的座標
-                        double left1 = Math.Max(-6, Math.Min(left - thumb1.Width / 2, SpRGB.Width - thumb1.Width / 2)); ;
+                        double left1 = Math.Max(-6, Math.Min(left - thumb1.Width / 2, SpRGB.Width - thumb1.Width / 2));
                         double top1 = Math.Max(-5.5, Math.Min(top - thumb1.Width / 2, SpRGB.Height - thumb1.Height / 2));
 
                         Canvas.SetLeft(thumb1, left1);

@@ -18,7 +18,7 @@ namespace DeviceUI
     {
         private void InitLight()
         {
-            ckSwitchLight.IsChecked = new bool?(mPROFILE_TYPE.LightInfo.cbLightOn == 1);
+            ckSwitchLight.IsChecked = mPROFILE_TYPE.LightInfo.cbLightOn == 1;
             // LedColor is indexed by label position, so it must have at least as many entries as
             // LabelsList.
             for (var i = 0; i < LabelsList.Count; i++)
@@ -30,7 +30,7 @@ namespace DeviceUI
             // Find returns null when no label's Tag matches cbCurrentledColorIndexe, and setting
             // IsChecked on it then throws.
             source.Find(v => v.Tag.ToString() == mPROFILE_TYPE.LightInfo.cbCurrentledColorIndexe.ToString())
-                .IsChecked = new bool?(true);
+                .IsChecked = true;
             comLightEff.SelectedIndex = mPROFILE_TYPE.LightInfo.cbLightEffect;
             settingLightBrightness(mPROFILE_TYPE.LightInfo.cbLightBrightness);
             settingLightSpeed(mPROFILE_TYPE.LightInfo.cbLightSpeed);
@@ -52,12 +52,10 @@ namespace DeviceUI
                 var solidColorBrush = (SolidColorBrush)LabelsList[i].Background;
                 // Each channel is written through a ref to the array element, so the struct inside
                 // LedColor changes, not a copy of it.
-                ref var black = ref mPROFILE_TYPE.LightInfo.LedColor[i];
-                black.cbRed = solidColorBrush.Color.R;
-                ref var black1 = ref mPROFILE_TYPE.LightInfo.LedColor[i];
-                black1.cbGreen = solidColorBrush.Color.G;
-                ref var black2 = ref mPROFILE_TYPE.LightInfo.LedColor[i];
-                black2.cbBlue = solidColorBrush.Color.B;
+                ref var ledColor = ref mPROFILE_TYPE.LightInfo.LedColor[i];
+                ledColor.cbRed = solidColorBrush.Color.R;
+                ledColor.cbGreen = solidColorBrush.Color.G;
+                ledColor.cbBlue = solidColorBrush.Color.B;
             }
 
             // The whole profile is sent, not just the lighting part, so changes made elsewhere in
@@ -117,7 +115,7 @@ namespace DeviceUI
                             Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex,
                                 keyIndex);
                         list_Functon.SelectedIndex = 5;
-                        rbDKS.IsChecked = new bool?(true);
+                        rbDKS.IsChecked = true;
                         // Each stage is reset to its default before Setting applies the stored
                         // wStatus, so nothing left from the last key stays.
                         dks1.defaultDKS();
@@ -169,7 +167,7 @@ namespace DeviceUI
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
                                              .cbFunctionIndex)
-                                .IsChecked = new bool?(true);
+                                .IsChecked = true;
                         }
 
                         if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) ==
@@ -183,7 +181,7 @@ namespace DeviceUI
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
                                              .cbFunctionIndex)
-                                .IsChecked = new bool?(true);
+                                .IsChecked = true;
                         }
 
                         if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) ==
@@ -197,7 +195,7 @@ namespace DeviceUI
                                     v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                          mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
                                              .cbFunctionIndex)
-                                .IsChecked = new bool?(true);
+                                .IsChecked = true;
                             // A mouse match ends the handler; the media and lighting matches go on
                             // to the following checks.
                             return;
@@ -216,7 +214,7 @@ namespace DeviceUI
                                 v.Tag.ToString() ==
                                 mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex]
                                     .cbFunctionIndex.ToString())
-                            .IsChecked = new bool?(true);
+                            .IsChecked = true;
                     }
                 }
             }
@@ -224,7 +222,7 @@ namespace DeviceUI
             {
                 list_Functon.SelectedIndex = 4;
                 unCheck(rbKeyReset);
-                rbKeyReset.IsChecked = new bool?(true);
+                rbKeyReset.IsChecked = true;
                 ClearDKS();
             }
         }
@@ -273,7 +271,7 @@ namespace DeviceUI
             if (MACRO_DATA.MacroData.Data.KeyTable.Length != 0)
             {
                 unCheck(rbMacro);
-                rbMacro.IsChecked = new bool?(true);
+                rbMacro.IsChecked = true;
                 labRunCount.Text = "1";
                 var macro = new Macro();
                 lbMacroName.Text = BitCalc.GetStrID(MACRO_DATA.MacroData.Head.chName);
@@ -283,14 +281,14 @@ namespace DeviceUI
                 // cbFlag 254 and 255 select the two fixed run modes, ck1 and ck2; any other value
                 // is a repeat count shown in labRunCount.
                 if (MACRO_DATA.MacroData.Data.cbFlag == 254)
-                    ck1.IsChecked = new bool?(true);
+                    ck1.IsChecked = true;
                 else if (MACRO_DATA.MacroData.Data.cbFlag == 255)
                 {
-                    ck2.IsChecked = new bool?(true);
+                    ck2.IsChecked = true;
                 }
                 else
                 {
-                    ckRunCoun.IsChecked = new bool?(true);
+                    ckRunCoun.IsChecked = true;
                     labRunCount.Text = MACRO_DATA.MacroData.Data.cbFlag.ToString();
                 }
 
@@ -544,11 +542,9 @@ namespace DeviceUI
 
         private void cbMakeDistance_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            var flag = ckSetting.IsChecked;
-            var flag2 = false;
             // This runs only when ckSetting is unchecked and not null, so values are shown only
             // while no keys are being selected.
-            if (flag.GetValueOrDefault() == flag2 & flag.HasValue)
+            if (ckSetting.IsChecked == false)
             {
                 for (var i = 0; i < KeySettingList.Count; i++)
                 {
@@ -564,9 +560,7 @@ namespace DeviceUI
 
         private void cbBreakDistance_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            var flag = ckSetting.IsChecked;
-            var flag2 = false;
-            if (flag.GetValueOrDefault() == flag2 & flag.HasValue)
+            if (ckSetting.IsChecked == false)
                 ShowRTValue();
         }
 
@@ -620,9 +614,9 @@ namespace DeviceUI
 
             if (ckSetting.IsChecked.GetValueOrDefault())
             {
-                ckSetting.IsChecked = new bool?(false);
+                ckSetting.IsChecked = false;
                 foreach (var checkBox in KeySettingList)
-                    checkBox.IsChecked = new bool?(false);
+                    checkBox.IsChecked = false;
             }
         }
     }

@@ -296,7 +296,7 @@ namespace DeviceUI
             // The thumb's left/top are clamped to no less than -7, so adding 7 keeps the sampled
             // pixel at x,y ≥ 0. With a thumb 14 wide and a click at X=3, the left is max(-7, 3-7)
             // = -4 and the pixel read is column 3.
-            System.Drawing.Color color = Map.GetPixel((int)DefaultLeft + 7, (int)DefaultTop + 7); ;
+            System.Drawing.Color color = Map.GetPixel((int)DefaultLeft + 7, (int)DefaultTop + 7);
             settingColorBar(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
             SetRGBText(color.R, color.G, color.B, true, false);
             Canvas.SetLeft(thumb1, DefaultLeft);
@@ -669,7 +669,6 @@ namespace DeviceUI
                 }
                 else
                 {
-                    string strCommonApplicationData2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                     strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                     Process process = new Process();
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(strFilePath, tempArg);

@@ -842,7 +842,7 @@ namespace DeviceUI
                 btnSOCD2.Tag = "0";
                 btnSOCD2.Content = Internationalization.FindString("Utility.SOCD.Assign");
             }
-            msSOCD.IsChecked = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbCheckFlag == 1 ? true : false;
+            msSOCD.IsChecked = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbCheckFlag == 1;
 
         }
         /// <summary>
@@ -887,7 +887,7 @@ namespace DeviceUI
         {
 
             mPROFILE_TYPE.cbCurrentTriggerLayer = Device_SDK.GetLowLatency(mDeviceCLS.DEVICE_ID);
-            LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer == 0 ? false : true;
+            LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer != 0;
 
 
             if (mDeviceCLS.DEVICE_ID.Contains("pid_5036") || mDeviceCLS.DEVICE_ID.Contains("pid_5035"))
@@ -934,7 +934,7 @@ namespace DeviceUI
         public void InitDistance()
         {
             cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
-            cbBreakDistance.Value = (double)mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
+            cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
             cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
 
             ckSetting.IsChecked = false;
@@ -1009,8 +1009,7 @@ namespace DeviceUI
                             KeyFunctionList[i].ToolTip = "DKS";
                         }
                         string showname = string.Empty;
-                        bool flag = DeviceUI.Function.FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out showname);
-                        if (flag)
+                        if (DeviceUI.Function.FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out showname))
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                             KeyFunctionList[i].ToolTip = DeviceUI.Function.FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];

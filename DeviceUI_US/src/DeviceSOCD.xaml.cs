@@ -442,9 +442,9 @@ namespace DeviceUI
                                         cbBreakDistance.IsEnabled = true;
                                         cbMakeDistance.IsEnabled = true;
                                         cbRTKey.IsEnabled = true;
-                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
-                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
+                                        cbBreakDistance.Value = keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = keyRapidTrigger.Data.cbMakeDistance;
+                                        cbRTKey.Value = keyRapidTrigger.Data.cbMakePos;
                                         // With rapid trigger on, the Tag holds "makePos
                                         // makeDistance breakDistance". For example, "20 3 3" uses
                                         // a smaller font (8) so the three numbers fit.
@@ -455,9 +455,9 @@ namespace DeviceUI
                                     {
                                         msRTSwitch.IsChecked = false;
                                         cbRTKey.IsEnabled = true;
-                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
-                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
+                                        cbRTKey.Value = keyRapidTrigger.Data.cbMakePos;
+                                        cbBreakDistance.Value = keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = keyRapidTrigger.Data.cbMakeDistance;
                                         // Without rapid trigger, only the actuation point is
                                         // shown, at font 9.5.
                                         KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString();
@@ -498,9 +498,9 @@ namespace DeviceUI
                                     {
                                         msRTSwitch.IsChecked = true;
                                         cbRTKey.IsEnabled = true;
-                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
-                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
+                                        cbBreakDistance.Value = keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = keyRapidTrigger.Data.cbMakeDistance;
+                                        cbRTKey.Value = keyRapidTrigger.Data.cbMakePos;
                                         KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString() + " " + keyRapidTrigger.Data.cbMakeDistance.ToString() + " " + keyRapidTrigger.Data.cbBreakDistance.ToString();
                                         KeySettingList[find].FontSize = 8;
 
@@ -510,9 +510,9 @@ namespace DeviceUI
                                     {
                                         msRTSwitch.IsChecked = false;
                                         cbRTKey.IsEnabled = true;
-                                        cbRTKey.Value = (double)keyRapidTrigger.Data.cbMakePos;
-                                        cbBreakDistance.Value = (double)keyRapidTrigger.Data.cbBreakDistance;
-                                        cbMakeDistance.Value = (double)keyRapidTrigger.Data.cbMakeDistance;
+                                        cbRTKey.Value = keyRapidTrigger.Data.cbMakePos;
+                                        cbBreakDistance.Value = keyRapidTrigger.Data.cbBreakDistance;
+                                        cbMakeDistance.Value = keyRapidTrigger.Data.cbMakeDistance;
                                         KeySettingList[find].Tag = keyRapidTrigger.Data.cbMakePos.ToString();
                                         KeySettingList[find].FontSize = 9.5;
                                     }
@@ -556,8 +556,7 @@ namespace DeviceUI
                         // straight in, and the list is reloaded only when the import succeeds.
                         if (!ProfileList.ToList().Exists(v => v.Name == name))
                         {
-                            string newname = System.IO.Path.GetFileNameWithoutExtension(openFileDialog.FileName);
-                            if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, newname))
+                            if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
                             {
 
                                 InitProfle();
@@ -570,8 +569,7 @@ namespace DeviceUI
                             DeviceUI.Control.Msg msg = new DeviceUI.Control.Msg();
                             if (msg.ShowDialog().GetValueOrDefault())
                             {
-                                string name_new = System.IO.Path.GetFileNameWithoutExtension(openFileDialog.FileName);
-                                if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name_new))
+                                if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
                                 {
                                     InitProfle();
                                 }
