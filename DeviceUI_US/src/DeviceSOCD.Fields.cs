@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace DeviceUI
 {
     /// <summary>
-    /// The fields and the notice event that the other pieces of DeviceSOCD use and none declares.
+    /// The fields and the notice event that the other partial files of DeviceSOCD use and none declares.
     /// </summary>
     public partial class DeviceSOCD
     {
