@@ -757,19 +757,19 @@ namespace DeviceUI
         private void DragDelta(object sender, DragDeltaEventArgs e)
         {
             var canWidth = thumb1.ActualWidth;
-            var canHeitht = thumb1.ActualHeight;
+            var canHeight = thumb1.ActualHeight;
             var boxWidth = SpRGB.ActualWidth;
-            var boxHeitht = SpRGB.ActualHeight;
+            var boxHeight = SpRGB.ActualHeight;
             var pos = Mouse.GetPosition(SpRGB);
             var left = pos.X - thumb1.ActualWidth / 2;
             var top = pos.Y - thumb1.ActualHeight / 2;
             var maxWidth = Math.Max(-7, Math.Min(left, boxWidth - canWidth / 2));
-            var maxHeitht = Math.Max(-7, Math.Min(top, boxHeitht - canHeitht / 2));
+            var maxHeight = Math.Max(-7, Math.Min(top, boxHeight - canHeight / 2));
 
             Canvas.SetLeft(thumb1, maxWidth);
-            Canvas.SetTop(thumb1, maxHeitht);
+            Canvas.SetTop(thumb1, maxHeight);
 
-            var color = Map.GetPixel((int)(maxWidth < 0 ? 0 : maxWidth), (int)(maxHeitht < 0 ? 0 : maxHeitht));
+            var color = Map.GetPixel((int)(maxWidth < 0 ? 0 : maxWidth), (int)(maxHeight < 0 ? 0 : maxHeight));
             settingColorBar(Color.FromArgb(color.A, color.R, color.G, color.B));
             SetRGBText(color.R, color.G, color.B, false, false);
 
@@ -842,7 +842,7 @@ namespace DeviceUI
                 btnSOCD2.Tag = "0";
                 btnSOCD2.Content = Internationalization.FindString("Utility.SOCD.Assign");
             }
-            msSOCD.IsChecked = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbCheckFlag == 1 ? true : false;
+            msSOCD.IsChecked = mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbCheckFlag == 1;
 
         }
         /// <summary>
@@ -887,7 +887,7 @@ namespace DeviceUI
         {
 
             mPROFILE_TYPE.cbCurrentTriggerLayer = Device_SDK.GetLowLatency(mDeviceCLS.DEVICE_ID);
-            LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer == 0 ? false : true;
+            LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer != 0;
 
 
             if (mDeviceCLS.DEVICE_ID.Contains("pid_5036") || mDeviceCLS.DEVICE_ID.Contains("pid_5035"))
@@ -934,7 +934,7 @@ namespace DeviceUI
         public void InitDistance()
         {
             cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
-            cbBreakDistance.Value = (double)mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
+            cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
             cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
 
             ckSetting.IsChecked = false;
@@ -1009,8 +1009,7 @@ namespace DeviceUI
                             KeyFunctionList[i].ToolTip = "DKS";
                         }
                         string showname = string.Empty;
-                        bool flag = DeviceUI.Function.FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out showname);
-                        if (flag)
+                        if (DeviceUI.Function.FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out showname))
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                             KeyFunctionList[i].ToolTip = DeviceUI.Function.FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];

@@ -296,7 +296,7 @@ namespace DeviceUI
             // The thumb's left/top are clamped to no less than -7, so adding 7 keeps the sampled
             // pixel at x,y ≥ 0. With a thumb 14 wide and a click at X=3, the left is max(-7, 3-7)
             // = -4 and the pixel read is column 3.
-            System.Drawing.Color color = Map.GetPixel((int)DefaultLeft + 7, (int)DefaultTop + 7); ;
+            System.Drawing.Color color = Map.GetPixel((int)DefaultLeft + 7, (int)DefaultTop + 7);
             settingColorBar(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
             SetRGBText(color.R, color.G, color.B, true, false);
             Canvas.SetLeft(thumb1, DefaultLeft);
@@ -637,23 +637,23 @@ namespace DeviceUI
             try
             {
                 bool boolwired = false;
-                string TextboxDeviceName = mDeviceCLS.DEVICE_NAME;
+                string deviceName = mDeviceCLS.DEVICE_NAME;
                 // NUL characters are stripped from the device path so they are not passed on the
                 // command line.
-                string TextBoxDevicePath = mDeviceCLS.DEVICE_ID.Replace("\0", "");
+                string devicePath = mDeviceCLS.DEVICE_ID.Replace("\0", "");
                 // A name with spaces is quoted so the update tool receives it as a single
                 // argument.
-                if (TextboxDeviceName.Contains(" "))
+                if (deviceName.Contains(" "))
                 {
-                    TextboxDeviceName = "\"" + TextboxDeviceName + "\"";
+                    deviceName = "\"" + deviceName + "\"";
                 }
                 string strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                 string strCommonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 // The tool is looked for under CommonApplicationData first; the path above, in
                 // the host's own Tools folder, is the fallback when it is missing there.
                 strFilePath = string.Format(@"{0}\Northwind\GamingUtility\{1}", strCommonApplicationData, "Tools\\DeviceUpdate.exe");
-                string aaa = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe") + "\"";
-                string tempArg = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", TextboxDeviceName, TextBoxDevicePath, boolwired ? "wired" : "wireless", MyXml.int_elapsed_time, 1, aaa);
+                string runPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("NORTHWIND.exe", "GamingUtility.exe") + "\"";
+                string tempArg = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", deviceName, devicePath, boolwired ? "wired" : "wireless", MyXml.int_elapsed_time, 1, runPath);
                 if (File.Exists(strFilePath))
                 {
 
@@ -669,7 +669,6 @@ namespace DeviceUI
                 }
                 else
                 {
-                    string strCommonApplicationData2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                     strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                     Process process = new Process();
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(strFilePath, tempArg);
