@@ -105,8 +105,8 @@ namespace DeviceUI
             {
                 // Same teardown as the "隐藏设备UI" branch of OnShow: release and remove the screen,
                 // close the device, then detach the handler.
-                foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
-                this.gdFarent.Children.Clear();
+                foreach (IDeviceAction page in this.gdParent.Children) page.OnExit();
+                this.gdParent.Children.Clear();
                 Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
             }
@@ -224,16 +224,16 @@ namespace DeviceUI
                 // reverses its subscription, so the handler count stays balanced.
                 if (strContext == "隐藏设备UI")
                 {
-                    foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
-                    this.gdFarent.Children.Clear();
+                    foreach (IDeviceAction page in this.gdParent.Children) page.OnExit();
+                    this.gdParent.Children.Clear();
                     Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                     _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
                 }
                 if (strContext == "显示设备UI")
                 {
                     // A screen from an earlier show is released and replaced, not stacked.
-                    foreach (IDeviceAction page in this.gdFarent.Children) page.OnExit();
-                    this.gdFarent.Children.Clear();
+                    foreach (IDeviceAction page in this.gdParent.Children) page.OnExit();
+                    this.gdParent.Children.Clear();
                     // Subscribe before opening: the delegate passed to DeviceApi_OpenDevice is the
                     // event's current value, which is null with no handlers.
                     _lpfnDeviceDataProc -= Device__lpfnDeviceDataProc;
@@ -263,7 +263,7 @@ namespace DeviceUI
                                     ucDeviceSOCD.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                     ucDeviceSOCD.OnShow(bShow, strContext);
                                     ucDeviceSOCD.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                    this.gdFarent.Children.Add(ucDeviceSOCD);
+                                    this.gdParent.Children.Add(ucDeviceSOCD);
                                 }
                                 else
                                 {
@@ -271,7 +271,7 @@ namespace DeviceUI
                                     ucDevice.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                     ucDevice.OnShow(bShow, strContext);
                                     ucDevice.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                    this.gdFarent.Children.Add(ucDevice);
+                                    this.gdParent.Children.Add(ucDevice);
                                 }
                             }
                             else if (mDeviceCLS.DEVICE_ID.Contains("pid_5025") && DeviceVer >= 551)
@@ -280,7 +280,7 @@ namespace DeviceUI
                                 ucDeviceSOCD_1K.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                 ucDeviceSOCD_1K.OnShow(bShow, strContext);
                                 ucDeviceSOCD_1K.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                this.gdFarent.Children.Add(ucDeviceSOCD_1K);
+                                this.gdParent.Children.Add(ucDeviceSOCD_1K);
                             }
                             else
                             {
@@ -288,7 +288,7 @@ namespace DeviceUI
                                 ucDevice.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                 ucDevice.OnShow(bShow, strContext);
                                 ucDevice.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                this.gdFarent.Children.Add(ucDevice);
+                                this.gdParent.Children.Add(ucDevice);
                             }
                         }
                     }

@@ -90,8 +90,8 @@ namespace DeviceUI
             {
                 // Release and remove the page a show added, then close before unsubscribing, so
                 // native code no longer holds this panel's delegate when it is removed.
-                foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
-                gdFarent.Children.Clear();
+                foreach (DeviceUILibrary.IDeviceAction page in gdParent.Children) page.OnExit();
+                gdParent.Children.Clear();
                 SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                 _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
             }
@@ -214,8 +214,8 @@ namespace DeviceUI
                     // Removing a new delegate for the same method and target takes off the one
                     // added when shown. The event is per ParentUI instance, and it is removed only
                     // after the device is closed. The page the show added is released and removed first.
-                    foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
-                    gdFarent.Children.Clear();
+                    foreach (DeviceUILibrary.IDeviceAction page in gdParent.Children) page.OnExit();
+                    gdParent.Children.Clear();
                     SDK.Device_SDK.DeviceApi_CloseDevice(new StringBuilder(mDeviceCLS.DEVICE_ID));
                     _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                 }
@@ -223,8 +223,8 @@ namespace DeviceUI
                 {
                     // A page from an earlier show is released and replaced, not stacked, and a
                     // repeated show replaces the subscription; the hide branch or OnExit removes it.
-                    foreach (DeviceUILibrary.IDeviceAction page in gdFarent.Children) page.OnExit();
-                    gdFarent.Children.Clear();
+                    foreach (DeviceUILibrary.IDeviceAction page in gdParent.Children) page.OnExit();
+                    gdParent.Children.Clear();
                     _lpfnDeviceDataProc -= new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     _lpfnDeviceDataProc += new SDK.Device_SDK.LPFN_FW_UPDATE_PROGRESS(Device__lpfnDeviceDataProc);
                     // The callback is subscribed first so this panel's event delegate can be
@@ -261,7 +261,7 @@ namespace DeviceUI
                                     ucDeviceSOCD.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                     ucDeviceSOCD.OnShow(bShow, strContext);
                                     ucDeviceSOCD.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                    gdFarent.Children.Add(ucDeviceSOCD);
+                                    gdParent.Children.Add(ucDeviceSOCD);
                                 }
                                 else
                                 {
@@ -269,7 +269,7 @@ namespace DeviceUI
                                     ucDevice.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                     ucDevice.OnShow(bShow, strContext);
                                     ucDevice.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                    gdFarent.Children.Add(ucDevice);
+                                    gdParent.Children.Add(ucDevice);
                                 }
                             }
                             else if (mDeviceCLS.DEVICE_ID.Contains(@"pid_5026") && DeviceVer >= 551)
@@ -278,7 +278,7 @@ namespace DeviceUI
                                 ucDeviceSOCD_1K.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                 ucDeviceSOCD_1K.OnShow(bShow, strContext);
                                 ucDeviceSOCD_1K.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                gdFarent.Children.Add(ucDeviceSOCD_1K);
+                                gdParent.Children.Add(ucDeviceSOCD_1K);
                             }
                             else
                             {
@@ -286,7 +286,7 @@ namespace DeviceUI
                                 ucDevice.OnInitialize(mDeviceCLS, "DarkTheme", "zh-Hans");
                                 ucDevice.OnShow(bShow, strContext);
                                 ucDevice.OnDeviceArrival(mDeviceCLS.DEVICE_WORKSAPCE_PATH);
-                                gdFarent.Children.Add(ucDevice);
+                                gdParent.Children.Add(ucDevice);
                             }
                         }
                     }
