@@ -50,7 +50,6 @@ namespace DeviceUI
                 if (stuCopyData.cbData > 0)
                     Marshal.Copy(stuCopyData.lpData, btData, nStructureSize, stuCopyData.cbData);
                 strText = System.Text.Encoding.Unicode.GetString(btData.Skip(nStructureSize).Take(nTotalSize - nStructureSize).ToArray());
-                int nData = (int)stuCopyData.dwData;
             }
             catch (Exception error)
             {
@@ -71,7 +70,6 @@ namespace DeviceUI
             mDeviceCLS = (DeviceCLS)objJson;
 
             bool bResult = false;
-            string strErrorMessage = string.Empty;
 
             try
             {

@@ -30,14 +30,13 @@ namespace DeviceUI
                 // The cbData command bytes at lpData are placed after twice the marshalled size of
                 // COPYDATASTRUCT in the array. With a size of 24, bytes 48 to 48 + cbData − 1
                 // are decoded as UTF-16.
-                int iBufLen_DeviceID = Marshal.SizeOf(stuCopyData);
-                int CommandLen = iBufLen_DeviceID * 2;
-                int iLen = CommandLen + stuCopyData.cbData;
+                int structSize = Marshal.SizeOf(stuCopyData);
+                int dataOffset = structSize * 2;
+                int iLen = dataOffset + stuCopyData.cbData;
                 byte[] bReceivedData = new byte[iLen];
                 if (stuCopyData.cbData > 0)
-                    Marshal.Copy(stuCopyData.lpData, bReceivedData, CommandLen, stuCopyData.cbData);
-                strCmd = System.Text.Encoding.Unicode.GetString(bReceivedData.Skip(CommandLen).Take(iLen - CommandLen).ToArray());
-                var cpyData = (uint)stuCopyData.dwData;
+                    Marshal.Copy(stuCopyData.lpData, bReceivedData, dataOffset, stuCopyData.cbData);
+                strCmd = System.Text.Encoding.Unicode.GetString(bReceivedData.Skip(dataOffset).Take(iLen - dataOffset).ToArray());
             }
             catch (Exception ex)
             {
@@ -57,7 +56,6 @@ namespace DeviceUI
             // objJson must be a DeviceCLS, or the cast throws before anything else runs.
             mDeviceCLS = (DeviceUILibrary.DeviceCLS)objJson;
             bool bReturn = false;
-            string strCmd = string.Empty;
             try
             {
                 if (mDeviceCLS.ConnectModel == DeviceUILibrary.Enum_ConnectModel.Driver.ToString())
