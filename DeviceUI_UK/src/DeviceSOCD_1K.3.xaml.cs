@@ -483,7 +483,7 @@ namespace DeviceUI
             for (int i = 1; i <= 100; i++)
             {
                 string ProfileNameNew = string.Format(Internationalization.FindString("Utility.Profile.Profile"), i);
-                if (!PN.ToList().Exists(v => v.ConventName == ProfileNameNew))
+                if (!PN.ToList().Exists(v => v.ConvertName == ProfileNameNew))
                 {
                     int index = 0;
                     // The lowest unused Index from 0 to 99 is taken. If all are used, index stays
@@ -500,7 +500,7 @@ namespace DeviceUI
                     {
                         Index = index,
                         Name = ProfileNameNew,
-                        ConventName = ProfileNameNew,
+                        ConvertName = ProfileNameNew,
                         Add = Visibility.Collapsed,
                         ShowTxt = Visibility.Visible,
                         Edit = Visibility.Visible,

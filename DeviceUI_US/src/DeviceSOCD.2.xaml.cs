@@ -503,7 +503,7 @@ namespace DeviceUI
             for (var i = 1; i <= 100; i++)
             {
                 var ProfileNameNew = string.Format(Internationalization.FindString("Utility.Profile.Profile"), i);
-                if (!observableCollection.ToList().Exists(v => v.ConventName == ProfileNameNew))
+                if (!observableCollection.ToList().Exists(v => v.ConvertName == ProfileNameNew))
                 {
                     var index = 0;
                     // The new profile takes the lowest free Index from 0 to 99, and 0 when none is
@@ -519,7 +519,7 @@ namespace DeviceUI
                     {
                         Index = index,
                         Name = ProfileNameNew,
-                        ConventName = ProfileNameNew,
+                        ConvertName = ProfileNameNew,
                         Add = Visibility.Collapsed,
                         ShowTxt = Visibility.Visible,
                         Edit = Visibility.Visible,

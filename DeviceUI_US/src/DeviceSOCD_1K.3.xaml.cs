@@ -541,7 +541,7 @@ namespace DeviceUI
             for (int i = 1; i <= 100; i++)
             {
                 string ProfileNameNew = string.Format(Internationalization.FindString("Utility.Profile.Profile"), i);
-                if (!_ProfileList.ToList().Exists(v => v.ConventName == ProfileNameNew))
+                if (!_ProfileList.ToList().Exists(v => v.ConvertName == ProfileNameNew))
                 {
                     int _Index = 0;
                     // The index is the lowest unused value from 0 to 99. If none is free, it stays
@@ -558,7 +558,7 @@ namespace DeviceUI
                     {
                         Index = _Index,
                         Name = ProfileNameNew,
-                        ConventName = ProfileNameNew,
+                        ConvertName = ProfileNameNew,
                         Add = Visibility.Collapsed,
                         ShowTxt = Visibility.Visible,
                         Edit = Visibility.Visible,

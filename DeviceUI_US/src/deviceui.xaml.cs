@@ -1905,7 +1905,7 @@ namespace DeviceUI
             for (int i = 1; i <= 100; i++)
             {
                 string ProfileNameNew = string.Format(Internationalization.FindString("Utility.Profile.Profile"), i);
-                if (!ItemsSource.ToList().Exists(v => v.ConventName == ProfileNameNew))
+                if (!ItemsSource.ToList().Exists(v => v.ConvertName == ProfileNameNew))
                 {
                     int insertIndex = 0;
                     for (int j = 0; j < 100; j++)
@@ -1920,7 +1920,7 @@ namespace DeviceUI
                     {
                         Index = insertIndex,
                         Name = ProfileNameNew,
-                        ConventName = ProfileNameNew,
+                        ConvertName = ProfileNameNew,
                         Add = Visibility.Collapsed,
                         ShowTxt = Visibility.Visible,
                         Edit = Visibility.Visible,

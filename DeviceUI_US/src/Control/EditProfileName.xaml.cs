@@ -43,7 +43,7 @@ namespace DeviceUI.Control
                 && Device_SDK.RenameProfile(deviceId, GetProfile.Name, name))
             {
                 GetProfile.Name = name;
-                GetProfile.ConventName = name;
+                GetProfile.ConvertName = name;
                 // The combo's Text (the name export uses) follows only a selection change.
                 if (comPofile.SelectedItem == GetProfile)
                 {

@@ -278,7 +278,7 @@ namespace DeviceUI.SDK
                 {
                     Index = i,
                     Name = name,
-                    ConventName = name,
+                    ConvertName = name,
                     Add = Visibility.Collapsed,
                     ShowTxt = Visibility.Visible,
                     Edit = onboard ? Visibility.Collapsed : Visibility.Visible,

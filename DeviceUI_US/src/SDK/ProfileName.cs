@@ -29,7 +29,7 @@ namespace DeviceUI.SDK
         /// <summary>
         /// Plain field with no change notice, unlike the bound properties below.
         /// </summary>
-        public string ConventName;
+        public string ConvertName;
         /// <summary>
         /// Each Visibility property starts as Visible, the enum's default, until it is assigned. So
         /// add, text, rename and delete all show by default.
