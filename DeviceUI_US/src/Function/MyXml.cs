@@ -19,42 +19,40 @@ namespace DeviceUI.Function
         {
             try
             {
-                string my_root = System.Environment.UserName;
-                string _GetPIDName = string.Empty;
+                string userName = System.Environment.UserName;
+                string pidNode = string.Empty;
                 // Only an id containing "pid_5036" selects its own node. Every other device id,
                 // including unknown ones, reads the pid_5026 node.
                 if (DEVICE_ID.Contains("pid_5036"))
                 {
-                    _GetPIDName = "vid_3367-pid_5036";
+                    pidNode = "vid_3367-pid_5036";
                 }
                 else
                 {
-                    _GetPIDName = "vid_3367-pid_5026";
+                    pidNode = "vid_3367-pid_5026";
                 }
 
                 string _GetXmlPath = File_Common.Get_StartPathDirectory().Replace("\\Program Files\\", "\\ProgramData\\") + "\\Configs.xml";
-                string ends = "Configs.xml".Split('.')[0];
+                string configName = "Configs.xml".Split('.')[0];
 
                 // The temp file sits under the common application data folder, in a subfolder
                 // named after the current Windows user, so each user reads a separate copy.
-                string _GetXmlTempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\Contoso\\GamingUtility\\" + my_root + "\\Temp\\DeviceUI\\" + ends + "_temp.xml";
+                string _GetXmlTempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\Contoso\\GamingUtility\\" + userName + "\\Temp\\DeviceUI\\" + configName + "_temp.xml";
                 XmlDocument xmldoc = new XmlDocument();
 
                 xmldoc.Load(_GetXmlTempPath);
 
                 XmlNode rootNode = xmldoc.DocumentElement;
-                string _getCode = string.Empty;
-                string _KBElapsedTime = string.Empty;
                 string _support_ver = string.Empty;
                 string _version = string.Empty;
                 // The values below are read only when this node exists. If the model node lacks a
                 // field, the null access throws and the catch leaves the fields unchanged.
                 if (rootNode.SelectSingleNode(XmlConfigInfo.ProductNode + "/fw/version") != null)
                 {
-                    _support_ver = rootNode.SelectSingleNode(_GetPIDName + "/fw/support_ver").InnerText;//取Xml 值  
-                    _version = rootNode.SelectSingleNode(_GetPIDName + "/fw/version").InnerText;//取Xml 值  
+                    _support_ver = rootNode.SelectSingleNode(pidNode + "/fw/support_ver").InnerText;//取Xml 值  
+                    _version = rootNode.SelectSingleNode(pidNode + "/fw/version").InnerText;//取Xml 值  
                     // Elapsed time is parsed as decimal, unlike the two versions below.
-                    int_elapsed_time = Convert.ToInt16(rootNode.SelectSingleNode(_GetPIDName + "/fw/elapsed_time").InnerText);
+                    int_elapsed_time = Convert.ToInt16(rootNode.SelectSingleNode(pidNode + "/fw/elapsed_time").InnerText);
                     // Versions are hex text, for example "0105" becomes 261. Values above 7FFF
                     // overflow Int16 and end in the catch.
                     int_support_ver = Convert.ToInt16(_support_ver, 16);
