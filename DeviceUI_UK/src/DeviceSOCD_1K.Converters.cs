@@ -11,7 +11,7 @@ namespace DeviceUI
     /// with the current culture rather than the culture argument. Null becomes "0". A non-numeric
     /// string throws instead of falling back.
     /// </summary>
-    public class KeyValueConvent : IValueConverter
+    public class KeyValueConverter : IValueConverter
     {
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -29,7 +29,7 @@ namespace DeviceUI
     /// One-way converter that passes the value's own text through. Null shows as "0", so an unset
     /// key value never shows as blank.
     /// </summary>
-    public class KeyShowValueConvent : IValueConverter
+    public class KeyShowValueConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
