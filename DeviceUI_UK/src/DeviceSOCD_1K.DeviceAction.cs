@@ -274,7 +274,7 @@ namespace DeviceUI
                 throw ex;
             }
 
-            // bFlag is true only if InitProfle reached the point of selecting the current profile.
+            // bFlag is true only if InitProfile reached the point of selecting the current profile.
             return bFlag;
         }
 
@@ -324,7 +324,7 @@ namespace DeviceUI
 
         private void Init()
         {
-            InitProfle();
+            InitProfile();
         }
 
         public void ShowFirmwareVersion()
@@ -336,7 +336,7 @@ namespace DeviceUI
             this.txbDeviceVer.Text = string.Format(Internationalization.FindString("Utility.FW.Version"), $"v{str[0]}.{str[1]}" + $"{str[2]}");
         }
 
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -405,7 +405,7 @@ namespace DeviceUI
                         // The value indexes LabelsList directly, so it must be below
                         // LabelsList.Count.
                         case 0x95:
-                            setttingColorGrid((Int32)byData[3]);
+                            settingColorGrid((Int32)byData[3]);
                             break;
 
                         case 0x96:
@@ -429,7 +429,7 @@ namespace DeviceUI
                             InitKeyFunction();
                             InitLight();
                             InitcbMakeDistance();
-                            InitlowlatencwMode();
+                            InitLowLatencyMode();
                             InitDistance();
                             ResetBtnControl();
                             GetSOCD();
@@ -468,7 +468,7 @@ namespace DeviceUI
             }
         }
 
-        public void setttingColorGrid(Int32 index)
+        public void settingColorGrid(Int32 index)
         {
             LabelsList[index].IsChecked = true;
         }
@@ -660,7 +660,7 @@ namespace DeviceUI
         {
             if (comPofile.SelectedItem != null)
             {
-                // bFlag keeps selection changes from reaching the device until InitProfle has
+                // bFlag keeps selection changes from reaching the device until InitProfile has
                 // filled the list.
                 if (bFlag)
                 {
@@ -679,9 +679,9 @@ namespace DeviceUI
                         InitKeyFunction();
                         InitLight();
                         InitcbMakeDistance();
-                        InitlowlatencwMode();
+                        InitLowLatencyMode();
                         InitDistance();
-                        InitSocdFuntion();
+                        InitSocdFunction();
                     }
                     catch (Exception ex)
                     {
@@ -691,7 +691,7 @@ namespace DeviceUI
             }
         }
 
-        public void InitlowlatencwMode()
+        public void InitLowLatencyMode()
         {
             // Low-latency state is stored as the trigger layer, and any non-zero value means on.
             // InitDistance uses the same value to index _RapidTriggersTableData, so this must run

@@ -16,7 +16,7 @@ namespace DeviceUI
 {
     public partial class DeviceSOCD_1K : UserControl, IDeviceAction
     {
-        private void DSKEnabled()
+        private void DKSEnabled()
         {
             if (Applybtn != null)
             {
@@ -123,7 +123,7 @@ namespace DeviceUI
                     // Any exception here is swallowed, so the DKS rows may be left partly filled.
                     try
                     {
-                        DSKEnabled();
+                        DKSEnabled();
                         //DKS
                         ClearDKS();
                         Device_SDK.KEY_MAGNETISM_INFO data = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex);
@@ -664,7 +664,7 @@ namespace DeviceUI
                 // The profile is switched before the Init calls, so they read the restored state.
                 SwitchProfile();
                 InitcbMakeDistance();
-                InitlowlatencwMode();
+                InitLowLatencyMode();
                 InitDistance();
                 InitRTControl();
             }

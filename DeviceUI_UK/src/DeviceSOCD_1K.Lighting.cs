@@ -107,7 +107,7 @@ namespace DeviceUI
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakPos = (byte)cbRTKey.Value;
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos = (byte)cbRTKey.Value;
                     }
-                    ReleasKeyRTValue(cbRTKey);
+                    ReleaseKeyRTValue(cbRTKey);
                 }
                 // Keeps the all-keys path from falling through into the per-key path.
                 return;
@@ -157,7 +157,7 @@ namespace DeviceUI
                     mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                 }
             }
-            ReleasKeyRTValue(cbRTKey);
+            ReleaseKeyRTValue(cbRTKey);
         }
 
 
@@ -279,8 +279,8 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox xx = item as CheckBox;
-                        xx.Click -= RadioButton_Click2;
-                        xx.Click += RadioButton_Click2;
+                        xx.Click -= SpeedBox_Click;
+                        xx.Click += SpeedBox_Click;
                         radiosSpeed.Add(xx);
                     }
                 }
@@ -293,8 +293,8 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox xx = item as CheckBox;
-                        xx.Click -= RadioButton_Click3;
-                        xx.Click += RadioButton_Click3;
+                        xx.Click -= BrightnessBox_Click;
+                        xx.Click += BrightnessBox_Click;
                         radiosBrightness.Add(xx);
                     }
                 }
@@ -305,7 +305,7 @@ namespace DeviceUI
             InitLightSpeedBright(mPROFILE_TYPE.LightInfo.cbLightSpeed, mPROFILE_TYPE.LightInfo.cbLightBrightness);
         }
 
-        private void RadioButton_Click2(object sender, RoutedEventArgs e)
+        private void SpeedBox_Click(object sender, RoutedEventArgs e)
         {
             // Tags must parse as numbers, or Convert.ToInt16 throws.
             int it = Convert.ToInt16((sender as CheckBox).Tag);
@@ -324,7 +324,7 @@ namespace DeviceUI
             }
             LightSetting();
         }
-        private void RadioButton_Click3(object sender, RoutedEventArgs e)
+        private void BrightnessBox_Click(object sender, RoutedEventArgs e)
         {
             int it = Convert.ToInt16((sender as CheckBox).Tag);
             btnBrightness.Tag = it;
@@ -486,11 +486,11 @@ namespace DeviceUI
         /// Returns true when the two macros differ in size, name, ID, flag or key table, and false
         /// only when all five match. Argument order does not change the result.
         /// </summary>
-        public bool CheckMacro(MacroAPI.MACRO_DATA_EX loaclMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
+        public bool CheckMacro(MacroAPI.MACRO_DATA_EX localMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
         {
             Boolean result = true;
-            if (loaclMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize && loaclMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) && loaclMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) &&
-                loaclMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag && loaclMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
+            if (localMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize && localMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) && localMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) &&
+                localMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag && localMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
             {
                 result = false;
             }

@@ -241,7 +241,7 @@ namespace DeviceUI
         }
         private void list_Functon_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            DSKEnabled();
+            DKSEnabled();
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace DeviceUI
             {
                 SettingKeyRTAllPos();
             }
-            ReleasKeyRTValue(cbMakeDistance);
+            ReleaseKeyRTValue(cbMakeDistance);
 
         }
 
@@ -325,7 +325,7 @@ namespace DeviceUI
                 SettingKeyRTcbBreakDistance((byte)cbBreakDistance.Value);
             else
                 SettingKeyRTAllPos();
-            ReleasKeyRTValue(cbBreakDistance);
+            ReleaseKeyRTValue(cbBreakDistance);
         }
 
         private void msRTSwitch_Click(object sender, RoutedEventArgs e)
@@ -543,7 +543,7 @@ namespace DeviceUI
         /// Labels are redrawn only when the released slider has focus. In per-key mode only checked
         /// keys are relabelled, otherwise every key is, using the format described above.
         /// </summary>
-        public void ReleasKeyRTValue(Slider slider)
+        public void ReleaseKeyRTValue(Slider slider)
         {
             if (slider.IsFocused)
             {

@@ -124,7 +124,7 @@ namespace DeviceUI
             this.btnsocdedit.IsEnabled = true;
             btnsocdCacel.IsEnabled = false;
             btnSocdSetting.IsEnabled = false;
-            InitSocdFuntion();
+            InitSocdFunction();
 
 
         }
@@ -137,7 +137,7 @@ namespace DeviceUI
             {
                 System.Threading.Thread.Sleep(500);
                 SwitchProfile();
-                InitSocdFuntion();
+                InitSocdFunction();
             }
         }
 
@@ -145,7 +145,7 @@ namespace DeviceUI
         /// Rebuilds the SOCD view from the cached profile. All checkboxes stay disabled until edit
         /// mode is entered.
         /// </summary>
-        public void InitSocdFuntion()
+        public void InitSocdFunction()
         {
             int i = 0;
             foreach (CheckBox item in ckSOCDList)
@@ -250,7 +250,7 @@ namespace DeviceUI
             Byte[] dataAppToUI = kmp_SDK.StructToBytes(shortcutKey);
             Device_SDK.DeviceApi_GetKeyCollaboration(new StringBuilder(mDeviceCLS.DEVICE_ID), dataAppToUI, datasize);
             mPROFILE_TYPE.cbSocdMode = (DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA)kmp_SDK.ByteToStruct(dataAppToUI, typeof(DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA));
-            InitSocdFuntion();
+            InitSocdFunction();
         }
         #endregion
 

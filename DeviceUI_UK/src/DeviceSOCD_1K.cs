@@ -536,7 +536,7 @@ namespace DeviceUI
                                 // The profile list is reloaded before the lookup, so the newly
                                 // imported name can be found and selected. If it is not found,
                                 // FindIndex gives -1 and the combo ends up with no selection.
-                                InitProfle();
+                                InitProfile();
                                 int t = ProfileList.ToList().FindIndex(v => v.Name == profileName);
                                 comPofile.SelectedIndex = t;
                             }
@@ -551,7 +551,7 @@ namespace DeviceUI
                                 var profileName2 = System.IO.Path.GetFileNameWithoutExtension(openFile.FileName);
                                 if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFile.FileName, profileName2))
                                 {
-                                    InitProfle();
+                                    InitProfile();
                                     int t = ProfileList.ToList().FindIndex(v => v.Name == profileName2);
                                     comPofile.SelectedIndex = t;
                                 }
