@@ -36,14 +36,14 @@ namespace DeviceUI
                         // Keys are counted as DKS by their ToolTip text "DKS". When the count
                         // reaches DKSCount, the dksEnabled notice is shown and ControlDKS is not
                         // called.
-                        List<RadioButton> didFrmFNKeys = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
+                        List<RadioButton> keysWithToolTip = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
                         // The notice is hidden first, so it stays visible only while the limit is
                         // reached.
                         dksEnabled.Visibility = Visibility.Hidden;
-                        if ((didFrmFNKeys.Count > 0))
+                        if ((keysWithToolTip.Count > 0))
                         {
-                            var LUas = didFrmFNKeys.ToList().FindAll(v => v.ToolTip.ToString() == "DKS").Count;
-                            if ((LUas >= DKSCount))
+                            var dksKeyCount = keysWithToolTip.ToList().FindAll(v => v.ToolTip.ToString() == "DKS").Count;
+                            if ((dksKeyCount >= DKSCount))
                             {
                                 dksEnabled.Visibility = Visibility.Visible;
                             }

@@ -34,18 +34,18 @@ namespace DeviceUI
                         // Fixed 68-entry buffer. Only the first tempList.Count entries are filled
                         // and that count is passed with it, so no more than 68 keys may be
                         // checked.
-                        Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[] rAPID_TRIGGER_TRANSLATE_INFOs = new Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
+                        Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[] translateInfos = new Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
                         for (int i = 0; i < tempList.Count; i++)
                         {
-                            rAPID_TRIGGER_TRANSLATE_INFOs[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
-                            rAPID_TRIGGER_TRANSLATE_INFOs[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
+                            translateInfos[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
+                            translateInfos[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
                             // The device index of a key is its position in KeySettingList.
-                            rAPID_TRIGGER_TRANSLATE_INFOs[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
+                            translateInfos[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
                         }
 
                         // The cached table and the labels change only after the device accepts the
                         // write. On failure they keep their old values.
-                        if (Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, rAPID_TRIGGER_TRANSLATE_INFOs, (byte)tempList.Count, (bool)ckLowTime.IsChecked))
+                        if (Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, translateInfos, (byte)tempList.Count, (bool)ckLowTime.IsChecked))
                         {
                             foreach (var item in tempList)
                             {
@@ -82,22 +82,22 @@ namespace DeviceUI
             if (ckSetting.IsChecked == false)
             {
 
-                DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rAPIDTRIGGERRT4INFO = new DeviceApi_KeyCollaboration_Case.RapidTriggersStruct();
+                DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTrigger = new DeviceApi_KeyCollaboration_Case.RapidTriggersStruct();
                 // cbIndex 0xff addresses one struct to every key. After success the cache and
                 // labels of all keys in KeySettingList are updated.
-                rAPIDTRIGGERRT4INFO.cbIndex = 0xff;
-                rAPIDTRIGGERRT4INFO.Data.cbMakeDistance = (byte)cbMakeDistance.Value;
-                rAPIDTRIGGERRT4INFO.Data.cbBreakDistance = (byte)cbBreakDistance.Value;
-                rAPIDTRIGGERRT4INFO.Data.cbMakePos = (byte)cbRTKey.Value;
-                rAPIDTRIGGERRT4INFO.Data.cbBreakPos = (byte)cbRTKey.Value;
+                rapidTrigger.cbIndex = 0xff;
+                rapidTrigger.Data.cbMakeDistance = (byte)cbMakeDistance.Value;
+                rapidTrigger.Data.cbBreakDistance = (byte)cbBreakDistance.Value;
+                rapidTrigger.Data.cbMakePos = (byte)cbRTKey.Value;
+                rapidTrigger.Data.cbBreakPos = (byte)cbRTKey.Value;
                 // The trigger distance is taken from key 0 of the current layer and applied to all
                 // keys.
-                rAPIDTRIGGERRT4INFO.Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbTriggerDistance;
+                rapidTrigger.Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbTriggerDistance;
                 // Bit 0 of cbFlag carries the rapid-trigger switch: 0x03 when on, 0x02 when off.
                 // ckLowTime_Click reads the same bit back to set msRTSwitch.
-                rAPIDTRIGGERRT4INFO.Data.cbFlag = (msRTSwitch.IsChecked == true ? (byte)0x03 : (byte)0x02);
+                rapidTrigger.Data.cbFlag = (msRTSwitch.IsChecked == true ? (byte)0x03 : (byte)0x02);
 
-                var structBytes = SDK.kmp_SDK.StructToBytes(rAPIDTRIGGERRT4INFO);
+                var structBytes = SDK.kmp_SDK.StructToBytes(rapidTrigger);
 
                 if (Device_SDK.DeviceApi_SetRapidTriggle(new StringBuilder(mDeviceCLS.DEVICE_ID), structBytes, structBytes.Length, ckLowTime.IsChecked == true))
                 {
@@ -116,29 +116,29 @@ namespace DeviceUI
             // Per-key path. Make and break distances come from the cached table, not the sliders,
             // so only the make and break positions change here.
             tempList = KeySettingList.FindAll(v => v.IsChecked == true);
-            DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[] rAPIDTRIGGERRT4INFOs = new DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[tempList.Count];
-            // Each struct takes Sid bytes of unmanaged layout and the buffer packs them back to
-            // back, key i at offset i * Sid. With three checked keys and Sid of 8 the buffer is 24
+            DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[] rapidTriggers = new DeviceApi_KeyCollaboration_Case.RapidTriggersStruct[tempList.Count];
+            // Each struct takes structSize bytes of unmanaged layout and the buffer packs them back to
+            // back, key i at offset i * structSize. With three checked keys and structSize of 8 the buffer is 24
             // bytes and the third key starts at 16.
-            int Sid = Marshal.SizeOf(typeof(DeviceApi_KeyCollaboration_Case.RapidTriggersStruct));
-            int Length = Sid * rAPIDTRIGGERRT4INFOs.Length;
+            int structSize = Marshal.SizeOf(typeof(DeviceApi_KeyCollaboration_Case.RapidTriggersStruct));
+            int Length = structSize * rapidTriggers.Length;
             byte[] byteArray = new byte[Length];
             // A single scratch block is reused for every struct and freed once after the loop.
             // With no checked keys the loop never runs and a zero-length buffer is sent.
-            IntPtr ptrStruct = Marshal.AllocHGlobal(Sid);
+            IntPtr ptrStruct = Marshal.AllocHGlobal(structSize);
             for (int i = 0; i < tempList.Count; i++)
             {
-                rAPIDTRIGGERRT4INFOs[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
-                rAPIDTRIGGERRT4INFOs[i].Data.cbMakeDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbMakeDistance;
-                rAPIDTRIGGERRT4INFOs[i].Data.cbBreakDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbBreakDistance;
-                rAPIDTRIGGERRT4INFOs[i].Data.cbMakePos = (byte)cbRTKey.Value;
-                rAPIDTRIGGERRT4INFOs[i].Data.cbBreakPos = (byte)cbRTKey.Value;
-                rAPIDTRIGGERRT4INFOs[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbTriggerDistance;
-                rAPIDTRIGGERRT4INFOs[i].Data.cbFlag = (msRTSwitch.IsChecked == true ? (byte)0x03 : (byte)0x02);
+                rapidTriggers[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
+                rapidTriggers[i].Data.cbMakeDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rapidTriggers[i].cbIndex].cbMakeDistance;
+                rapidTriggers[i].Data.cbBreakDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rapidTriggers[i].cbIndex].cbBreakDistance;
+                rapidTriggers[i].Data.cbMakePos = (byte)cbRTKey.Value;
+                rapidTriggers[i].Data.cbBreakPos = (byte)cbRTKey.Value;
+                rapidTriggers[i].Data.cbTriggerDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rapidTriggers[i].cbIndex].cbTriggerDistance;
+                rapidTriggers[i].Data.cbFlag = (msRTSwitch.IsChecked == true ? (byte)0x03 : (byte)0x02);
                 // fDeleteOld is false because the scratch block starts uninitialized, so nothing
                 // in it may be released before the struct is written over it.
-                Marshal.StructureToPtr(rAPIDTRIGGERRT4INFOs[i], ptrStruct, false);
-                Marshal.Copy(ptrStruct, byteArray, i * Sid, Sid);
+                Marshal.StructureToPtr(rapidTriggers[i], ptrStruct, false);
+                Marshal.Copy(ptrStruct, byteArray, i * structSize, structSize);
             }
             Marshal.FreeHGlobal(ptrStruct);
 
@@ -153,8 +153,8 @@ namespace DeviceUI
                 for (int i = 0; i < tempList.Count; i++)
                 {
                     tempList[i].Tag = cbRTKey.Value.ToString();
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rAPIDTRIGGERRT4INFOs[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rapidTriggers[i].cbIndex].cbBreakPos = (byte)cbRTKey.Value;
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[rapidTriggers[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                 }
             }
             ReleaseKeyRTValue(cbRTKey);
@@ -278,10 +278,10 @@ namespace DeviceUI
                 {
                     if (item is CheckBox)
                     {
-                        CheckBox xx = item as CheckBox;
-                        xx.Click -= SpeedBox_Click;
-                        xx.Click += SpeedBox_Click;
-                        radiosSpeed.Add(xx);
+                        CheckBox levelBox = item as CheckBox;
+                        levelBox.Click -= SpeedBox_Click;
+                        levelBox.Click += SpeedBox_Click;
+                        radiosSpeed.Add(levelBox);
                     }
                 }
             }
@@ -292,10 +292,10 @@ namespace DeviceUI
                 {
                     if (item is CheckBox)
                     {
-                        CheckBox xx = item as CheckBox;
-                        xx.Click -= BrightnessBox_Click;
-                        xx.Click += BrightnessBox_Click;
-                        radiosBrightness.Add(xx);
+                        CheckBox levelBox = item as CheckBox;
+                        levelBox.Click -= BrightnessBox_Click;
+                        levelBox.Click += BrightnessBox_Click;
+                        radiosBrightness.Add(levelBox);
                     }
                 }
             }
@@ -697,17 +697,17 @@ namespace DeviceUI
         /// </summary>
         private void ShowTriggersValue()
         {
-            DeviceApi_KeyCollaboration_Case.KEY_MAGNETISM_RT4_INFO[] rAPIDTRIGGERRT4INFOs = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs;
+            DeviceApi_KeyCollaboration_Case.KEY_MAGNETISM_RT4_INFO[] rapidTriggers = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs;
             for (int i = 0; i < KeySettingList.Count; i++)
             {
                 if (msRTSwitch.IsChecked == true)
                 {
-                    KeySettingList[i].Tag = rAPIDTRIGGERRT4INFOs[i].cbMakePos.ToString() + " " + rAPIDTRIGGERRT4INFOs[i].cbMakeDistance.ToString() + " " + rAPIDTRIGGERRT4INFOs[i].cbBreakDistance.ToString();
+                    KeySettingList[i].Tag = rapidTriggers[i].cbMakePos.ToString() + " " + rapidTriggers[i].cbMakeDistance.ToString() + " " + rapidTriggers[i].cbBreakDistance.ToString();
                     KeySettingList[i].FontSize = 8;
                 }
                 else
                 {
-                    KeySettingList[i].Tag = rAPIDTRIGGERRT4INFOs[i].cbMakePos.ToString();
+                    KeySettingList[i].Tag = rapidTriggers[i].cbMakePos.ToString();
                     KeySettingList[i].FontSize = 9.5;
                 }
 
