@@ -405,15 +405,15 @@ namespace DeviceUI
                         // The value indexes LabelsList directly, so it must be below
                         // LabelsList.Count.
                         case 0x95:
-                            settingColorGrid((Int32)byData[3]);
+                            settingColorGrid(byData[3]);
                             break;
 
                         case 0x96:
-                            settingLightBrightness((byte)byData[3]);
+                            settingLightBrightness(byData[3]);
                             break;
 
                         case 0x97:
-                            settingLightSpeed((byte)byData[3]);
+                            settingLightSpeed(byData[3]);
                             break;
 
                         case 0x9E:
@@ -460,8 +460,8 @@ namespace DeviceUI
                     // selects which trigger table is read.
                     var cb = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, ckLowTime.IsChecked.Value); ;
 
-                    cbBreakDistance.Value = (double)cb.Data.cbBreakDistance;
-                    cbMakeDistance.Value = (double)cb.Data.cbMakeDistance;
+                    cbBreakDistance.Value = cb.Data.cbBreakDistance;
+                    cbMakeDistance.Value = cb.Data.cbMakeDistance;
                     // The Tag keeps the key's make distance as text.
                     KeySettingList[i].Tag = cbMakeDistance.Value.ToString();
                 }
@@ -745,15 +745,15 @@ namespace DeviceUI
         public void InitDistance()
         {
             // The sliders show entry 0 of the current layer as the shared value for all keys.
-            cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
-            cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
-            cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
+            cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
+            cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
+            cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
             ckSetting.IsChecked = false;
             cbRTKey.IsEnabled = true;
 
             // Bit 0 of cbFlag is the rapid-trigger switch. The break and make sliders can be
             // edited only while it is on.
-            if ((kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbFlag, 0) == 1))
+            if ((kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbFlag, 0) == 1))
             {
                 msRTSwitch.IsChecked = true;
             }

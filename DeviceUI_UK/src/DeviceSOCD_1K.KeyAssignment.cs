@@ -148,19 +148,19 @@ namespace DeviceUI
                         // above.
                         if ((data.Full.Key[0].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS1.Content = FunctionClass.BtnShow[(int)data.Full.Key[0].FunData.cbFunctionIndex];
+                            btnDKS1.Content = FunctionClass.BtnShow[data.Full.Key[0].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[1].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS2.Content = FunctionClass.BtnShow[(int)data.Full.Key[1].FunData.cbFunctionIndex];
+                            btnDKS2.Content = FunctionClass.BtnShow[data.Full.Key[1].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[2].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS3.Content = FunctionClass.BtnShow[(int)data.Full.Key[2].FunData.cbFunctionIndex];
+                            btnDKS3.Content = FunctionClass.BtnShow[data.Full.Key[2].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[3].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS4.Content = FunctionClass.BtnShow[(int)data.Full.Key[3].FunData.cbFunctionIndex];
+                            btnDKS4.Content = FunctionClass.BtnShow[data.Full.Key[3].FunData.cbFunctionIndex];
                         }
                         unCheck(rbDKS);
                     }
@@ -189,7 +189,7 @@ namespace DeviceUI
                     int value = 0;
                     // MediaList maps a function index to the tab index to select. Keys it does not
                     // map fall through to the key-setting list below.
-                    if (FunctionClass.MediaList.TryGetValue((int)mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out value))
+                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out value))
                     {
 
                         list_Functon.SelectedIndex = value;
@@ -536,7 +536,7 @@ namespace DeviceUI
                 {
                     // Values are read from the current trigger layer. KEY_MAGNETISMs must hold at
                     // least as many entries as KeySettingList.
-                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance;
+                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance;
                     KeySettingList[i].IsEnabled = false;
                 }
             }
@@ -556,16 +556,16 @@ namespace DeviceUI
                 // When bit 0 of cbFlag is set, the key shows "pos make break" in font size 8 so
                 // three numbers fit. For example, 20, 10 and 10 show as "20 10 10". Otherwise only
                 // the position is shown, at size 9.5.
-                if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbFlag, 0) == 1)
+                if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbFlag, 0) == 1)
                 {
                     KeySettingList[i].FontSize = 8;
-                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos + " " + mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance + " " + mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance;
+                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos + " " + mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance + " " + mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance;
                     KeySettingList[i].IsEnabled = false;
                 }
                 else
                 {
                     KeySettingList[i].FontSize = 9.5;
-                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos.ToString();
+                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos.ToString();
                     KeySettingList[i].IsEnabled = false;
                 }
             }

@@ -452,7 +452,7 @@ namespace DeviceUI
                             MacroAPI.MACRO_DATA_EX deviceMacroD = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, btnid, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[btnid].cbFunctionIndex);
                             if (CheckMacro(deviceMacroD, targetMacroD))
                             {
-                                if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, btnid, (byte)0x98, targetMacroD))
+                                if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, btnid, 0x98, targetMacroD))
                                 {
                                     rbMacro.IsChecked = true;
                                     unCheck(rbMacro);
@@ -466,7 +466,7 @@ namespace DeviceUI
                         }
                         else
                         {
-                            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, btnid, (byte)0x98, targetMacroD))
+                            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, btnid, 0x98, targetMacroD))
                             {
                                 rbMacro.IsChecked = true;
                                 unCheck(rbMacro);

@@ -512,7 +512,7 @@ namespace DeviceUI
                     (byte)(_startColor.G * (1 - ratio) + _endColor.G * ratio),
                     (byte)(_startColor.B * (1 - ratio) + _endColor.B * ratio));
 
-                g_lightBmp.SetPixel(x, 0, System.Drawing.Color.FromArgb((int)_mediaColor.A, (int)_mediaColor.R, (int)_mediaColor.G, (int)_mediaColor.B));
+                g_lightBmp.SetPixel(x, 0, System.Drawing.Color.FromArgb(_mediaColor.A, _mediaColor.R, _mediaColor.G, _mediaColor.B));
             }
 
         }
