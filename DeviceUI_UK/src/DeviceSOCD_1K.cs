@@ -154,7 +154,7 @@ namespace DeviceUI
                 {
                     if (tbFunction.SelectedIndex == 0)
                     {
-                        // The macro and DKS categories are disabled when the checked layer slot is
+                        // The macro and DKS categories are disabled when the checked key slot is
                         // the first SOCD key. FindIndex returns -1 when no slot is checked, so
                         // that case never matches a valid key index.
                         if (btnSOCD1.Tag != null && mPROFILE_TYPE.cbSocdMode.SocdXunJieMode.cbKeyIndex[0] == KeyFunctionList.ToList().FindIndex(v => v.IsChecked == true))
@@ -185,10 +185,10 @@ namespace DeviceUI
                         unCheck(s as RadioButton);
                         if ((s as RadioButton).IsChecked == true)
                         {
-                            // Layer is the position of Applybtn in KeyFunctionList. If Applybtn is
+                            // keyIndex is the position of Applybtn in KeyFunctionList. If Applybtn is
                             // not in that list, FindIndex gives -1 and Convert.ToByte throws
                             // OverflowException.
-                            byte Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                            byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                             // The Tag of the reset button is read as a decimal number. It must fit
                             // in 0 to 255 to survive the byte cast used for the device call.
                             int index1 = Convert.ToInt16(Applybtn.Tag);
@@ -196,9 +196,9 @@ namespace DeviceUI
                             // The local profile copy is updated only after the device accepts the
                             // change. A failed SetKeyFunction leaves both the cache and the key's
                             // appearance untouched.
-                            if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Layer, (byte)index1))
+                            if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, (byte)index1))
                             {
-                                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[Layer].cbFunctionIndex = (byte)index1;
+                                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index1;
                                 // The grey background and the cleared tooltip and macro name mark
                                 // the key as back at its default. Assigned keys use the highlight
                                 // colour instead.
@@ -231,18 +231,18 @@ namespace DeviceUI
                                     {
                                         unCheck(s as RadioButton);
 
-                                        byte Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                                        byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                         // Keyboard-area Tags are parsed as decimal, for example
                                         // "30" gives 30. The mouse, media and light areas parse
                                         // their Tags as hex instead.
                                         int index1 = Convert.ToByte((s as RadioButton).Tag.ToString());
 
-                                        // The device receives the profile index, the layer slot
+                                        // The device receives the layer, the key index
                                         // and the function code, and the cache mirrors the change
                                         // only on success.
-                                        if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Layer, Convert.ToByte(index1)))
+                                        if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, Convert.ToByte(index1)))
                                         {
-                                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[Layer].cbFunctionIndex = (byte)index1;
+                                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index1;
                                             Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                             // For keyboard keys, the tooltip shows the button's
                                             // own caption. The other areas look the name up by
@@ -286,15 +286,15 @@ namespace DeviceUI
                             if (Applybtn != null)
                             {
                                 unCheck(s as RadioButton);
-                                byte Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                                byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                 // Tags here are hex strings, for example "1A" gives 26. The same
                                 // number is used both as the function code sent to the device and
                                 // as the index into GetFunctionName.
                                 int index = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
 
-                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Layer, Convert.ToByte(index)))
+                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, Convert.ToByte(index)))
                                 {
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[Layer].cbFunctionIndex = (byte)index;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     // The function code must be a valid index into
                                     // GetFunctionName, or this lookup throws.
@@ -320,14 +320,14 @@ namespace DeviceUI
                             if (Applybtn != null)
                             {
                                 unCheck(s as RadioButton);
-                                byte Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                                byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                 // Media Tags are hex like the mouse Tags, for example "E2" gives
                                 // 226.
                                 int index = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
 
-                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Layer, Convert.ToByte(index)))
+                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, Convert.ToByte(index)))
                                 {
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[Layer].cbFunctionIndex = (byte)index;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.GetFunctionName)[index];
                                 }
@@ -341,7 +341,7 @@ namespace DeviceUI
                 #region 功能列表
                 // KeyFunctionList is filled after the handlers above are attached. That order is
                 // harmless because the handlers only read the list when clicked. A slot's position
-                // in the list is the layer number sent to the device.
+                // in the list is the key index sent to the device.
                 foreach (var k in rabKeyPanel.Children)
                 {
                     if (k is RadioButton)
@@ -487,12 +487,12 @@ namespace DeviceUI
                             if (Applybtn != null)
                             {
                                 unCheck(s as RadioButton);
-                                byte Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                                byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                 int index = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
 
-                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Layer, Convert.ToByte(index)))
+                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, Convert.ToByte(index)))
                                 {
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[Layer].cbFunctionIndex = (byte)index;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.GetFunctionName)[index];
                                 }
