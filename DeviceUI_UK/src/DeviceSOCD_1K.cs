@@ -527,8 +527,8 @@ namespace DeviceUI
                     {
                         // A duplicate is detected by comparing the file name without its extension
                         // against the existing profile names.
-                        var ifExsit = ProfileList.ToList().Exists(v => v.Name == System.IO.Path.GetFileNameWithoutExtension(openFile.FileName));
-                        if (!ifExsit)
+                        var nameExists = ProfileList.ToList().Exists(v => v.Name == System.IO.Path.GetFileNameWithoutExtension(openFile.FileName));
+                        if (!nameExists)
                         {
                             var profileName = System.IO.Path.GetFileNameWithoutExtension(openFile.FileName);
                             if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFile.FileName, profileName))
@@ -563,16 +563,16 @@ namespace DeviceUI
                 {
                     // The currently shown profile name serves both as the default file name and as
                     // the profile name passed to ExportProfile.
-                    string pwd = comPofile.Text;
+                    string profileName = comPofile.Text;
                     Microsoft.Win32.SaveFileDialog savefile = new Microsoft.Win32.SaveFileDialog();
                     savefile.Title = Internationalization.FindString("Utility.Profile.Export");
                     savefile.RestoreDirectory = true;
-                    savefile.FileName = pwd;
+                    savefile.FileName = profileName;
                     savefile.Filter = "dat files (*.dat)|*.dat";
                     if (savefile.ShowDialog() == true)
                     {
                         // The export result is ignored, so a failed export gives no feedback.
-                        Device_SDK.ExportProfile(mDeviceCLS.DEVICE_ID, savefile.FileName, pwd);
+                        Device_SDK.ExportProfile(mDeviceCLS.DEVICE_ID, savefile.FileName, profileName);
                     }
                 };
                 #endregion
