@@ -457,7 +457,7 @@ namespace DeviceUI
 
         }
 
-        public void SettingKeyRTcbMakeDistance(byte cbMakeDistance)
+        public void SettingKeyRTcbMakeDistance(byte newMakeDistance)
         {
 
             List<System.Windows.Controls.CheckBox> tempList;
@@ -476,7 +476,7 @@ namespace DeviceUI
                 // The new press distance is sent while every other field is taken from the stored
                 // profile, so the keys keep their own release distance and positions. The profile
                 // and the labels are updated only once the device accepts the change.
-                arr[i].Data.cbMakeDistance = cbMakeDistance;
+                arr[i].Data.cbMakeDistance = newMakeDistance;
                 arr[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                 arr[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
                 arr[i].Data.cbBreakDistance = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbBreakDistance;
@@ -499,9 +499,9 @@ namespace DeviceUI
             {
                 for (int i = 0; i < tempList.Count; i++)
                 {
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakeDistance = cbMakeDistance;
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakeDistance = newMakeDistance;
                     // This label always uses the three-value form, even when rapid trigger is off.
-                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakePos + " " + cbMakeDistance + " " + arr[i].Data.cbBreakDistance;
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[arr[i].cbIndex].cbMakePos + " " + newMakeDistance + " " + arr[i].Data.cbBreakDistance;
                 }
             }
 

@@ -26,7 +26,7 @@ namespace DeviceUI
         /// plus the other values cached for that key in the current trigger layer. With no key
         /// checked, a zero-length buffer is still sent.
         /// </summary>
-        public void SettingKeyRTcbBreakDistance(Byte cbBreakDistance)
+        public void SettingKeyRTcbBreakDistance(Byte newBreakDistance)
         {
             List<CheckBox> tempList = KeySettingList.FindAll(v => v.IsChecked == true);
             RapidTriggersStruct[] RapidTriggers = new RapidTriggersStruct[tempList.Count];
@@ -46,7 +46,7 @@ namespace DeviceUI
 
             for (int i = 0; i < tempList.Count; i++)
             {
-                RapidTriggers[i].Data.cbBreakDistance = cbBreakDistance;
+                RapidTriggers[i].Data.cbBreakDistance = newBreakDistance;
                 // The flag written for every key depends only on the msRTSwitch state.
                 RapidTriggers[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                 // cbIndex is the key's position in KeySettingList and is used as the index into
@@ -72,10 +72,10 @@ namespace DeviceUI
                 // device has it.
                 for (int i = 0; i < tempList.Count; i++)
                 {
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = newBreakDistance;
 
                     //辅助数据
-                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos.ToString() + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos.ToString() + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + newBreakDistance.ToString();
                 }
             }
         }
