@@ -385,7 +385,7 @@ namespace DeviceUI
                 }
             }
         }
-        public void GetColorPosition(System.Drawing.Color targtColor, int _epsilon)
+        public void GetColorPosition(System.Drawing.Color targetColor, int _epsilon)
         {
             BitmapSource _bitmap = (BitmapSource)ii.Source;
 
@@ -415,7 +415,7 @@ namespace DeviceUI
                     byte red = pixels[index + 2];
 
                     System.Drawing.Color pixelColor = System.Drawing.Color.FromArgb(255, red, green, blue);
-                    if (AreRgbEqual(pixelColor, targtColor, _epsilon))
+                    if (AreRgbEqual(pixelColor, targetColor, _epsilon))
                     {
                         // 计算实际控件中的位置
                         double scaleX = ii.Width / width;
