@@ -26,7 +26,7 @@ namespace DeviceUI
         /// plus the other values cached for that key in the current trigger layer. With no key
         /// checked, a zero-length buffer is still sent.
         /// </summary>
-        public void SettingKeyRTcbBreakDistance(Byte cbBreakDistance)
+        public void SettingKeyRTcbBreakDistance(Byte newBreakDistance)
         {
             List<CheckBox> tempList = KeySettingList.FindAll(v => v.IsChecked == true);
             RapidTriggersStruct[] RapidTriggers = new RapidTriggersStruct[tempList.Count];
@@ -46,7 +46,7 @@ namespace DeviceUI
 
             for (int i = 0; i < tempList.Count; i++)
             {
-                RapidTriggers[i].Data.cbBreakDistance = cbBreakDistance;
+                RapidTriggers[i].Data.cbBreakDistance = newBreakDistance;
                 // The flag written for every key depends only on the msRTSwitch state.
                 RapidTriggers[i].Data.cbFlag = msRTSwitch.IsChecked == true ? (byte)3 : (byte)2;
                 // cbIndex is the key's position in KeySettingList and is used as the index into
@@ -72,10 +72,10 @@ namespace DeviceUI
                 // device has it.
                 for (int i = 0; i < tempList.Count; i++)
                 {
-                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = cbBreakDistance;
+                    mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbBreakDistance = newBreakDistance;
 
                     //辅助数据
-                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos.ToString() + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + cbBreakDistance.ToString();
+                    tempList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[RapidTriggers[i].cbIndex].cbMakePos.ToString() + " " + RapidTriggers[i].Data.cbMakeDistance.ToString() + " " + newBreakDistance.ToString();
                 }
             }
         }
@@ -124,7 +124,7 @@ namespace DeviceUI
             this.btnsocdedit.IsEnabled = true;
             btnsocdCacel.IsEnabled = false;
             btnSocdSetting.IsEnabled = false;
-            InitSocdFuntion();
+            InitSocdFunction();
 
 
         }
@@ -137,7 +137,7 @@ namespace DeviceUI
             {
                 System.Threading.Thread.Sleep(500);
                 SwitchProfile();
-                InitSocdFuntion();
+                InitSocdFunction();
             }
         }
 
@@ -145,7 +145,7 @@ namespace DeviceUI
         /// Rebuilds the SOCD view from the cached profile. All checkboxes stay disabled until edit
         /// mode is entered.
         /// </summary>
-        public void InitSocdFuntion()
+        public void InitSocdFunction()
         {
             int i = 0;
             foreach (CheckBox item in ckSOCDList)
@@ -250,7 +250,7 @@ namespace DeviceUI
             Byte[] dataAppToUI = kmp_SDK.StructToBytes(shortcutKey);
             Device_SDK.DeviceApi_GetKeyCollaboration(new StringBuilder(mDeviceCLS.DEVICE_ID), dataAppToUI, datasize);
             mPROFILE_TYPE.cbSocdMode = (DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA)kmp_SDK.ByteToStruct(dataAppToUI, typeof(DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA));
-            InitSocdFuntion();
+            InitSocdFunction();
         }
         #endregion
 
@@ -385,7 +385,7 @@ namespace DeviceUI
                 }
             }
         }
-        public void GetColorPosition(System.Drawing.Color targtColor, int _epsilon)
+        public void GetColorPosition(System.Drawing.Color targetColor, int _epsilon)
         {
             BitmapSource _bitmap = (BitmapSource)ii.Source;
 
@@ -415,7 +415,7 @@ namespace DeviceUI
                     byte red = pixels[index + 2];
 
                     System.Drawing.Color pixelColor = System.Drawing.Color.FromArgb(255, red, green, blue);
-                    if (AreRgbEqual(pixelColor, targtColor, _epsilon))
+                    if (AreRgbEqual(pixelColor, targetColor, _epsilon))
                     {
                         // 计算实际控件中的位置
                         double scaleX = ii.Width / width;
@@ -512,7 +512,7 @@ namespace DeviceUI
                     (byte)(_startColor.G * (1 - ratio) + _endColor.G * ratio),
                     (byte)(_startColor.B * (1 - ratio) + _endColor.B * ratio));
 
-                g_lightBmp.SetPixel(x, 0, System.Drawing.Color.FromArgb((int)_mediaColor.A, (int)_mediaColor.R, (int)_mediaColor.G, (int)_mediaColor.B));
+                g_lightBmp.SetPixel(x, 0, System.Drawing.Color.FromArgb(_mediaColor.A, _mediaColor.R, _mediaColor.G, _mediaColor.B));
             }
 
         }

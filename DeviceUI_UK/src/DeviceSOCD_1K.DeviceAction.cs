@@ -274,7 +274,7 @@ namespace DeviceUI
                 throw ex;
             }
 
-            // bFlag is true only if InitProfle reached the point of selecting the current profile.
+            // bFlag is true only if InitProfile reached the point of selecting the current profile.
             return bFlag;
         }
 
@@ -324,7 +324,7 @@ namespace DeviceUI
 
         private void Init()
         {
-            InitProfle();
+            InitProfile();
         }
 
         public void ShowFirmwareVersion()
@@ -336,7 +336,7 @@ namespace DeviceUI
             this.txbDeviceVer.Text = string.Format(Internationalization.FindString("Utility.FW.Version"), $"v{str[0]}.{str[1]}" + $"{str[2]}");
         }
 
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -405,15 +405,15 @@ namespace DeviceUI
                         // The value indexes LabelsList directly, so it must be below
                         // LabelsList.Count.
                         case 0x95:
-                            setttingColorGrid((Int32)byData[3]);
+                            settingColorGrid(byData[3]);
                             break;
 
                         case 0x96:
-                            settingLightBrightness((byte)byData[3]);
+                            settingLightBrightness(byData[3]);
                             break;
 
                         case 0x97:
-                            settingLightSpeed((byte)byData[3]);
+                            settingLightSpeed(byData[3]);
                             break;
 
                         case 0x9E:
@@ -429,7 +429,7 @@ namespace DeviceUI
                             InitKeyFunction();
                             InitLight();
                             InitcbMakeDistance();
-                            InitlowlatencwMode();
+                            InitLowLatencyMode();
                             InitDistance();
                             ResetBtnControl();
                             GetSOCD();
@@ -460,15 +460,15 @@ namespace DeviceUI
                     // selects which trigger table is read.
                     var cb = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, ckLowTime.IsChecked.Value); ;
 
-                    cbBreakDistance.Value = (double)cb.Data.cbBreakDistance;
-                    cbMakeDistance.Value = (double)cb.Data.cbMakeDistance;
+                    cbBreakDistance.Value = cb.Data.cbBreakDistance;
+                    cbMakeDistance.Value = cb.Data.cbMakeDistance;
                     // The Tag keeps the key's make distance as text.
                     KeySettingList[i].Tag = cbMakeDistance.Value.ToString();
                 }
             }
         }
 
-        public void setttingColorGrid(Int32 index)
+        public void settingColorGrid(Int32 index)
         {
             LabelsList[index].IsChecked = true;
         }
@@ -660,7 +660,7 @@ namespace DeviceUI
         {
             if (comPofile.SelectedItem != null)
             {
-                // bFlag keeps selection changes from reaching the device until InitProfle has
+                // bFlag keeps selection changes from reaching the device until InitProfile has
                 // filled the list.
                 if (bFlag)
                 {
@@ -679,9 +679,9 @@ namespace DeviceUI
                         InitKeyFunction();
                         InitLight();
                         InitcbMakeDistance();
-                        InitlowlatencwMode();
+                        InitLowLatencyMode();
                         InitDistance();
-                        InitSocdFuntion();
+                        InitSocdFunction();
                     }
                     catch (Exception ex)
                     {
@@ -691,7 +691,7 @@ namespace DeviceUI
             }
         }
 
-        public void InitlowlatencwMode()
+        public void InitLowLatencyMode()
         {
             // Low-latency state is stored as the trigger layer, and any non-zero value means on.
             // InitDistance uses the same value to index _RapidTriggersTableData, so this must run
@@ -745,15 +745,15 @@ namespace DeviceUI
         public void InitDistance()
         {
             // The sliders show entry 0 of the current layer as the shared value for all keys.
-            cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
-            cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
-            cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
+            cbRTKey.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakePos;
+            cbBreakDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbBreakDistance;
+            cbMakeDistance.Value = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbMakeDistance;
             ckSetting.IsChecked = false;
             cbRTKey.IsEnabled = true;
 
             // Bit 0 of cbFlag is the rapid-trigger switch. The break and make sliders can be
             // edited only while it is on.
-            if ((kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbFlag, 0) == 1))
+            if ((kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[0].cbFlag, 0) == 1))
             {
                 msRTSwitch.IsChecked = true;
             }

@@ -16,7 +16,7 @@ namespace DeviceUI
 {
     public partial class DeviceSOCD_1K : UserControl, IDeviceAction
     {
-        private void DSKEnabled()
+        private void DKSEnabled()
         {
             if (Applybtn != null)
             {
@@ -36,14 +36,14 @@ namespace DeviceUI
                         // Keys are counted as DKS by their ToolTip text "DKS". When the count
                         // reaches DKSCount, the dksEnabled notice is shown and ControlDKS is not
                         // called.
-                        List<RadioButton> didFrmFNKeys = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
+                        List<RadioButton> keysWithToolTip = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
                         // The notice is hidden first, so it stays visible only while the limit is
                         // reached.
                         dksEnabled.Visibility = Visibility.Hidden;
-                        if ((didFrmFNKeys.Count > 0))
+                        if ((keysWithToolTip.Count > 0))
                         {
-                            var LUas = didFrmFNKeys.ToList().FindAll(v => v.ToolTip.ToString() == "DKS").Count;
-                            if ((LUas >= DKSCount))
+                            var dksKeyCount = keysWithToolTip.ToList().FindAll(v => v.ToolTip.ToString() == "DKS").Count;
+                            if ((dksKeyCount >= DKSCount))
                             {
                                 dksEnabled.Visibility = Visibility.Visible;
                             }
@@ -123,7 +123,7 @@ namespace DeviceUI
                     // Any exception here is swallowed, so the DKS rows may be left partly filled.
                     try
                     {
-                        DSKEnabled();
+                        DKSEnabled();
                         //DKS
                         ClearDKS();
                         Device_SDK.KEY_MAGNETISM_INFO data = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex);
@@ -148,19 +148,19 @@ namespace DeviceUI
                         // above.
                         if ((data.Full.Key[0].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS1.Content = FunctionClass.BtnShow[(int)data.Full.Key[0].FunData.cbFunctionIndex];
+                            btnDKS1.Content = FunctionClass.BtnShow[data.Full.Key[0].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[1].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS2.Content = FunctionClass.BtnShow[(int)data.Full.Key[1].FunData.cbFunctionIndex];
+                            btnDKS2.Content = FunctionClass.BtnShow[data.Full.Key[1].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[2].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS3.Content = FunctionClass.BtnShow[(int)data.Full.Key[2].FunData.cbFunctionIndex];
+                            btnDKS3.Content = FunctionClass.BtnShow[data.Full.Key[2].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[3].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS4.Content = FunctionClass.BtnShow[(int)data.Full.Key[3].FunData.cbFunctionIndex];
+                            btnDKS4.Content = FunctionClass.BtnShow[data.Full.Key[3].FunData.cbFunctionIndex];
                         }
                         unCheck(rbDKS);
                     }
@@ -189,7 +189,7 @@ namespace DeviceUI
                     int value = 0;
                     // MediaList maps a function index to the tab index to select. Keys it does not
                     // map fall through to the key-setting list below.
-                    if (FunctionClass.MediaList.TryGetValue((int)mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out value))
+                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out value))
                     {
 
                         list_Functon.SelectedIndex = value;
@@ -536,7 +536,7 @@ namespace DeviceUI
                 {
                     // Values are read from the current trigger layer. KEY_MAGNETISMs must hold at
                     // least as many entries as KeySettingList.
-                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance;
+                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance;
                     KeySettingList[i].IsEnabled = false;
                 }
             }
@@ -556,16 +556,16 @@ namespace DeviceUI
                 // When bit 0 of cbFlag is set, the key shows "pos make break" in font size 8 so
                 // three numbers fit. For example, 20, 10 and 10 show as "20 10 10". Otherwise only
                 // the position is shown, at size 9.5.
-                if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbFlag, 0) == 1)
+                if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbFlag, 0) == 1)
                 {
                     KeySettingList[i].FontSize = 8;
-                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos + " " + mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance + " " + mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance;
+                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos + " " + mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakeDistance + " " + mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbBreakDistance;
                     KeySettingList[i].IsEnabled = false;
                 }
                 else
                 {
                     KeySettingList[i].FontSize = 9.5;
-                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[(int)mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos.ToString();
+                    KeySettingList[i].Tag = mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[i].cbMakePos.ToString();
                     KeySettingList[i].IsEnabled = false;
                 }
             }
@@ -664,7 +664,7 @@ namespace DeviceUI
                 // The profile is switched before the Init calls, so they read the restored state.
                 SwitchProfile();
                 InitcbMakeDistance();
-                InitlowlatencwMode();
+                InitLowLatencyMode();
                 InitDistance();
                 InitRTControl();
             }
