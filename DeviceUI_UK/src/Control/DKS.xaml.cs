@@ -11,10 +11,10 @@ namespace DeviceUI.Control
     public partial class DKS : UserControl
     {
         /// <summary>
-        /// Holds the four segments in track order; getLen and calcValue walk this list, so the
+        /// Holds the four segments in track order; getRightLimit and calcValue walk this list, so the
         /// order set in the constructor matters.
         /// </summary>
-        private List<ButtonEx> checkBoxes = new List<ButtonEx>();
+        private List<ButtonEx> stageButtons = new List<ButtonEx>();
 
         public int Value = 0;
 
@@ -22,7 +22,7 @@ namespace DeviceUI.Control
         /// Segment currently being dragged; null when no segment is active, and the mouse handlers
         /// then do nothing.
         /// </summary>
-        private ButtonEx temp = null;
+        private ButtonEx dragButton = null;
 
         /// <summary>
         /// Bitmask built by calcValue and partly set by Setting; Setting leaves it unchanged for
@@ -34,12 +34,12 @@ namespace DeviceUI.Control
         {
             InitializeComponent();
 
-            // Added left to right so that index order matches the column order getLen compares
+            // Added left to right so that index order matches the column order getRightLimit compares
             // against.
-            checkBoxes.Add(x);
-            checkBoxes.Add(x1);
-            checkBoxes.Add(x2);
-            checkBoxes.Add(x3);
+            stageButtons.Add(x);
+            stageButtons.Add(x1);
+            stageButtons.Add(x2);
+            stageButtons.Add(x3);
         }
 
         /// <summary>
@@ -49,32 +49,32 @@ namespace DeviceUI.Control
         private void G_PreviewMouseMove(object sender, MouseEventArgs e)
         {
             //鼠标左键按下移动的时候
-            if (e.LeftButton == MouseButtonState.Pressed && temp != null && temp.Tag.ToString() == "1")
+            if (e.LeftButton == MouseButtonState.Pressed && dragButton != null && dragButton.Tag.ToString() == "1")
             {
                 // Position relative to the segment itself, so X is the width the segment would
                 // have if its right edge followed the cursor.
-                var mp = e.GetPosition(temp);
+                var mousePos = e.GetPosition(dragButton);
                 // Widths of 20 or less are ignored, so a drag never shrinks a segment below its
                 // collapsed size of 20.
-                if (mp.X > 20)
+                if (mousePos.X > 20)
                 {
                     // Each later segment subtracts a further 80 per segment to its right, so x1,
                     // x2 and x3 have less room to grow than x.
-                    if (temp.Name == "x" && mp.X > 0 && mp.X + 0 < getLen())
+                    if (dragButton.Name == "x" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit())
                     {
-                        temp.Width = mp.X + 0;
+                        dragButton.Width = mousePos.X + 0;
                     }
-                    if (temp.Name == "x1" && mp.X > 0 && mp.X + 0 < getLen() - 80)
+                    if (dragButton.Name == "x1" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit() - 80)
                     {
-                        temp.Width = mp.X + 0;
+                        dragButton.Width = mousePos.X + 0;
                     }
-                    if (temp.Name == "x2" && mp.X > 0 && mp.X + 0 < getLen() - 80 - 80)
+                    if (dragButton.Name == "x2" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit() - 80 - 80)
                     {
-                        temp.Width = mp.X + 0;
+                        dragButton.Width = mousePos.X + 0;
                     }
-                    if (temp.Name == "x3" && mp.X > 0 && mp.X + 0 < getLen() - 80 - 80 - 80)
+                    if (dragButton.Name == "x3" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit() - 80 - 80 - 80)
                     {
-                        temp.Width = mp.X + 0;
+                        dragButton.Width = mousePos.X + 0;
                     }
                 }
             }
@@ -84,16 +84,16 @@ namespace DeviceUI.Control
         /// Returns the right limit for the active segment: the left edge of the next switched-on
         /// segment in a later column, or 260 when there is none.
         /// </summary>
-        private double getLen()
+        private double getRightLimit()
         {
             double len = 260;
-            for (int i = 0; i < checkBoxes.Count; i++)
+            for (int i = 0; i < stageButtons.Count; i++)
             {
                 // Only switched-on segments act as a wall; segments that are switched off can be
                 // covered by the dragged one.
-                if (temp.Name != checkBoxes[i].Name && Grid.GetColumn(checkBoxes[i]) > Grid.GetColumn(temp) && checkBoxes[i].Tag.ToString() == "1")
+                if (dragButton.Name != stageButtons[i].Name && Grid.GetColumn(stageButtons[i]) > Grid.GetColumn(dragButton) && stageButtons[i].Tag.ToString() == "1")
                 {
-                    len = Canvas.GetLeft(checkBoxes[i]);
+                    len = Canvas.GetLeft(stageButtons[i]);
                     break;
                 }
             }
@@ -105,93 +105,93 @@ namespace DeviceUI.Control
         /// </summary>
         private void G_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (temp != null && temp.Tag.ToString() == "1")
+            if (dragButton != null && dragButton.Tag.ToString() == "1")
             {
-                if (temp.Name == "x")
+                if (dragButton.Name == "x")
                 {
-                    var mp1 = e.GetPosition(x1);
+                    var nextPos = e.GetPosition(x1);
                     // This test is true for every finite X, so snapping always runs.
-                    if (mp1.X < mp1.X + 20)
+                    if (nextPos.X < nextPos.X + 20)
                     {
                         // Example: a release at width 120 snaps to 80 and a release at 170 snaps
                         // to 160.
-                        if (temp.Width <= 50)
+                        if (dragButton.Width <= 50)
                         {
-                            temp.Width = 20;
+                            dragButton.Width = 20;
                         }
-                        else if (temp.Width > 50 && temp.Width < 100)
+                        else if (dragButton.Width > 50 && dragButton.Width < 100)
                         {
-                            temp.Width = 80;
+                            dragButton.Width = 80;
                         }
-                        else if (temp.Width >= 100 && temp.Width < 140)
+                        else if (dragButton.Width >= 100 && dragButton.Width < 140)
                         {
-                            temp.Width = 80;
+                            dragButton.Width = 80;
                         }
-                        else if (temp.Width >= 140 && temp.Width < 200)
+                        else if (dragButton.Width >= 140 && dragButton.Width < 200)
                         {
-                            temp.Width = 160;
+                            dragButton.Width = 160;
                         }
                         // Kept separate from the chain above; it only applies to widths of 200 or
                         // more, which no branch above has already handled.
-                        if (temp.Width >= 200)
+                        if (dragButton.Width >= 200)
                         {
-                            temp.Width = 240;
+                            dragButton.Width = 240;
                         }
                     }
                 }
 
-                if (temp.Name == "x1")
+                if (dragButton.Name == "x1")
                 {
-                    var mp1 = e.GetPosition(x2);
-                    if (mp1.X < mp1.X + 20)
+                    var nextPos = e.GetPosition(x2);
+                    if (nextPos.X < nextPos.X + 20)
                     {
-                        if (temp.Width <= 50)
+                        if (dragButton.Width <= 50)
                         {
-                            temp.Width = 20;
+                            dragButton.Width = 20;
                         }
-                        else if (temp.Width > 50 && temp.Width < 100)
+                        else if (dragButton.Width > 50 && dragButton.Width < 100)
                         {
-                            temp.Width = 80;
+                            dragButton.Width = 80;
                         }
-                        else if (temp.Width >= 100 && temp.Width < 140)
+                        else if (dragButton.Width >= 100 && dragButton.Width < 140)
                         {
-                            temp.Width = 80;
+                            dragButton.Width = 80;
                         }
-                        else if (temp.Width >= 140 && temp.Width < 200)
+                        else if (dragButton.Width >= 140 && dragButton.Width < 200)
                         {
-                            temp.Width = 160;
+                            dragButton.Width = 160;
                         }
-                        if (temp.Width >= 200)
+                        if (dragButton.Width >= 200)
                         {
-                            temp.Width = 240;
+                            dragButton.Width = 240;
                         }
                     }
                 }
 
-                if (temp.Name == "x2")
+                if (dragButton.Name == "x2")
                 {
-                    var mp1 = e.GetPosition(x3);
-                    if (mp1.X < mp1.X + 20)
+                    var nextPos = e.GetPosition(x3);
+                    if (nextPos.X < nextPos.X + 20)
                     {
-                        if (temp.Width <= 50)
+                        if (dragButton.Width <= 50)
                         {
-                            temp.Width = 20;
+                            dragButton.Width = 20;
                         }
-                        else if (temp.Width > 50 && temp.Width < 100)
+                        else if (dragButton.Width > 50 && dragButton.Width < 100)
                         {
-                            temp.Width = 80;
+                            dragButton.Width = 80;
                         }
-                        else if (temp.Width >= 100 && temp.Width < 140)
+                        else if (dragButton.Width >= 100 && dragButton.Width < 140)
                         {
-                            temp.Width = 80;
+                            dragButton.Width = 80;
                         }
-                        else if (temp.Width >= 140 && temp.Width < 200)
+                        else if (dragButton.Width >= 140 && dragButton.Width < 200)
                         {
-                            temp.Width = 160;
+                            dragButton.Width = 160;
                         }
-                        if (temp.Width >= 200)
+                        if (dragButton.Width >= 200)
                         {
-                            temp.Width = 240;
+                            dragButton.Width = 240;
                         }
                     }
                 }
@@ -207,72 +207,72 @@ namespace DeviceUI.Control
             // Reset first, because every branch below either adds to the running total or replaces
             // it.
             value = 0;
-            foreach(ButtonEx tmp in checkBoxes)
+            foreach(ButtonEx stageButton in stageButtons)
             {
-                if (tmp.Name == "x")
+                if (stageButton.Name == "x")
                 {
-                    if ( tmp.Tag.ToString() == "1" && tmp.Width == 20)
+                    if ( stageButton.Tag.ToString() == "1" && stageButton.Width == 20)
                     {
                         // At width 20 the segment adds its own Value, which is parsed as
                         // hexadecimal.
-                        value = (ushort)(value + Convert.ToUInt16(tmp.Value, 16));
+                        value = (ushort)(value + Convert.ToUInt16(stageButton.Value, 16));
                     }
 
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 80)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 80)
                     {
                         // For x, a wider segment assigns instead of adding. Because x is first in
                         // the list, nothing has been summed yet when this happens.
                         value = 0x03;
                     }
 
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 160)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 160)
                     {
                         value = 0x1F;
                     }
 
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 240)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 240)
                     {
                         value = 0xFF;
                     }
                 }
-                if (tmp.Name == "x1")
+                if (stageButton.Name == "x1")
                 {
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 20)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 20)
                     {
-                        value = (ushort)(value + Convert.ToUInt16(tmp.Value, 16));
+                        value = (ushort)(value + Convert.ToUInt16(stageButton.Value, 16));
                     }
 
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 80)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 80)
                     {
                         // Example: x1 at width 80 with x3 on at 0x200 gives 0x18 + 0x200 = 0x218,
                         // which Setting maps back to x1 at width 80 with x3 on.
                         value = (ushort)(value + 0x18);
                     }
 
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 160)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 160)
                     {
                         value = (ushort)(value + 0x1F8);
                     }
                 }
 
-                if (tmp.Name == "x2")
+                if (stageButton.Name == "x2")
                 {
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 20)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 20)
                     {
-                        value = (ushort)(value + Convert.ToUInt16(tmp.Value, 16));
+                        value = (ushort)(value + Convert.ToUInt16(stageButton.Value, 16));
                     }
 
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 80)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 80)
                     {
                         value = (ushort)(value + 0xC0);
                     }
                 }
 
-                if (tmp.Name == "x3")
+                if (stageButton.Name == "x3")
                 {
-                    if (tmp.Tag.ToString() == "1" && tmp.Width == 20)
+                    if (stageButton.Tag.ToString() == "1" && stageButton.Width == 20)
                     {
-                        value = (ushort)(value + Convert.ToUInt16(tmp.Value, 16));
+                        value = (ushort)(value + Convert.ToUInt16(stageButton.Value, 16));
                     }
                 }
             }
@@ -284,10 +284,10 @@ namespace DeviceUI.Control
         /// </summary>
         public void defaultDKS()
         {
-            for (int i = 0; i < checkBoxes.Count; i++)
+            for (int i = 0; i < stageButtons.Count; i++)
             {
-                checkBoxes[i].Width = 20;
-                checkBoxes[i].Tag = "0";
+                stageButtons[i].Width = 20;
+                stageButtons[i].Tag = "0";
             }
         }
 
@@ -807,8 +807,8 @@ namespace DeviceUI.Control
             {
                 // Brought to the front so the segment can be dragged over the segments next to it.
                 Panel.SetZIndex(sender as ButtonEx, 1);
-                temp = sender as ButtonEx;
-                temp.Tag = "1";
+                dragButton = sender as ButtonEx;
+                dragButton.Tag = "1";
             }
             else
             {
@@ -817,7 +817,7 @@ namespace DeviceUI.Control
                 Panel.SetZIndex(sender as ButtonEx, 0);
                 // Cleared so later moves and releases do not resize a segment that is now switched
                 // off.
-                temp = null;
+                dragButton = null;
             }
         }
     }

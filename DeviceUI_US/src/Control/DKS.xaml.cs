@@ -18,8 +18,8 @@ namespace DeviceUI.Control
       /// The button being dragged. It is set when an unselected button is pressed and cleared when
       /// it is pressed again.
       /// </summary>
-      private ButtonEx temp = null;
-        List<ButtonEx> checkBoxes = new List<ButtonEx>();
+      private ButtonEx dragButton = null;
+        List<ButtonEx> stageButtons = new List<ButtonEx>();
         /// <summary>
         /// The key's stage bitmask, built by calcValue or loaded by Setting. Each button's base bit
         /// comes from its XAML Value, read as hex: x=1, x1=8, x2=0x40=64, x3=0x200=512.
@@ -30,10 +30,10 @@ namespace DeviceUI.Control
             InitializeComponent();
             // The list order fixes the order calcValue walks. x must come first because its wide
             // cases overwrite value instead of adding to it.
-            checkBoxes.Add(x);
-            checkBoxes.Add(x1);
-            checkBoxes.Add(x2);
-            checkBoxes.Add(x3);
+            stageButtons.Add(x);
+            stageButtons.Add(x1);
+            stageButtons.Add(x2);
+            stageButtons.Add(x3);
         }
 
         /// <summary>
@@ -46,27 +46,27 @@ namespace DeviceUI.Control
         {
             if (e.LeftButton == MouseButtonState.Pressed)
             {
-                if(temp!=null)
-                if (temp.Tag.ToString() == "1")
+                if(dragButton!=null)
+                if (dragButton.Tag.ToString() == "1")
                 {
-                    Point p = e.GetPosition(temp);
+                    Point p = e.GetPosition(dragButton);
                     if (p.X > 20)
                     {
-                        if ((temp.Name == "x") && ((p.X + 0 > 0) && ((p.X + 0) < (getLen()))))
+                        if ((dragButton.Name == "x") && ((p.X + 0 > 0) && ((p.X + 0) < (getRightLimit()))))
                         {
-                            temp.Width = p.X + 0;
+                            dragButton.Width = p.X + 0;
                         }
-                        if ((temp.Name == "x1") && ((p.X + 0 > 0) && (p.X + 0) < (getLen() - 80)))
+                        if ((dragButton.Name == "x1") && ((p.X + 0 > 0) && (p.X + 0) < (getRightLimit() - 80)))
                         {
-                            temp.Width = p.X + 0;
+                            dragButton.Width = p.X + 0;
                         }
-                        if ((temp.Name == "x2") && ((p.X + 0 > 0) && (p.X + 0) < (getLen() - 80-80)))
+                        if ((dragButton.Name == "x2") && ((p.X + 0 > 0) && (p.X + 0) < (getRightLimit() - 80-80)))
                         {
-                            temp.Width = p.X + 0;
+                            dragButton.Width = p.X + 0;
                         }
-                        if ((temp.Name == "x3") && ((p.X + 0 > 0) && (p.X + 0) < (getLen() - 80 - 80-80) ))
+                        if ((dragButton.Name == "x3") && ((p.X + 0 > 0) && (p.X + 0) < (getRightLimit() - 80 - 80-80) ))
                         {
-                            temp.Width = p.X + 0;
+                            dragButton.Width = p.X + 0;
                         }
                     }
                 }
@@ -77,16 +77,16 @@ namespace DeviceUI.Control
         /// <summary>
         /// Returns the Canvas.Left of the first selected button in a later Grid.Column, or the 260
         /// px canvas width if there is none. The Grid.Column values set in the XAML give the order
-        /// even though the panel is a Canvas. temp must be non-null here.
+        /// even though the panel is a Canvas. dragButton must be non-null here.
         /// </summary>
-        private double getLen()
+        private double getRightLimit()
         {
             double len = 260;
-            for (int i = 0; i < checkBoxes.Count; i++)
+            for (int i = 0; i < stageButtons.Count; i++)
             { 
-                if((temp.Name!=checkBoxes[i].Name)&&(Grid.GetColumn(checkBoxes[i]) > Grid.GetColumn(temp))&&(checkBoxes[i].Tag.ToString()=="1"))
+                if((dragButton.Name!=stageButtons[i].Name)&&(Grid.GetColumn(stageButtons[i]) > Grid.GetColumn(dragButton))&&(stageButtons[i].Tag.ToString()=="1"))
                 {
-                    len = (double)Canvas.GetLeft(checkBoxes[i]);
+                    len = (double)Canvas.GetLeft(stageButtons[i]);
                     break;
                 }
             }
@@ -100,98 +100,98 @@ namespace DeviceUI.Control
         /// </summary>
         private void G_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if(temp!=null)
-            if (temp.Tag.ToString() == "1")
+            if(dragButton!=null)
+            if (dragButton.Tag.ToString() == "1")
             {
-                     if (temp.Name == "x")
+                     if (dragButton.Name == "x")
                      {
                          Point p = e.GetPosition(x1);
                          if (p.X < p.X + 20)
                          {
-                             if (temp.Width <= 50)
+                             if (dragButton.Width <= 50)
                              {
-                                 temp.Width = 20;
+                                 dragButton.Width = 20;
                              }
                              else
                              {
-                                 if ((temp.Width > 50) && (temp.Width < 100))
+                                 if ((dragButton.Width > 50) && (dragButton.Width < 100))
                                  {
-                                     temp.Width = 80;
+                                     dragButton.Width = 80;
                                  }
-                                 else if ((temp.Width >= 100) && (temp.Width < 140))
+                                 else if ((dragButton.Width >= 100) && (dragButton.Width < 140))
                                  {
-                                     temp.Width = 80;
+                                     dragButton.Width = 80;
                                  }
-                                 else if ((temp.Width >= 140) && (temp.Width < 200))
+                                 else if ((dragButton.Width >= 140) && (dragButton.Width < 200))
                                  {
-                                     temp.Width = 160;
+                                     dragButton.Width = 160;
                                      
                                  }      
-                                     if(temp.Width>=200)
+                                     if(dragButton.Width>=200)
                                      {
-                                         temp.Width = 240;
+                                         dragButton.Width = 240;
                                      }
                              }
                          }
 
                      }
-                     if (temp.Name == "x1")
+                     if (dragButton.Name == "x1")
                      {
                          Point p = e.GetPosition(x2);
                          if (p.X < p.X + 20)
                          {
-                             if (temp.Width <= 50)
+                             if (dragButton.Width <= 50)
                              {
-                                 temp.Width = 20;
+                                 dragButton.Width = 20;
                              }
                              else
                              {
-                                 if ((temp.Width > 50) && (temp.Width < 100))
+                                 if ((dragButton.Width > 50) && (dragButton.Width < 100))
                                  {
-                                     temp.Width = 80;
+                                     dragButton.Width = 80;
                                  }
-                                 else if ((temp.Width >= 100) && (temp.Width < 140))
+                                 else if ((dragButton.Width >= 100) && (dragButton.Width < 140))
                                  {
-                                     temp.Width = 80;
+                                     dragButton.Width = 80;
                                  }
-                                 else if ((temp.Width >= 140) && (temp.Width < 200))
+                                 else if ((dragButton.Width >= 140) && (dragButton.Width < 200))
                                  {
-                                     temp.Width = 160;
+                                     dragButton.Width = 160;
                                  }
-                                 if (temp.Width >= 200)
+                                 if (dragButton.Width >= 200)
                                  {
-                                     temp.Width = 240;
+                                     dragButton.Width = 240;
                                  }
                              }
                          }
 
                      }
-                     if (temp.Name == "x2")
+                     if (dragButton.Name == "x2")
                      {
                          Point p = e.GetPosition(x3);
                          if (p.X < p.X + 20)
                          {
-                             if (temp.Width <= 50)
+                             if (dragButton.Width <= 50)
                              {
-                                 temp.Width = 20;
+                                 dragButton.Width = 20;
                              }
                              else
                              {
-                                 if ((temp.Width > 50) && (temp.Width < 100))
+                                 if ((dragButton.Width > 50) && (dragButton.Width < 100))
                                  {
-                                     temp.Width = 80;
+                                     dragButton.Width = 80;
                                  }
-                                 else if ((temp.Width >= 100) && (temp.Width < 140))
+                                 else if ((dragButton.Width >= 100) && (dragButton.Width < 140))
                                  {
-                                     temp.Width = 80;
+                                     dragButton.Width = 80;
                                  }
-                                 else if ((temp.Width >= 140) && (temp.Width < 200))
+                                 else if ((dragButton.Width >= 140) && (dragButton.Width < 200))
                                  {
-                                     temp.Width = 160;
+                                     dragButton.Width = 160;
                                  }
-                                 if (temp.Width >= 200)
+                                 if (dragButton.Width >= 200)
                                  {
-                                     temp.Width = 240;
+                                     dragButton.Width = 240;
                                  }
                              }
                          }
@@ -207,7 +207,7 @@ namespace DeviceUI.Control
         public void calcValue()
         {
             value = 0;
-            foreach (ButtonEx s in checkBoxes)
+            foreach (ButtonEx s in stageButtons)
             {
                 if (s.Name == "x")
                 {
@@ -276,10 +276,10 @@ namespace DeviceUI.Control
         /// </summary>
         public void defaultDKS()
         {
-            for (int i = 0; i < checkBoxes.Count; i++)
+            for (int i = 0; i < stageButtons.Count; i++)
             {
-                checkBoxes[i].Width = 20;//設定初始值
-                checkBoxes[i].Tag = "0";
+                stageButtons[i].Width = 20;//設定初始值
+                stageButtons[i].Tag = "0";
             }
         }
 
@@ -657,15 +657,15 @@ namespace DeviceUI.Control
              if((sender as ButtonEx).Tag.ToString()=="0")
              {
                 Panel.SetZIndex((sender as ButtonEx),1);
-                temp = (sender as ButtonEx);
-                temp.Tag = "1";
+                dragButton = (sender as ButtonEx);
+                dragButton.Tag = "1";
             }   
              else 
              {
                 (sender as ButtonEx).Tag = "0";
                 (sender as ButtonEx).Width = 20;
                 Panel.SetZIndex((sender as ButtonEx), 0);
-                temp = null;
+                dragButton = null;
              } 
         }
     }
