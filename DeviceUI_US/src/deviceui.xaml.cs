@@ -252,11 +252,11 @@ namespace DeviceUI
 
                     if (obj is WrapPanel)
                     {
-                        foreach (var keyBord in (obj as WrapPanel).Children)
+                        foreach (var keyControl in (obj as WrapPanel).Children)
                         {
-                            if (keyBord is RadioButton)
+                            if (keyControl is RadioButton)
                             {
-                                RadioButton rab = (keyBord as RadioButton);
+                                RadioButton rab = (keyControl as RadioButton);
                                 RabKeySetting.Add(rab);
                                 radiosAll.Add(rab);
                                 rab.Click += (s, e) =>
@@ -400,9 +400,9 @@ namespace DeviceUI
                                 {
                                     (s as CheckBox).IsChecked = true;
                                     var index = KeySettingList.FindIndex(v => v == (s as CheckBox));
-                                    var singleTemp = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, LowTime_Flag.IsChecked.Value);
-                                    cbBreakDistance.Value = singleTemp.Data.cbBreakDistance;
-                                    cbMakeDistance.Value = singleTemp.Data.cbMakeDistance;
+                                    var keyDistance = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, LowTime_Flag.IsChecked.Value);
+                                    cbBreakDistance.Value = keyDistance.Data.cbBreakDistance;
+                                    cbMakeDistance.Value = keyDistance.Data.cbMakeDistance;
                                     KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
                                 }
                             }
@@ -419,9 +419,9 @@ namespace DeviceUI
                                 {
                                     (s as CheckBox).IsChecked = true;
                                     var index = KeySettingList.FindIndex(v => v == (s as CheckBox));
-                                    var singleTemp = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, LowTime_Flag.IsChecked.Value);
-                                    cbBreakDistance.Value = singleTemp.Data.cbBreakDistance;
-                                    cbMakeDistance.Value = singleTemp.Data.cbMakeDistance;
+                                    var keyDistance = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, LowTime_Flag.IsChecked.Value);
+                                    cbBreakDistance.Value = keyDistance.Data.cbBreakDistance;
+                                    cbMakeDistance.Value = keyDistance.Data.cbMakeDistance;
                                     KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
                                 }
                                 e.Handled = true;
@@ -436,9 +436,9 @@ namespace DeviceUI
                                     (s as CheckBox).IsChecked = true;
 
                                     var index = KeySettingList.FindIndex(v => v == (s as CheckBox));
-                                    var singleTemp = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, LowTime_Flag.IsChecked.Value);
-                                    cbBreakDistance.Value = singleTemp.Data.cbBreakDistance;
-                                    cbMakeDistance.Value = singleTemp.Data.cbMakeDistance;
+                                    var keyDistance = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, LowTime_Flag.IsChecked.Value);
+                                    cbBreakDistance.Value = keyDistance.Data.cbBreakDistance;
+                                    cbMakeDistance.Value = keyDistance.Data.cbMakeDistance;
                                     KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
 
                                     e.Handled = true;
@@ -469,22 +469,21 @@ namespace DeviceUI
                 btnProfileIn.Click += (s, e) =>
                 {
                     // 要將選取過後的檔案路徑及檔名回傳給 控制項
-                    // bcDialog.FileName 路徑 + 檔名
-                    OpenFileDialog bcDialog = new OpenFileDialog();
-                    bcDialog.Title = Internationalization.FindString("Utility.Profile.Import");
+                    // openFileDialog.FileName 路徑 + 檔名
+                    OpenFileDialog openFileDialog = new OpenFileDialog();
+                    openFileDialog.Title = Internationalization.FindString("Utility.Profile.Import");
 
                     // 設置檔案類型
-                    bcDialog.DefaultExt = ".profile";
-                    bcDialog.Filter = "profile files(.profile)|*.profile";
-                    if (bcDialog.ShowDialog() == true)
+                    openFileDialog.DefaultExt = ".profile";
+                    openFileDialog.Filter = "profile files(.profile)|*.profile";
+                    if (openFileDialog.ShowDialog() == true)
                     {
-                        string profileName = Path.GetFileNameWithoutExtension(bcDialog.FileName);
+                        string profileName = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
                         // A new name is imported directly. An existing name is imported only after
                         // the Msg dialog returns true.
                         if (!ProfileList.ToList().Exists(v => v.Name == profileName))
                         {
-                            string str = Path.GetFileNameWithoutExtension(bcDialog.FileName);
-                            if (SDK.Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, bcDialog.FileName, str))
+                            if (SDK.Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, profileName))
                             {
                                 InitProfle();
                                 var result = ProfileList.ToList().FindIndex(v => v.Name == profileName);
@@ -497,8 +496,7 @@ namespace DeviceUI
 
                             if (d.ShowDialog() == true)
                             {
-                                string str = Path.GetFileNameWithoutExtension(bcDialog.FileName);
-                                if (SDK.Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, bcDialog.FileName, str))
+                                if (SDK.Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, profileName))
                                 {
                                     InitProfle();
                                     var result = ProfileList.ToList().FindIndex(v => v.Name == profileName);
@@ -589,9 +587,6 @@ namespace DeviceUI
 
         private void MainWindow_DpiChanged(object sender, DpiChangedEventArgs e)
         {
-            var dpi = e.NewDpi;
-            double dpiX = dpi.DpiScaleX;
-
         }
 
         /// <summary>
@@ -613,9 +608,6 @@ namespace DeviceUI
 
                 //获取实际字符串数据
                 strMsgContent = Encoding.Unicode.GetString(data.Skip(intStructSize).Take(intBuffSize - intStructSize).ToArray());
-
-                //获取标识值
-                int intData = (int)stuCopyData.dwData;
 
                 if (mDeviceCLS.TestDeviceUIFlag)
                 {
@@ -932,9 +924,9 @@ namespace DeviceUI
 
                 if (KeySettingList[i].IsChecked ?? false)
                 {
-                    var singleTemp = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, LowTime_Flag.IsChecked.Value);
-                    cbBreakDistance.Value = singleTemp.Data.cbBreakDistance;
-                    cbMakeDistance.Value = singleTemp.Data.cbMakeDistance;
+                    var keyDistance = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, LowTime_Flag.IsChecked.Value);
+                    cbBreakDistance.Value = keyDistance.Data.cbBreakDistance;
+                    cbMakeDistance.Value = keyDistance.Data.cbMakeDistance;
                     KeySettingList[i].Tag = cbMakeDistance.Value.ToString();
                 }
             }
@@ -1179,9 +1171,9 @@ namespace DeviceUI
 
             Canvas.SetLeft(thumb1, setPosX);
             Canvas.SetTop(thumb1, setPosY);
-            var colorx = Map.GetPixel((int)((setPosX))< 0 ?0: (int)((setPosX)), (int)((setPosY)) < 0 ? 0 : (int)((setPosY)));
-            settingColorBar(System.Windows.Media.Color.FromArgb(colorx.A, colorx.R, colorx.G, colorx.B));
-            SetRGBText(colorx.R, colorx.G, colorx.B, false, false);
+            var pixel = Map.GetPixel((int)((setPosX))< 0 ?0: (int)((setPosX)), (int)((setPosY)) < 0 ? 0 : (int)((setPosY)));
+            settingColorBar(System.Windows.Media.Color.FromArgb(pixel.A, pixel.R, pixel.G, pixel.B));
+            SetRGBText(pixel.R, pixel.G, pixel.B, false, false);
 
             if (comLightEff.SelectedItem is ListBoxItem)
             {
@@ -1332,9 +1324,7 @@ namespace DeviceUI
         private void SwitchProfile()
         {
             var profileName = comPofile.SelectedItem as SDK.ProfileName;
-            mPROFILE_TYPE = (SDK.Device_SDK.GetProfile(mDeviceCLS.DEVICE_ID, profileName.Name));
-            var re = SDK.kmp_SDK.getSizeof(mPROFILE_TYPE);
-
+            mPROFILE_TYPE = SDK.Device_SDK.GetProfile(mDeviceCLS.DEVICE_ID, profileName.Name);
         }
 
         private void InitKeyFunction()
@@ -1389,11 +1379,11 @@ namespace DeviceUI
                         else
                         {
 
-                            RadioButton foundrab = RabKeySetting.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex.ToString());
-                            if (foundrab != null)
+                            RadioButton keyButton = RabKeySetting.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex.ToString());
+                            if (keyButton != null)
                             {
                                 KeyFunctionList[i].Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                KeyFunctionList[i].ToolTip = foundrab.Content.ToString();
+                                KeyFunctionList[i].ToolTip = keyButton.Content.ToString();
                             }
 
                         }
@@ -1520,12 +1510,12 @@ namespace DeviceUI
                 {
 
 
-                    int testMD = 0;
+                    int functionPage = 0;
                     // MediaList maps a function code to its category page. Codes not in it are
                     // looked up among the keyboard buttons below.
-                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out testMD))
+                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out functionPage))
                     {
-                        list_Functon.SelectedIndex = testMD;
+                        list_Functon.SelectedIndex = functionPage;
                         // Media, mouse and light button Tags are hex strings, so they are parsed
                         // with base 16 before comparing.
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
@@ -1670,7 +1660,6 @@ namespace DeviceUI
                     // list.
                     if (MACRO_DATA.MacroData.Data.KeyTable[i].cbVkCode > 0)
                     {
-                        SDK.Macro.MacroUIItem macro = new SDK.Macro.MacroUIItem();
                         byte keycode = MACRO_DATA.MacroData.Data.KeyTable[i].cbVkCode;
                         // The key text comes from the first row of the code table, under the
                         // column "CODE_" plus the code as two hex digits. For example, code 4
@@ -1868,16 +1857,16 @@ namespace DeviceUI
             }
             else
             {
-                var ItemsourceName = comPofile.SelectedItem as SDK.ProfileName;
+                var selectedProfile = comPofile.SelectedItem as SDK.ProfileName;
                 // The profile currently selected cannot be deleted, and a message is shown
                 // instead.
-                if (ItemsourceName.Name != btn.Tag.ToString() || ItemsourceName.Name == null)
+                if (selectedProfile.Name != btn.Tag.ToString() || selectedProfile.Name == null)
                 {
-                    ObservableCollection<SDK.ProfileName> Itemsource = (ObservableCollection<SDK.ProfileName>)comPofile.ItemsSource;
-                    SDK.ProfileName mSDK = Itemsource.ToList().Find(v => v.Name == btn.Tag.ToString());
+                    ObservableCollection<SDK.ProfileName> profiles = (ObservableCollection<SDK.ProfileName>)comPofile.ItemsSource;
+                    SDK.ProfileName profileToDelete = profiles.ToList().Find(v => v.Name == btn.Tag.ToString());
                     if (SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString()))
                     {
-                        Itemsource.Remove(mSDK);
+                        profiles.Remove(profileToDelete);
                     }
 
                    
@@ -1916,7 +1905,7 @@ namespace DeviceUI
                             break;
                         }
                     }
-                    SDK.ProfileName AddsdkTemp = new SDK.ProfileName()
+                    SDK.ProfileName newProfile = new SDK.ProfileName()
                     {
                         Index = insertIndex,
                         Name = ProfileNameNew,
@@ -1926,11 +1915,11 @@ namespace DeviceUI
                         Edit = Visibility.Visible,
                         Delete = Visibility.Visible
                     };
-                    if (SDK.Device_SDK.AddProfile(mDeviceCLS.DEVICE_ID, AddsdkTemp.Name))
+                    if (SDK.Device_SDK.AddProfile(mDeviceCLS.DEVICE_ID, newProfile.Name))
                     {
                         // The item is inserted before the last entry, which keeps the last entry
                         // at the end of the list.
-                        ItemsSource.Insert(ItemsSource.Count - 1, AddsdkTemp);
+                        ItemsSource.Insert(ItemsSource.Count - 1, newProfile);
                         comPofile.ItemsSource = ItemsSource;
                     }
                     else
@@ -2057,18 +2046,18 @@ namespace DeviceUI
                         // The array has a fixed 68 slots. Only the first tempList.Count slots are
                         // filled, and that count is passed to the device so the remaining zero
                         // slots are ignored.
-                        var TranTemp = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
+                        var keyDistances = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
                         for (int i = 0; i < tempList.Count; i++)
                         {
-                            TranTemp[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
-                            TranTemp[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
+                            keyDistances[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
+                            keyDistances[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
                             // cbIndex is the key's position in the checkbox panel. The device
                             // applies the setting to that key, so the panel order must match the
                             // device's key order.
-                            TranTemp[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
+                            keyDistances[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
 
                         }
-                        if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, TranTemp, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
+                        if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, keyDistances, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
                         {
                             foreach (var item in tempList)
                             {
@@ -2109,17 +2098,17 @@ namespace DeviceUI
                     if (cbBreakDistance.IsFocused)
                     {
                         var tempList = KeySettingList.FindAll(v => v.IsChecked ?? false);
-                        var TranTemp = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
+                        var keyDistances = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
                         // This mirrors the actuation-slider handler but is triggered by the
                         // release slider.
                         for (int i = 0; i < tempList.Count; i++)
                         {
-                            TranTemp[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
-                            TranTemp[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
-                            TranTemp[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
+                            keyDistances[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
+                            keyDistances[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
+                            keyDistances[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
 
                         }
-                        if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, TranTemp, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
+                        if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, keyDistances, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
                         {
                             foreach (var item in tempList)
                             {
@@ -2262,10 +2251,10 @@ namespace DeviceUI
                 {
                     if (btn is CheckBox)
                     {
-                        CheckBox tempbtn = (btn as CheckBox);
-                        tempbtn.Click -= RadioButton_Click2;
-                        tempbtn.Click += RadioButton_Click2;
-                        radiosSpeed.Add(tempbtn);
+                        CheckBox levelBox = (btn as CheckBox);
+                        levelBox.Click -= RadioButton_Click2;
+                        levelBox.Click += RadioButton_Click2;
+                        radiosSpeed.Add(levelBox);
                     }
                 }
             }
@@ -2276,10 +2265,10 @@ namespace DeviceUI
                 {
                     if (btn is CheckBox)
                     {
-                        CheckBox tempbtn = (btn as CheckBox);
-                        tempbtn.Click -= RadioButton_Click3;
-                        tempbtn.Click += RadioButton_Click3;
-                        radiosBrightness.Add(tempbtn);
+                        CheckBox levelBox = (btn as CheckBox);
+                        levelBox.Click -= RadioButton_Click3;
+                        levelBox.Click += RadioButton_Click3;
+                        radiosBrightness.Add(levelBox);
                     }
                 }
             }
@@ -2430,9 +2419,9 @@ namespace DeviceUI
 
                     if (lb_ApplyMacro.SelectedIndex >= 0)
                     {
-                        MacroData t1 = (lb_ApplyMacro.SelectedItem as MacroData);
-                        string str = t1.ID.ToString();
-                        MacroAPI.MACRO_DATA_EX tempMacro = macroSDK.Get_MACRO_DATA_EX(str);
+                        MacroData macroItem = (lb_ApplyMacro.SelectedItem as MacroData);
+                        string str = macroItem.ID.ToString();
+                        MacroAPI.MACRO_DATA_EX chosenMacro = macroSDK.Get_MACRO_DATA_EX(str);
                         if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 152)
                         {
                             var deviceMacro = SDK.Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex);
@@ -2440,28 +2429,28 @@ namespace DeviceUI
                             // CheckMacro returns true when the two macros differ, so the key is
                             // rewritten only if the chosen macro is not already the one on the
                             // device.
-                            if (CheckMacro(deviceMacro, tempMacro))
+                            if (CheckMacro(deviceMacro, chosenMacro))
                             {
-                                if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, keyIndex, 152, tempMacro))
+                                if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, keyIndex, 152, chosenMacro))
                                 {
                                     rbMacro.IsChecked = true;
                                     unCheck(rbMacro);
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = t1.Name;
+                                    Applybtn.ToolTip = macroItem.Name;
 
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)152;
-                                    ShowMacroList(tempMacro);
+                                    ShowMacroList(chosenMacro);
                                 }
                             }
                         }
-                        else if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, keyIndex, 152, tempMacro))
+                        else if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, keyIndex, 152, chosenMacro))
                         {
                             rbMacro.IsChecked = true;
                             unCheck(rbMacro);
                             Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            Applybtn.ToolTip = t1.Name;
+                            Applybtn.ToolTip = macroItem.Name;
                             mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)152;
-                            ShowMacroList(tempMacro);
+                            ShowMacroList(chosenMacro);
                         }
                     }
                 }
@@ -2544,8 +2533,8 @@ namespace DeviceUI
                 string exe_path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
 
 
-                string userName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                exe_path = $"{userName}\\Fabrikam\\GamingUtility\\{@"Tools\DeviceUpdate.exe"}";
+                string commonAppData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                exe_path = $"{commonAppData}\\Fabrikam\\GamingUtility\\{@"Tools\DeviceUpdate.exe"}";
                 string real_path = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("FABRIKAM DEVICES.exe", "GamingUtility.exe") + "\"";
 
                 string arguments = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5} ", device_name, device_path, flag == true ? "wired" : "wireless", MyXml.int_elapsed_time , "1", real_path);
@@ -2565,7 +2554,6 @@ namespace DeviceUI
                 }
                 else
                 {
-                    string userName2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                     exe_path = AppDomain.CurrentDomain.BaseDirectory + "Tools\\DeviceUpdate.exe";
                     Process cmd = new Process();
                     ProcessStartInfo pstart = new ProcessStartInfo(exe_path, arguments);
@@ -2771,7 +2759,7 @@ namespace DeviceUI
             {
                 // The checked key's index is captured before the list is rebuilt, so the same
                 // position can be reselected on the new layer.
-                int getCurrentBTN = KeyFunctionList.ToList().FindIndex(v => v.IsChecked ?? false);
+                int checkedKeyIndex = KeyFunctionList.ToList().FindIndex(v => v.IsChecked ?? false);
 
                 switch (list_KeyModel.SelectedIndex)
                 {
@@ -2804,7 +2792,7 @@ namespace DeviceUI
                 InitKeyFunction();
                 // Reselects the key at the same position and reloads its function panel for the
                 // new layer.
-                SwitchBtn(getCurrentBTN);
+                SwitchBtn(checkedKeyIndex);
 
 
 
@@ -2884,14 +2872,14 @@ namespace DeviceUI
                     }
                     else
                     {
-                        var getNotNull = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
+                        var keysWithTooltip = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
                         dksEnabled.Visibility = Visibility.Collapsed;
-                        if (getNotNull.Count > 0)
+                        if (keysWithTooltip.Count > 0)
                         {
                             // When DKSCount or more keys already show the DKS tooltip, the overlay
                             // blocks adding DKS to another key. A key that already has DKS stays
                             // editable.
-                            if (getNotNull.FindAll(v => v.ToolTip.ToString() == "DKS").Count >= DKSCount)
+                            if (keysWithTooltip.FindAll(v => v.ToolTip.ToString() == "DKS").Count >= DKSCount)
                             {
                                 dksEnabled.Visibility = Visibility.Visible;
                             }
@@ -2928,16 +2916,16 @@ namespace DeviceUI
                         if (cbMakeDistance.IsFocused)
                         {
                             var tempList = KeySettingList.FindAll(v => v.IsChecked ?? false);
-                            var TranTemp = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
+                            var keyDistances = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
                             for (int i = 0; i < tempList.Count; i++)
                             {
-                                TranTemp[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
-                                TranTemp[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
-                                TranTemp[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
+                                keyDistances[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
+                                keyDistances[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
+                                keyDistances[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
 
 
                             }
-                            if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, TranTemp, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
+                            if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, keyDistances, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
                             {
                                 foreach (var item in tempList)
                                 {
@@ -2988,15 +2976,15 @@ namespace DeviceUI
                     if (cbBreakDistance.IsFocused)
                     {
                         var tempList = KeySettingList.FindAll(v => v.IsChecked ?? false);
-                        var TranTemp = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
+                        var keyDistances = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[68];
                         for (int i = 0; i < tempList.Count; i++)
                         {
-                            TranTemp[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
-                            TranTemp[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
-                            TranTemp[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
+                            keyDistances[i].Data.cbMakeDistance = (byte)cbMakeDistance.Value;
+                            keyDistances[i].Data.cbBreakDistance = (byte)cbBreakDistance.Value;
+                            keyDistances[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
 
                         }
-                        if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, TranTemp, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
+                        if (SDK.Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, keyDistances, (byte)tempList.Count, LowTime_Flag.IsChecked.Value))
                         {
                             foreach (var item in tempList)
                             {
@@ -3080,15 +3068,13 @@ namespace DeviceUI
             string strValue = tb.Text;
             // The Tag selects the channel: 0 for R, 1 for G, 2 for B. It must match the XAML Tag
             // on txt1 to txt3.
-            int CaretIndex = Convert.ToUInt16(tb.Tag);
-            int tempCaretIndex = tb.CaretIndex;
+            int colorChannel = Convert.ToUInt16(tb.Tag);
 
-            Regex re = new Regex("[^0-9]+");
             // Only digits are kept. An empty result keeps the last stored value for that channel,
             // so clearing a box never leaves an empty channel.
             string strNewText = new string(strValue.Where(Char.IsDigit).ToArray());
 
-            switch (CaretIndex)
+            switch (colorChannel)
             {
                 case 0:
                     if (string.IsNullOrEmpty(strNewText))
@@ -3133,10 +3119,10 @@ namespace DeviceUI
 
             // Colour edits apply to the checked colour slot. With no slot checked, only the text
             // changes.
-            var findrab1 = LabelsList.ToList().Find(v => v.IsChecked ?? false);
-            if (findrab1 != null)
+            var checkedSlot = LabelsList.ToList().Find(v => v.IsChecked ?? false);
+            if (checkedSlot != null)
             {
-                findrab1.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, theR, theG, theB));
+                checkedSlot.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, theR, theG, theB));
                 if (g_bIsGetColorForImg)
                 {
                     FindColorPositions(theR, theG, theB);
