@@ -267,9 +267,9 @@ namespace DeviceUI
                                         byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                         // Keyboard Tags are decimal.
                                         var result = Convert.ToByte((s as RadioButton).Tag.ToString());
-                                        if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, (byte)result))
+                                        if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, result))
                                         {
-                                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)result;
+                                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                             Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
                                             Applybtn.ToolTip = (s as RadioButton).Content.ToString();
                                         }
@@ -298,9 +298,9 @@ namespace DeviceUI
                                 // Mouse, media and light Tags are hex, so they are parsed with
                                 // base 16.
                                 var result = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
-                                if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, (byte)result))
+                                if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, result))
                                 {
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)result;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     Applybtn.ToolTip = FunctionClass.GetFunctionName[result];
                                 }
@@ -326,9 +326,9 @@ namespace DeviceUI
                                 unCheck((s as RadioButton));
                                 byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                 var result = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
-                                if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, (byte)result))
+                                if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, result))
                                 {
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)result;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     Applybtn.ToolTip = FunctionClass.GetFunctionName[result];
                                 }
@@ -353,9 +353,9 @@ namespace DeviceUI
                                 unCheck((s as RadioButton));
                                 byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                 var result = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
-                                if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, (byte)result))
+                                if (SDK.Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, result))
                                 {
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)result;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     Applybtn.ToolTip = FunctionClass.GetFunctionName[result];
                                 }
@@ -863,7 +863,7 @@ namespace DeviceUI
                     {
                         case 0x94:
 
-                            comLightEff.SelectedIndex = (int)result[3];
+                            comLightEff.SelectedIndex = result[3];
                             comLightEff.ScrollIntoView(comLightEff.SelectedItem);
 
                             break;
@@ -1171,7 +1171,7 @@ namespace DeviceUI
 
             Canvas.SetLeft(thumb1, setPosX);
             Canvas.SetTop(thumb1, setPosY);
-            var pixel = Map.GetPixel((int)((setPosX))< 0 ?0: (int)((setPosX)), (int)((setPosY)) < 0 ? 0 : (int)((setPosY)));
+            var pixel = Map.GetPixel((int)setPosX < 0 ? 0 : (int)setPosX, (int)setPosY < 0 ? 0 : (int)setPosY);
             settingColorBar(System.Windows.Media.Color.FromArgb(pixel.A, pixel.R, pixel.G, pixel.B));
             SetRGBText(pixel.R, pixel.G, pixel.B, false, false);
 
@@ -1224,7 +1224,7 @@ namespace DeviceUI
             mPROFILE_TYPE.cbCurrentTriggerLayer = SDK.Device_SDK.GetLowLatency(mDeviceCLS.DEVICE_ID);
             // A nonzero trigger layer means low-latency mode, and the same value selects which
             // rapid-trigger table is used.
-            LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer == 0 ? false : true;
+            LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer != 0;
 
             // On this product ID, low-latency mode moves the sliders in steps of 4.
             if (mDeviceCLS.DEVICE_ID.Contains("pid_5036"))
@@ -1370,10 +1370,10 @@ namespace DeviceUI
                         // Named functions take priority. Otherwise the tooltip uses the matching
                         // keyboard button's label, and a code with no match keeps the default
                         // look.
-                        if (FunctionClass.GetFunctionName.TryGetValue((int)mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out strValue))
+                        if (FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out strValue))
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            KeyFunctionList[i].ToolTip = FunctionClass.GetFunctionName[(int)mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
+                            KeyFunctionList[i].ToolTip = FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
 
                         }
                         else
@@ -1448,7 +1448,7 @@ namespace DeviceUI
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
 
-            Applybtn = ((sender as RadioButton));
+            Applybtn = sender as RadioButton;
             // The key index is the button's position in KeyFunctionList. It must match the device
             // key table order for the current layer, and Convert.ToByte throws if the button is
             // not found (-1).
@@ -1747,10 +1747,10 @@ namespace DeviceUI
                 return;
             }
             var result = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
-            if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, result, 152, MACRO_DATA))
+            if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, result, 152, MACRO_DATA))
             {
                 Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[result].cbFunctionIndex = (byte)152;
+                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[result].cbFunctionIndex = 152;
                 MessageBox.Show("修改成功");
             }
             else
@@ -2173,7 +2173,7 @@ namespace DeviceUI
             double setPosY = Math.Max(-7, Math.Min((posY - thumb1.Width / 2), Map.Height - thumb1.Height / 2));
             // Adding 7 turns the clamped top-left corner back into a pixel position near the thumb
             // centre. Because the lower bound is -7, this index is never negative.
-            var color = Map.GetPixel((int)((setPosX)) + 7, (int)((setPosY)) + 7);
+            var color = Map.GetPixel((int)setPosX + 7, (int)setPosY + 7);
             settingColorBar(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
             SetRGBText(color.R, color.G, color.B, true, false);
             Canvas.SetLeft(thumb1, setPosX);
@@ -2431,25 +2431,25 @@ namespace DeviceUI
                             // device.
                             if (CheckMacro(deviceMacro, chosenMacro))
                             {
-                                if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, keyIndex, 152, chosenMacro))
+                                if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, 152, chosenMacro))
                                 {
                                     rbMacro.IsChecked = true;
                                     unCheck(rbMacro);
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     Applybtn.ToolTip = macroItem.Name;
 
-                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)152;
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = 152;
                                     ShowMacroList(chosenMacro);
                                 }
                             }
                         }
-                        else if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (int)list_KeyModel.SelectedIndex, keyIndex, 152, chosenMacro))
+                        else if (SDK.Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, 152, chosenMacro))
                         {
                             rbMacro.IsChecked = true;
                             unCheck(rbMacro);
                             Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
                             Applybtn.ToolTip = macroItem.Name;
-                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)152;
+                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = 152;
                             ShowMacroList(chosenMacro);
                         }
                     }
@@ -2656,7 +2656,7 @@ namespace DeviceUI
                 var result = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
 
                 // 0xda is 218, the same value the rest of the file treats as a DKS binding.
-                rbDKS.IsChecked = SDK.Device_SDK.SetDKS(d, (int)list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, result, 0xda);
+                rbDKS.IsChecked = SDK.Device_SDK.SetDKS(d, list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, result, 0xda);
                 if (rbDKS.IsChecked ?? false)
                 {
                     KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
@@ -3152,7 +3152,7 @@ namespace DeviceUI
             // Each channel is divided by max/255, so the brightest channel becomes 255 and the
             // ratios are kept. For example, (100,50,0) has max 100 and factor 0.392, giving
             // (255,127,0), which is then looked up on the colour picker image.
-            System.Drawing.Color newColor = System.Drawing.Color.FromArgb(255, (byte)((byte)_targetR / scaleFactor), (byte)((byte)_targetG / scaleFactor), (byte)((byte)_targetB / scaleFactor));
+            System.Drawing.Color newColor = System.Drawing.Color.FromArgb(255, (byte)(_targetR / scaleFactor), (byte)(_targetG / scaleFactor), (byte)(_targetB / scaleFactor));
             settingColorBar(System.Windows.Media.Color.FromArgb(255, newColor.R, newColor.G, newColor.B));
             // The full-brightness colour is matched with a tolerance of 15 per channel. The first
             // matching pixel, scanned row by row from the top left, sets the picker thumb.
@@ -3244,7 +3244,7 @@ namespace DeviceUI
         /// <returns></returns>
         public bool AreRgbEqual(System.Drawing.Color color1, System.Drawing.Color color2, int _epsilon)
         {
-            return Math.Abs(color1.R - color2.R) <= _epsilon && Math.Abs(color1.G - color2.G) <= _epsilon && Math.Abs(color1.B - color2.B) <= _epsilon ? true : false;
+            return Math.Abs(color1.R - color2.R) <= _epsilon && Math.Abs(color1.G - color2.G) <= _epsilon && Math.Abs(color1.B - color2.B) <= _epsilon;
         }
 
 

@@ -86,7 +86,7 @@ namespace DeviceUI.Control
             { 
                 if((dragButton.Name!=stageButtons[i].Name)&&(Grid.GetColumn(stageButtons[i]) > Grid.GetColumn(dragButton))&&(stageButtons[i].Tag.ToString()=="1"))
                 {
-                    len = (double)Canvas.GetLeft(stageButtons[i]);
+                    len = Canvas.GetLeft(stageButtons[i]);
                     break;
                 }
             }
