@@ -211,8 +211,8 @@ namespace DeviceUI
 			btnLightReset.Content = Internationalization.FindString("Utility.Main.Restore");
 			lb_Heightdown.Text = Internationalization.FindString("Utility.Main.High");
 			lb_Lowdown.Text = Internationalization.FindString("Utility.Main.Low");
-			lb_RightHei.Text = Internationalization.FindString("Utility.Main.High");
-			lb_RgihtLow.Text = Internationalization.FindString("Utility.Main.Low");
+			lb_RightHigh.Text = Internationalization.FindString("Utility.Main.High");
+			lb_RightLow.Text = Internationalization.FindString("Utility.Main.Low");
 			LowTime_Flag.Content = Internationalization.FindString("Utility.Main.LowLatency");
             lb_1.Content = Internationalization.FindString("Utility.Main.Normal");
             try
