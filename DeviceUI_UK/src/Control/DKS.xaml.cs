@@ -60,21 +60,21 @@ namespace DeviceUI.Control
                 {
                     // Each later segment subtracts a further 80 per segment to its right, so x1,
                     // x2 and x3 have less room to grow than x.
-                    if (dragButton.Name == "x" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit())
+                    if (dragButton.Name == "x" && mousePos.X > 0 && mousePos.X < getRightLimit())
                     {
-                        dragButton.Width = mousePos.X + 0;
+                        dragButton.Width = mousePos.X;
                     }
-                    if (dragButton.Name == "x1" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit() - 80)
+                    if (dragButton.Name == "x1" && mousePos.X > 0 && mousePos.X < getRightLimit() - 80)
                     {
-                        dragButton.Width = mousePos.X + 0;
+                        dragButton.Width = mousePos.X;
                     }
-                    if (dragButton.Name == "x2" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit() - 80 - 80)
+                    if (dragButton.Name == "x2" && mousePos.X > 0 && mousePos.X < getRightLimit() - 80 - 80)
                     {
-                        dragButton.Width = mousePos.X + 0;
+                        dragButton.Width = mousePos.X;
                     }
-                    if (dragButton.Name == "x3" && mousePos.X > 0 && mousePos.X + 0 < getRightLimit() - 80 - 80 - 80)
+                    if (dragButton.Name == "x3" && mousePos.X > 0 && mousePos.X < getRightLimit() - 80 - 80 - 80)
                     {
-                        dragButton.Width = mousePos.X + 0;
+                        dragButton.Width = mousePos.X;
                     }
                 }
             }

@@ -52,21 +52,21 @@ namespace DeviceUI.Control
                     Point p = e.GetPosition(dragButton);
                     if (p.X > 20)
                     {
-                        if ((dragButton.Name == "x") && ((p.X + 0 > 0) && ((p.X + 0) < (getRightLimit()))))
+                        if ((dragButton.Name == "x") && ((p.X > 0) && (p.X < (getRightLimit()))))
                         {
-                            dragButton.Width = p.X + 0;
+                            dragButton.Width = p.X;
                         }
-                        if ((dragButton.Name == "x1") && ((p.X + 0 > 0) && (p.X + 0) < (getRightLimit() - 80)))
+                        if ((dragButton.Name == "x1") && ((p.X > 0) && p.X < (getRightLimit() - 80)))
                         {
-                            dragButton.Width = p.X + 0;
+                            dragButton.Width = p.X;
                         }
-                        if ((dragButton.Name == "x2") && ((p.X + 0 > 0) && (p.X + 0) < (getRightLimit() - 80-80)))
+                        if ((dragButton.Name == "x2") && ((p.X > 0) && p.X < (getRightLimit() - 80-80)))
                         {
-                            dragButton.Width = p.X + 0;
+                            dragButton.Width = p.X;
                         }
-                        if ((dragButton.Name == "x3") && ((p.X + 0 > 0) && (p.X + 0) < (getRightLimit() - 80 - 80-80) ))
+                        if ((dragButton.Name == "x3") && ((p.X > 0) && p.X < (getRightLimit() - 80 - 80-80) ))
                         {
-                            dragButton.Width = p.X + 0;
+                            dragButton.Width = p.X;
                         }
                     }
                 }
