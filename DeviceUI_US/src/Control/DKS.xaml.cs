@@ -316,7 +316,7 @@ namespace DeviceUI.Control
             }
             else if (status == 536)
             {
-                x1.Width = 80; x1.Tag = "1"; x3.Tag = "1"; Panel.SetZIndex(x1, 1);;
+                x1.Width = 80; x1.Tag = "1"; x3.Tag = "1"; Panel.SetZIndex(x1, 1);
             }
             else if (status == 728)//高位 
             {
@@ -408,7 +408,7 @@ namespace DeviceUI.Control
             else if (status == 707)//低位
             {
                 value = (UInt16)status;
-                x.Width = 80;x.Tag = "1" ;  x2.Width = 80; x2.Tag = "1";  x3.Tag = "1"; ;
+                x.Width = 80;x.Tag = "1" ;  x2.Width = 80; x2.Tag = "1";  x3.Tag = "1";
             }
             else if (status == 704)//低位
             {
