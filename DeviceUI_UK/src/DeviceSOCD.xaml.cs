@@ -530,9 +530,9 @@ namespace DeviceUI
 							{
 								if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
 								{
-									// InitProfle rebuilds ProfileList, so the imported profile is
+									// InitProfile rebuilds ProfileList, so the imported profile is
 									// looked up again by name before it is selected.
-									InitProfle();
+									InitProfile();
 									int selectedIndex = ProfileList.ToList().FindIndex((ProfileName v) => v.Name == name);
 									// If the name is not found, FindIndex gives -1, which leaves
 									// nothing selected.
@@ -544,7 +544,7 @@ namespace DeviceUI
 						{
 							if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
 							{
-								InitProfle();
+								InitProfile();
 								int selectedIndex2 = ProfileList.ToList().FindIndex((ProfileName v) => v.Name == name);
 								comPofile.SelectedIndex = selectedIndex2;
 							}

@@ -283,7 +283,7 @@ namespace DeviceUI
                 switch (sendDataRaw[1])
                 {
                     case 0x95:
-                        setttingColorGrid(sendDataRaw[3]);
+                        settingColorGrid(sendDataRaw[3]);
                         break;
                 }
             }));
@@ -354,7 +354,7 @@ namespace DeviceUI
             return CurrentPro;
         }
 
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             // Checking a RadioButton unchecks the others in its WPF group; an index outside
             // LabelsList throws.

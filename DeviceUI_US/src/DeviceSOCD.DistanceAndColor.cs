@@ -105,7 +105,7 @@ namespace DeviceUI
                 SettingKeyRTcbMakeDistance((byte)cbMakeDistance.Value);
             else
                 SettingKeyRTAllPos();
-            ReleasKeyRTValue(cbMakeDistance);
+            ReleaseKeyRTValue(cbMakeDistance);
         }
 
         private void cbBreakDistance_PreviewMouseUp_1(object sender, MouseButtonEventArgs e)
@@ -114,7 +114,7 @@ namespace DeviceUI
                 SettingKeyRTcbBreakDistance((byte)cbBreakDistance.Value);
             else
                 SettingKeyRTAllPos();
-            ReleasKeyRTValue(cbBreakDistance);
+            ReleaseKeyRTValue(cbBreakDistance);
         }
 
         #region 取消
@@ -123,7 +123,7 @@ namespace DeviceUI
             btnsocdedit.IsEnabled = true;
             btnsocdCacel.IsEnabled = false;
             btnSocdSetting.IsEnabled = false;
-            InitSocdFuntion();
+            InitSocdFunction();
         }
         #endregion
         #region 按键设置复原
@@ -135,7 +135,7 @@ namespace DeviceUI
             {
                 Thread.Sleep(500);
                 SwitchProfile();
-                InitSocdFuntion();
+                InitSocdFunction();
             }
         }
         #endregion
@@ -241,9 +241,9 @@ namespace DeviceUI
         /// <summary>
         /// RGB跟SV座標同步
         /// </summary>
-        /// <param name="targtColor"></param>
+        /// <param name="targetColor"></param>
         #region 根据颜色 指针指向
-        public void GetColorPosition(System.Drawing.Color targtColor, int _epsilon)
+        public void GetColorPosition(System.Drawing.Color targetColor, int _epsilon)
         {
             BitmapSource bitmapSource = (BitmapSource)ii.Source; // Make sure it's BitmapSource
                                                                  // 确保格式为 Bgra32
@@ -275,7 +275,7 @@ namespace DeviceUI
                     byte green = pixelData[index + 1];
                     byte red = pixelData[index + 2];
                     System.Drawing.Color targetImgColor = System.Drawing.Color.FromArgb(255, red, green, blue);
-                    if (AreRgbEqual(targetImgColor, targtColor, _epsilon))
+                    if (AreRgbEqual(targetImgColor, targetColor, _epsilon))
                     {
                         // Converts bitmap pixels to the displayed size of ii, which may be scaled.
                         double scaleX = ii.Width / pixelWidth;

@@ -67,14 +67,14 @@ namespace DeviceUI
                 }
                 // Writes the four stages to the key at Applybtn's index in the selected layer. 218
                 // is the function code saved in the local key table when the write succeeds, so
-                // DSKEnabled can later recognise the key as DKS.
+                // DKSEnabled can later recognise the key as DKS.
                 rbDKS.IsChecked = Device_SDK.SetDKS(mData, list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn)), 218);
                 // IsChecked is set straight from the SDK result just above, so the cast cannot
                 // meet null.
                 if ((bool)rbDKS.IsChecked)
                 {
                     // The local key table and the button's look change only after the device
-                    // accepted the write. The "DKS" ToolTip is what DSKEnabled counts toward
+                    // accepted the write. The "DKS" ToolTip is what DKSEnabled counts toward
                     // DKSCount.
                     KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                     KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].ToolTip = "DKS";
@@ -253,10 +253,10 @@ namespace DeviceUI
         }
         private void list_Functon_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            DSKEnabled();
+            DKSEnabled();
         }
 
-        private void DSKEnabled()
+        private void DKSEnabled()
         {
             // Selection 5 in list_Functon is the DKS page. Other selections leave the DKS controls
             // as they are.

@@ -109,7 +109,7 @@ namespace DeviceUI
                          218)
                     try
                     {
-                        DSKEnabled();
+                        DKSEnabled();
                         ClearDKS();
                         Device_SDK.KEY_MAGNETISM_INFO keyDkSfunction =
                             Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex,

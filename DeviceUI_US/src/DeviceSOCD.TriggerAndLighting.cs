@@ -83,7 +83,7 @@ namespace DeviceUI
                 System.Threading.Thread.Sleep(200);
        
                 SwitchProfile();
-                InitlowlatencwMode();
+                InitLowLatencyMode();
                 InitcbMakeDistance();
                 InitRTControl();
             }
@@ -110,7 +110,7 @@ namespace DeviceUI
 
         }
 
-        public void ReleasKeyRTValue(Slider slider)//Key击穿定位值
+        public void ReleaseKeyRTValue(Slider slider)//Key击穿定位值
         {
             // Only the slider the user is handling refreshes the labels, so setting values from
             // code leaves the Tags unchanged.
@@ -211,7 +211,7 @@ namespace DeviceUI
                     // This runs after the loop above, so with the RT switch on each short Tag
                     // written there is replaced by the full "pos make break" text. It only does so
                     // when cbRTKey has focus.
-                    ReleasKeyRTValue(cbRTKey);
+                    ReleaseKeyRTValue(cbRTKey);
 
                 }
             }
@@ -249,7 +249,7 @@ namespace DeviceUI
                         mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[Data[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
                     }
                 }
-                ReleasKeyRTValue(cbRTKey);
+                ReleaseKeyRTValue(cbRTKey);
 
             }
 
@@ -371,8 +371,8 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox check = (item as CheckBox);
-                        check.Click -= new RoutedEventHandler(RadioButton_Click2);
-                        check.Click += new RoutedEventHandler(RadioButton_Click2);
+                        check.Click -= new RoutedEventHandler(SpeedBox_Click);
+                        check.Click += new RoutedEventHandler(SpeedBox_Click);
                         radiosSpeed.Add(check);
                     }
                 }
@@ -385,8 +385,8 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         CheckBox check = (item as CheckBox);
-                        check.Click -= new RoutedEventHandler(RadioButton_Click3);
-                        check.Click += new RoutedEventHandler(RadioButton_Click3);
+                        check.Click -= new RoutedEventHandler(BrightnessBox_Click);
+                        check.Click += new RoutedEventHandler(BrightnessBox_Click);
                         radiosBrightness.Add(check);
                     }
                 }
@@ -395,7 +395,7 @@ namespace DeviceUI
             // show the stored levels.
             InitLightSpeedBright(mPROFILE_TYPE.LightInfo.cbLightSpeed, mPROFILE_TYPE.LightInfo.cbLightBrightness);
         }
-        private void RadioButton_Click2(object sender, RoutedEventArgs e)
+        private void SpeedBox_Click(object sender, RoutedEventArgs e)
         {
             int tagnum = Convert.ToInt16((sender as CheckBox).Tag);
             btnSpeed.Tag = tagnum;
@@ -417,7 +417,7 @@ namespace DeviceUI
             }
             LightSetting();
         }
-        private void RadioButton_Click3(object sender, RoutedEventArgs e)
+        private void BrightnessBox_Click(object sender, RoutedEventArgs e)
         {
             int tag = Convert.ToInt16((sender as CheckBox).Tag);
             btnBrightness.Tag = tag;
@@ -575,13 +575,13 @@ namespace DeviceUI
         }
 
         //宏内容不同返回true
-        public bool CheckMacro(MacroAPI.MACRO_DATA_EX loaclMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
+        public bool CheckMacro(MacroAPI.MACRO_DATA_EX localMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
         {
-            bool isSame = loaclMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize
-                && loaclMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName)
-                && loaclMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID)
-                && loaclMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag
-                && loaclMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable);
+            bool isSame = localMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize
+                && localMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName)
+                && localMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID)
+                && localMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag
+                && localMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable);
             return !isSame;
         }
 

@@ -38,7 +38,7 @@ namespace DeviceUI
 
             mPROFILE_TYPE.cbSocdMode = (DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA)kmp_SDK.ByteToStruct(gamingsocd, typeof(DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA));
 
-            InitSocdFuntion();
+            InitSocdFunction();
 
         }
 
@@ -46,7 +46,7 @@ namespace DeviceUI
         /// Handles a key checkbox in the assignment list. Checking a key fills the first free slot,
         /// btnSOCD1 and then btnSOCD2, where a Tag of 0 means the slot is free. Once both slots are
         /// filled, every other checkbox is disabled. Unchecking a key frees its slot and re-enables
-        /// only checkboxes without a ToolTip, because InitSocdFuntion sets a ToolTip to mark keys
+        /// only checkboxes without a ToolTip, because InitSocdFunction sets a ToolTip to mark keys
         /// that cannot be used here.
         /// </summary>
         private void Ck_Click(object sender, RoutedEventArgs e)
@@ -341,7 +341,7 @@ namespace DeviceUI
             {
                 throw ex;
             }
-            // Returns the field bFlag, which InitProfle sets to true before it selects the current
+            // Returns the field bFlag, which InitProfile sets to true before it selects the current
             // profile.
             return bFlag;
         }
@@ -392,7 +392,7 @@ namespace DeviceUI
         }
         private void Init()
         {
-            InitProfle();
+            InitProfile();
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace DeviceUI
         /// current profile is selected, and that selection then loads the profile. If the name is
         /// not found, the index is -1 and nothing is selected.
         /// </summary>
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -487,7 +487,7 @@ namespace DeviceUI
                             break;
                         case 0x95:
 
-                            setttingColorGrid(buffer[3]);
+                            settingColorGrid(buffer[3]);
 
                             break;
                         case 0x96:
@@ -513,16 +513,16 @@ namespace DeviceUI
 
                             // Full reload for this event. SwitchProfile must run first because
                             // every Init step below reads the mPROFILE_TYPE it replaces.
-                            // InitlowlatencwMode must run before InitDistance because it sets
+                            // InitLowLatencyMode must run before InitDistance because it sets
                             // cbCurrentTriggerLayer, which indexes the trigger table.
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
                             InitcbMakeDistance();
-                            InitlowlatencwMode();
+                            InitLowLatencyMode();
                             InitDistance();
                             InitRTControl();
-                            InitSocdFuntion();
+                            InitSocdFunction();
                             ResetBtnControl();
                             break;
                         case 0x9f:
@@ -565,7 +565,7 @@ namespace DeviceUI
             }
         }
 
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             LabelsList[index].IsChecked = true;
         }
@@ -794,7 +794,7 @@ namespace DeviceUI
         /// checks the two stored keys. The loop reads KeyTable at the same position as each
         /// checkbox, so KeyTable must have at least as many entries as ckSOCDList.
         /// </summary>
-        public void InitSocdFuntion()
+        public void InitSocdFunction()
         {
 
             int cnt = 0;
@@ -846,7 +846,7 @@ namespace DeviceUI
 
         }
         /// <summary>
-        /// Ignored until InitProfle has finished. After the device accepts the switch, the profile
+        /// Ignored until InitProfile has finished. After the device accepts the switch, the profile
         /// is reloaded, and then every control that reads it.
         /// </summary>
         private void comPofile_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -862,9 +862,9 @@ namespace DeviceUI
                         InitKeyFunction();
                         InitLight();
                         InitcbMakeDistance();
-                        InitlowlatencwMode();
+                        InitLowLatencyMode();
                         InitDistance();
-                        InitSocdFuntion();
+                        InitSocdFunction();
                     }
                     catch (Exception ex)
                     {
@@ -883,7 +883,7 @@ namespace DeviceUI
         /// On pid_5036 (pid_5035 on UK) with low latency on, both distance sliders move in steps of 4; otherwise
         /// they move in steps of 1.
         /// </summary>
-        public void InitlowlatencwMode()
+        public void InitLowLatencyMode()
         {
 
             mPROFILE_TYPE.cbCurrentTriggerLayer = Device_SDK.GetLowLatency(mDeviceCLS.DEVICE_ID);

@@ -559,7 +559,7 @@ namespace DeviceUI
                             if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
                             {
 
-                                InitProfle();
+                                InitProfile();
                             }
                         }
                         else
@@ -571,7 +571,7 @@ namespace DeviceUI
                             {
                                 if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, name))
                                 {
-                                    InitProfle();
+                                    InitProfile();
                                 }
                             }
                         }

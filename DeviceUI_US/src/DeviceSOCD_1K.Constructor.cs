@@ -672,14 +672,14 @@ namespace DeviceUI
                 {
                     string filename = System.IO.Path.GetFileNameWithoutExtension(openFileDialog.FileName);
                     // A new name is imported directly. A name that already exists first asks for
-                    // confirmation through Msg and then imports under the same name. InitProfle
+                    // confirmation through Msg and then imports under the same name. InitProfile
                     // reloads the list only if the import succeeds.
                     if (!this.ProfileList.ToList<ProfileName>().Exists(v => v.Name == filename))
                     {
                         string profileName = System.IO.Path.GetFileNameWithoutExtension(openFileDialog.FileName);
                         if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, profileName))
                         {
-                            this.InitProfle();
+                            this.InitProfile();
                         }
                     }
                     else
@@ -691,7 +691,7 @@ namespace DeviceUI
 
                             if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, profileName))
                             {
-                                this.InitProfle();
+                                this.InitProfile();
                             }
 
                         }

@@ -32,7 +32,7 @@ namespace DeviceUI
 
             Device_SDK.DeviceApi_GetKeyCollaboration(new StringBuilder(mDeviceCLS.DEVICE_ID), SOCDSend, buf);
             this.mPROFILE_TYPE.cbSocdMode = (GAMING_SOCD_XUN_JIE_MODE_DATA)(kmp_SDK.ByteToStruct(SOCDSend, typeof(DeviceApi_KeyCollaboration_Case.GAMING_SOCD_XUN_JIE_MODE_DATA)));
-            InitSocdFuntion();
+            InitSocdFunction();
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace DeviceUI
 
         private void Init()
         {
-             InitProfle();
+             InitProfile();
         }
 
         
@@ -387,7 +387,7 @@ namespace DeviceUI
         /// <summary>
         /// 初始化最后设定的profile
         /// </summary>
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -453,7 +453,7 @@ namespace DeviceUI
                             comLightEff.ScrollIntoView(comLightEff.SelectedItem);
                             break;
                         case 0x95:
-                            setttingColorGrid(receiveData[3]);
+                            settingColorGrid(receiveData[3]);
                             break;
                         case 0x96:
                             settingLightBrightness(receiveData[3]);
@@ -471,10 +471,10 @@ namespace DeviceUI
                             InitKeyFunction();
                             this.InitLight();
                             this.InitcbMakeDistance();
-                            InitlowlatencwMode();
+                            InitLowLatencyMode();
                             this.InitDistance();
                             InitRTControl();
-                            InitSocdFuntion();
+                            InitSocdFunction();
                             ResetBtnControl();
                             break;
                         case 0x9F:
@@ -507,7 +507,7 @@ namespace DeviceUI
                 }
             }
         }
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             //灯效积极响应
             LabelsList[index].IsChecked = true;
@@ -712,7 +712,7 @@ namespace DeviceUI
             }
         }
 
-        public void InitSocdFuntion() 
+        public void InitSocdFunction() 
         {
             int keyIndex = 0;
             foreach (var sd in ckSOCDList)
@@ -776,9 +776,9 @@ namespace DeviceUI
                         InitKeyFunction();
                         this.InitLight();
                         this.InitcbMakeDistance();
-                        InitlowlatencwMode();
+                        InitLowLatencyMode();
                         this.InitDistance();
-                        InitSocdFuntion();
+                        InitSocdFunction();
 
                     }
                     catch (Exception ex)
@@ -789,7 +789,7 @@ namespace DeviceUI
             }
             
         }
-        public void InitlowlatencwMode()
+        public void InitLowLatencyMode()
         {
             mPROFILE_TYPE.cbCurrentTriggerLayer = Device_SDK.GetLowLatency(mDeviceCLS.DEVICE_ID);
             LowTime_Flag.IsChecked = mPROFILE_TYPE.cbCurrentTriggerLayer == 0 ? false : true;

@@ -109,7 +109,7 @@ namespace DeviceUI
                     KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                     KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].ToolTip = "DKS";
 
-                    // Marking the slot 0xDA in the cached key table is what DSKEnabled and the
+                    // Marking the slot 0xDA in the cached key table is what DKSEnabled and the
                     // SOCD editor later test to treat this key as DKS.
                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].cbFunctionIndex = 0xDA;
                     unCheck(rbDKS);
@@ -387,9 +387,9 @@ namespace DeviceUI
         {
 
 
-            DSKEnabled();
+            DKSEnabled();
         }
-        private void DSKEnabled()
+        private void DKSEnabled()
         {
 
             // DKS handling runs only for function list entry 5.

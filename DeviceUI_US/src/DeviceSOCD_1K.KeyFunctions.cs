@@ -181,7 +181,7 @@ namespace DeviceUI
                     {
                         // ClearDKS runs before the device read so that a failed read leaves empty
                         // DKS slots rather than the previous key's values.
-                        DSKEnabled();
+                        DKSEnabled();
                         ClearDKS();
                         Device_SDK.KEY_MAGNETISM_INFO DKS = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, (byte)list_KeyModel.SelectedIndex, keyIndex);
                         list_Functon.SelectedIndex = 5;

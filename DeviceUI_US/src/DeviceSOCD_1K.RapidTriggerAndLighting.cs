@@ -162,7 +162,7 @@ namespace DeviceUI
 			{
 				Thread.Sleep(200);
 				SwitchProfile();
-				InitlowlatencwMode();
+				InitLowLatencyMode();
 				InitcbMakeDistance();
 				InitRTControl();
 			}
@@ -192,7 +192,7 @@ namespace DeviceUI
 		/// checked boxes change; otherwise every box does. The label format follows the RT switch,
 		/// not the per-key flag.
 		/// </summary>
-		public void ReleasKeyRTValue(Slider slider)
+		public void ReleaseKeyRTValue(Slider slider)
 		{
 			if (slider.IsFocused)
 			{
@@ -265,7 +265,7 @@ namespace DeviceUI
 					}
 					// This only rewrites labels when cbRTKey has focus. Otherwise the plain
 					// position text set just above stays.
-					ReleasKeyRTValue(cbRTKey);
+					ReleaseKeyRTValue(cbRTKey);
 				}
 				return;
 			}
@@ -316,7 +316,7 @@ namespace DeviceUI
 					mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyRecords[i].cbIndex].cbMakePos = (byte)cbRTKey.Value;
 				}
 			}
-			ReleasKeyRTValue(cbRTKey);
+			ReleaseKeyRTValue(cbRTKey);
 		}
 
 		private void comLightEff_DropDownClosed(object sender, EventArgs e)
@@ -423,8 +423,8 @@ namespace DeviceUI
 					if (child is CheckBox)
 					{
 						CheckBox checkBox = child as CheckBox;
-						checkBox.Click -= RadioButton_Click2;
-						checkBox.Click += RadioButton_Click2;
+						checkBox.Click -= SpeedBox_Click;
+						checkBox.Click += SpeedBox_Click;
 						radiosSpeed.Add(checkBox);
 					}
 				}
@@ -437,8 +437,8 @@ namespace DeviceUI
 					if (child2 is CheckBox)
 					{
 						CheckBox checkBox = child2 as CheckBox;
-						checkBox.Click -= RadioButton_Click3;
-						checkBox.Click += RadioButton_Click3;
+						checkBox.Click -= BrightnessBox_Click;
+						checkBox.Click += BrightnessBox_Click;
 						radiosBrightness.Add(checkBox);
 					}
 				}
@@ -448,7 +448,7 @@ namespace DeviceUI
 			InitLightSpeedBright(mPROFILE_TYPE.LightInfo.cbLightSpeed, mPROFILE_TYPE.LightInfo.cbLightBrightness);
 		}
 
-		private void RadioButton_Click2(object sender, RoutedEventArgs e)
+		private void SpeedBox_Click(object sender, RoutedEventArgs e)
 		{
 			int num = Convert.ToInt16((sender as CheckBox).Tag);
 			btnSpeed.Tag = num;
@@ -467,7 +467,7 @@ namespace DeviceUI
 			LightSetting();
 		}
 
-		private void RadioButton_Click3(object sender, RoutedEventArgs e)
+		private void BrightnessBox_Click(object sender, RoutedEventArgs e)
 		{
 			int num = Convert.ToInt16((sender as CheckBox).Tag);
 			btnBrightness.Tag = num;
@@ -609,10 +609,10 @@ namespace DeviceUI
 		/// Returns false when size, name, ID, flag and key table all match, meaning there is no
 		/// need to rewrite. Any difference returns true.
 		/// </summary>
-		public bool CheckMacro(MacroAPI.MACRO_DATA_EX loaclMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
+		public bool CheckMacro(MacroAPI.MACRO_DATA_EX localMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
 		{
 			bool result = true;
-			if (loaclMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize && loaclMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) && loaclMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) && loaclMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag && loaclMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
+			if (localMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize && localMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) && localMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) && localMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag && localMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
 			{
 				result = false;
 			}

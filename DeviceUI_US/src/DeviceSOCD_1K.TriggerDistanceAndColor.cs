@@ -182,7 +182,7 @@ namespace DeviceUI
             {
                 SettingKeyRTAllPos();
             }
-            ReleasKeyRTValue(cbMakeDistance);
+            ReleaseKeyRTValue(cbMakeDistance);
         }
         private void cbBreakDistance_PreviewMouseUp_1(object sender, MouseButtonEventArgs e)
         {
@@ -194,7 +194,7 @@ namespace DeviceUI
             {
                 SettingKeyRTAllPos();
             }
-            ReleasKeyRTValue(cbBreakDistance);
+            ReleaseKeyRTValue(cbBreakDistance);
         }
         private void btnsocdCacel_Click(object sender, RoutedEventArgs e)
         {
@@ -203,7 +203,7 @@ namespace DeviceUI
             btnsocdedit.IsEnabled = true;
             btnsocdCacel.IsEnabled = false;
             btnSocdSetting.IsEnabled = false;
-            InitSocdFuntion();
+            InitSocdFunction();
         }
 
         private void btnSOCDReset_Click(object sender, RoutedEventArgs e)
@@ -214,7 +214,7 @@ namespace DeviceUI
                 // Pauses 500 ms after the reset before the profile is read back.
                 Thread.Sleep(500);
                 SwitchProfile();
-                InitSocdFuntion();
+                InitSocdFunction();
             }
         }
 
@@ -304,11 +304,11 @@ namespace DeviceUI
         private void FindColorPositions(byte _targetR, byte _targetG, byte _targetB)
         {
             //获取一个最接近亮度的颜色获取最接近的坐标
-            System.Drawing.Color targtColor
+            System.Drawing.Color targetColor
                         = System.Drawing.Color.FromArgb(255, _targetR, _targetG, _targetB);
             // The brightness is the largest channel over 255; (100,50,0) gives 0.392 and scales to
             // (255,127,0), the full-brightness hue looked up in the palette.
-            double _brightness = Math.Max(targtColor.R, Math.Max(targtColor.G, Math.Max(targtColor.B, (byte)1))) / 255.0;
+            double _brightness = Math.Max(targetColor.R, Math.Max(targetColor.G, Math.Max(targetColor.B, (byte)1))) / 255.0;
             System.Drawing.Color brightestColor = System.Drawing.Color.FromArgb(255,
                 (byte)(_targetR / _brightness),
                 (byte)(_targetG / _brightness),
@@ -324,16 +324,16 @@ namespace DeviceUI
                 System.Drawing.Color currentColor = g_lightBmp.GetPixel(i, 0);
 
                 // Tolerance 5 per channel, tighter than the palette search.
-                if (AreRgbEqual(currentColor, targtColor, 5))
+                if (AreRgbEqual(currentColor, targetColor, 5))
                 {
                     Canvas.SetLeft(BrightnessThumb, i - BrightnessThumb.Width / 2);
-                    g_startColor = Color.FromArgb(targtColor.A,
-                        targtColor.R, targtColor.G, targtColor.B);
+                    g_startColor = Color.FromArgb(targetColor.A,
+                        targetColor.R, targetColor.G, targetColor.B);
                     return;
                 }
             }
         } 
-        public void GetColorPosition(System.Drawing.Color targtColor, int _epsilon)
+        public void GetColorPosition(System.Drawing.Color targetColor, int _epsilon)
         {
             BitmapSource _bitmapSource = (BitmapSource)ii.Source;
             if (_bitmapSource.Format != PixelFormats.Bgra32)
@@ -361,7 +361,7 @@ namespace DeviceUI
                     System.Drawing.Color currentColor 
                         = System.Drawing.Color.FromArgb(255, r, g, b);
 
-                    if (AreRgbEqual(currentColor, targtColor, _epsilon))
+                    if (AreRgbEqual(currentColor, targetColor, _epsilon))
                     {
                         //对图片做比例缩小
                         var w = ii.Width / width;

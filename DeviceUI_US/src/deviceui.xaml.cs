@@ -485,7 +485,7 @@ namespace DeviceUI
                         {
                             if (SDK.Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, profileName))
                             {
-                                InitProfle();
+                                InitProfile();
                                 var result = ProfileList.ToList().FindIndex(v => v.Name == profileName);
                                 comPofile.SelectedIndex = result;
                             }
@@ -498,7 +498,7 @@ namespace DeviceUI
                             {
                                 if (SDK.Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, profileName))
                                 {
-                                    InitProfle();
+                                    InitProfile();
                                     var result = ProfileList.ToList().FindIndex(v => v.Name == profileName);
                                     comPofile.SelectedIndex = result;
                                 }
@@ -799,7 +799,7 @@ namespace DeviceUI
 
         private void Init()
         {
-            InitProfle();
+            InitProfile();
         }
 
         public void ShowFirmwareVersion()
@@ -812,7 +812,7 @@ namespace DeviceUI
             txbDeviceVer.Text = string.Format(Internationalization.FindString("Utility.FW.Version"), "v" + version[0] + "." + version[1] + version[2]);
         }
 
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -869,7 +869,7 @@ namespace DeviceUI
                             break;
                         //顏色
                         case 0x95:
-                            setttingColorGrid(result[3]);
+                            settingColorGrid(result[3]);
                             break;
                         case 0x96:
                             settingLightBrightness(result[3]);
@@ -889,7 +889,7 @@ namespace DeviceUI
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
-                            InitlowlatencwMode();
+                            InitLowLatencyMode();
                             InitDistance();
                             ResetBtnControl();
                             break;
@@ -936,7 +936,7 @@ namespace DeviceUI
         /// 设定颜色值
         /// </summary>
         /// <param name="index"></param>
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             LabelsList[index].IsChecked = true;
         }
@@ -1206,7 +1206,7 @@ namespace DeviceUI
                              SwitchProfile();
                             InitKeyFunction();
                             InitLight();
-                            InitlowlatencwMode();
+                            InitLowLatencyMode();
                             InitDistance();
                         }
                         catch (Exception ex)
@@ -1219,7 +1219,7 @@ namespace DeviceUI
             }
         }
 
-        public void InitlowlatencwMode()
+        public void InitLowLatencyMode()
         {
             mPROFILE_TYPE.cbCurrentTriggerLayer = SDK.Device_SDK.GetLowLatency(mDeviceCLS.DEVICE_ID);
             // A nonzero trigger layer means low-latency mode, and the same value selects which
@@ -1475,7 +1475,7 @@ namespace DeviceUI
                 {
                     try
                     {
-                        DSKEnabled();
+                        DKSEnabled();
                         ClearDKS();
                         var dksData = SDK.Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex);
                         // The page index must match the category order in list_Functon: 0
@@ -2028,7 +2028,7 @@ namespace DeviceUI
                 // The wait gives the device time before the profile is reread.
                 Thread.Sleep(500);
                 SwitchProfile();
-                InitlowlatencwMode();
+                InitLowLatencyMode();
                 InitcbMakeDistance();
             }
 
@@ -2252,8 +2252,8 @@ namespace DeviceUI
                     if (btn is CheckBox)
                     {
                         CheckBox levelBox = (btn as CheckBox);
-                        levelBox.Click -= RadioButton_Click2;
-                        levelBox.Click += RadioButton_Click2;
+                        levelBox.Click -= SpeedBox_Click;
+                        levelBox.Click += SpeedBox_Click;
                         radiosSpeed.Add(levelBox);
                     }
                 }
@@ -2266,8 +2266,8 @@ namespace DeviceUI
                     if (btn is CheckBox)
                     {
                         CheckBox levelBox = (btn as CheckBox);
-                        levelBox.Click -= RadioButton_Click3;
-                        levelBox.Click += RadioButton_Click3;
+                        levelBox.Click -= BrightnessBox_Click;
+                        levelBox.Click += BrightnessBox_Click;
                         radiosBrightness.Add(levelBox);
                     }
                 }
@@ -2278,7 +2278,7 @@ namespace DeviceUI
             InitLightSpeedBright(mPROFILE_TYPE.LightInfo.cbLightSpeed, mPROFILE_TYPE.LightInfo.cbLightBrightness);
         }
 
-        private void RadioButton_Click2(object sender, RoutedEventArgs e)
+        private void SpeedBox_Click(object sender, RoutedEventArgs e)
         {
             var lv = Convert.ToInt16((sender as CheckBox).Tag);
             btnSpeed.Tag = lv;
@@ -2301,7 +2301,7 @@ namespace DeviceUI
             LightSetting();
         }
 
-        private void RadioButton_Click3(object sender, RoutedEventArgs e)
+        private void BrightnessBox_Click(object sender, RoutedEventArgs e)
         {
             var lv = Convert.ToInt16((sender as CheckBox).Tag);
             btnBrightness.Tag = lv;
@@ -2458,16 +2458,16 @@ namespace DeviceUI
 
         }
 
-        public bool CheckMacro(MacroAPI.MACRO_DATA_EX loaclMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
+        public bool CheckMacro(MacroAPI.MACRO_DATA_EX localMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
         {
             bool finalResult = true;
             // The result is false only when size, name, ID, repeat flag and every key entry all
             // match. Any difference gives true.
-            if (loaclMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize
-                && loaclMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName)
-                && loaclMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID)
-                && loaclMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag
-                && loaclMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
+            if (localMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize
+                && localMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName)
+                && localMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID)
+                && localMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag
+                && localMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
             {
                 finalResult = false;
             }
@@ -2854,10 +2854,10 @@ namespace DeviceUI
         private void list_Functon_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
-            DSKEnabled();
+            DKSEnabled();
         }
 
-        private void DSKEnabled()
+        private void DKSEnabled()
         {
 
             if (Applybtn != null)
@@ -3180,8 +3180,8 @@ namespace DeviceUI
         /// <summary>
         /// 设定色块位置
         /// </summary>
-        /// <param name="targtColor">目标色块</param>
-        public void GetColorPosition(System.Drawing.Color targtColor,int _epsilon)
+        /// <param name="targetColor">目标色块</param>
+        public void GetColorPosition(System.Drawing.Color targetColor,int _epsilon)
         {
 
             BitmapSource source = (BitmapSource)ii.Source;
@@ -3208,7 +3208,7 @@ namespace DeviceUI
                     byte b = pixels[index + 0]; // B
 
                     System.Drawing.Color color = System.Drawing.Color.FromArgb(255, r, g, b);
-                    if (AreRgbEqual(color, targtColor,_epsilon))
+                    if (AreRgbEqual(color, targetColor,_epsilon))
                     {
                         // Pixel coordinates are scaled to the displayed image size before the
                         // thumb is positioned.
