@@ -656,7 +656,7 @@ namespace DeviceUI
 
         private void btnallnocheck_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 3))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_TRIGGER))
             {
                 // This waits 500 ms on the UI thread before reading back, so the window does not
                 // respond for that time.

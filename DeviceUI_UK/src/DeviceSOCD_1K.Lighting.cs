@@ -501,7 +501,7 @@ namespace DeviceUI
         {
             // The wait gives the device time after the factory restore before the profile is read
             // back. It blocks the UI thread for 500 ms.
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 2))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_LIGHT))
             {
                 Thread.Sleep(500);
                 SwitchProfile();
@@ -511,7 +511,7 @@ namespace DeviceUI
 
         private void btnDIYReset_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 1))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_KEYS))
             {
                 SwitchProfile();
                 // Layer 0 redraws the normal layout, and any other layer redraws the FN layout.

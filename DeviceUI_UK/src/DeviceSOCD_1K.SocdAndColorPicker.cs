@@ -133,7 +133,7 @@ namespace DeviceUI
         {
             // After a successful restore, the UI thread blocks for 500 ms before the profile and
             // the SOCD view are reloaded.
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 4))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_SOCD))
             {
                 System.Threading.Thread.Sleep(500);
                 SwitchProfile();

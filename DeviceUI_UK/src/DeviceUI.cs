@@ -632,7 +632,7 @@ namespace DeviceUI
         private void btnLightReset_Click(object sender, RoutedEventArgs e)
         {
             // Sleep blocks the UI thread for half a second, and only after a successful restore.
-            if (All_RestoreFactory(mDeviceCLS.DEVICE_ID, 2))
+            if (All_RestoreFactory(mDeviceCLS.DEVICE_ID, AREA_LIGHT))
             {
                 System.Threading.Thread.Sleep(500);
             }

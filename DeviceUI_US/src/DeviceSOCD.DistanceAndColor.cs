@@ -129,9 +129,9 @@ namespace DeviceUI
         #region 按键设置复原
         private void btnSOCDReset_Click(object sender, RoutedEventArgs e)
         {
-            // Argument 4 selects the kind of factory reset done by All_RestoreFactory. The pause
+            // AREA_SOCD selects the kind of factory reset done by All_RestoreFactory. The pause
             // comes before the profile is read back so the device has time to finish the reset.
-            if (All_RestoreFactory(mDeviceCLS.DEVICE_ID, 4))
+            if (All_RestoreFactory(mDeviceCLS.DEVICE_ID, AREA_SOCD))
             {
                 Thread.Sleep(500);
                 SwitchProfile();

@@ -76,7 +76,7 @@ namespace DeviceUI
         {
             // Restore category 3 is passed here for the RT settings. The profile is then reloaded,
             // and the controls are set to the values below.
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 3))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_TRIGGER))
             {
                 // There is a short pause so the device has finished the restore before the profile
                 // is read back.
@@ -587,7 +587,7 @@ namespace DeviceUI
 
         private void btnLightReset_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 2))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_LIGHT))
             {
                 // The light reset waits longer (500 ms) before the profile is read back.
                 System.Threading.Thread.Sleep(500);
@@ -598,7 +598,7 @@ namespace DeviceUI
 
         private void btnDIYReset_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 1))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_KEYS))
             {
                 SwitchProfile();
                 // The layout is redrawn for the layer in the list: index 0 is the normal layout

@@ -158,7 +158,7 @@ namespace DeviceUI
 		{
 			// Restore type 3 is followed by RT/latency re-reads. The short sleep gives the device
 			// time before SwitchProfile reads the profile back.
-			if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 3))
+			if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_TRIGGER))
 			{
 				Thread.Sleep(200);
 				SwitchProfile();
@@ -622,7 +622,7 @@ namespace DeviceUI
 		private void btnLightReset_Click(object sender, RoutedEventArgs e)
 		{
 			// Restore type 2 covers lighting. The longer wait comes before the profile is re-read.
-			if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 2))
+			if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_LIGHT))
 			{
 				Thread.Sleep(500);
 				SwitchProfile();
@@ -634,7 +634,7 @@ namespace DeviceUI
 		{
 			// Restore type 1 covers key functions. The layout is rebuilt for the layer shown (0 is
 			// normal, any other index is FN).
-			if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 1))
+			if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_KEYS))
 			{
 				SwitchProfile();
 				if (list_KeyModel.SelectedIndex == 0)

@@ -209,7 +209,7 @@ namespace DeviceUI
         private void btnSOCDReset_Click(object sender, RoutedEventArgs e)
         {
             // The profile is only reloaded after a successful reset call.
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 0x04))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, Device_SDK.AREA_SOCD))
             {
                 // Pauses 500 ms after the reset before the profile is read back.
                 Thread.Sleep(500);

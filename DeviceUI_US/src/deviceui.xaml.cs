@@ -2023,7 +2023,7 @@ namespace DeviceUI
         private void btnallnocheck_Click(object sender, RoutedEventArgs e)
         {
 
-            if (SDK.Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 0x03))
+            if (SDK.Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, SDK.Device_SDK.AREA_TRIGGER))
             {
                 // The wait gives the device time before the profile is reread.
                 Thread.Sleep(500);
@@ -2478,7 +2478,7 @@ namespace DeviceUI
 
         private void btnLightReset_Click(object sender, RoutedEventArgs e)
         {
-            if (SDK.Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 0x02))
+            if (SDK.Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, SDK.Device_SDK.AREA_LIGHT))
             {
                 Thread.Sleep(500);
                 SwitchProfile();
@@ -2488,7 +2488,7 @@ namespace DeviceUI
 
         private void btnDIYReset_Click(object sender, RoutedEventArgs e)
         {
-            if (SDK.Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 0x01))
+            if (SDK.Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, SDK.Device_SDK.AREA_KEYS))
             {
                 // The layer list is rebuilt before the key functions are redrawn.
                 SwitchProfile();

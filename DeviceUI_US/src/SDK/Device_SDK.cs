@@ -34,10 +34,10 @@ namespace DeviceUI.SDK
         private const string ONBOARD_PROFILE = "板载配置";
 
         // The areas of a profile, as DeviceApi_GetProfileData and DeviceApi_RestoreFactory number them.
-        private const int AREA_KEYS = 1;
-        private const int AREA_LIGHT = 2;
-        private const int AREA_TRIGGER = 3;
-        private const int AREA_SOCD = 4;
+        public const int AREA_KEYS = 1;
+        public const int AREA_LIGHT = 2;
+        public const int AREA_TRIGGER = 3;
+        public const int AREA_SOCD = 4;
         // Area sizes in bytes. The trigger area is the low-latency flag, then the make/break
         // distances (2 bytes a key) and then the rapid-trigger records (8 bytes a key), layer by layer.
         private const int KEYS_BYTES = LAYER_COUNT * KEY_COUNT;
