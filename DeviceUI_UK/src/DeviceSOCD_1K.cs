@@ -30,11 +30,11 @@ namespace DeviceUI
         /// The name as OnInitialize cut it, which InitName shows.
         /// </summary>
         private string m_strAbbr_DeviceName = string.Empty;
-        public string ConfigReadDe_SupportVestion = string.Empty;
-        public string ConfigReadDe_Vestion = string.Empty;
+        public string ConfigReadDe_SupportVersion = string.Empty;
+        public string ConfigReadDe_Version = string.Empty;
         public string fw_update_elapsed_time = string.Empty;
         public string ConfigReadDePath = string.Empty;
-        public string DeviceReadVestion = string.Empty;
+        public string DeviceReadVersion = string.Empty;
         public List<RadioButton> LabelsList = new List<RadioButton>();
         public List<RadioButton> KeyFunctionList = new List<RadioButton>();
         public List<RadioButton> radiosAll = new List<RadioButton>();

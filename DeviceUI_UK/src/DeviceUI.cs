@@ -75,14 +75,14 @@ namespace DeviceUI
         /// </summary>
         string m_strAbbr_DeviceName = string.Empty;
 
-        public string ConfigReadDe_SupportVestion = string.Empty;
-        public string ConfigReadDe_Vestion = string.Empty;
+        public string ConfigReadDe_SupportVersion = string.Empty;
+        public string ConfigReadDe_Version = string.Empty;
         public string fw_update_elapsed_time = string.Empty;
         public string ConfigReadDePath = string.Empty;
         public DataTable table = null;
 
         bool bFlag = false;
-        public string DeviceReadVestion = string.Empty;
+        public string DeviceReadVersion = string.Empty;
 
         int DeviceVer;
 

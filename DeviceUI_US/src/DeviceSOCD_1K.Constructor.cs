@@ -56,8 +56,8 @@ namespace DeviceUI
         /// The name as OnInitialize cut it, which InitName shows.
         /// </summary>
         private string m_strAbbr_DeviceName = string.Empty;
-        public string ConfigReadDe_SupportVestion = string.Empty;
-        public string ConfigReadDe_Vestion = string.Empty;
+        public string ConfigReadDe_SupportVersion = string.Empty;
+        public string ConfigReadDe_Version = string.Empty;
 
         public string fw_update_elapsed_time = string.Empty;
 
@@ -69,7 +69,7 @@ namespace DeviceUI
         /// <summary>
         /// 设备版本
         /// </summary>
-        public string DeviceReadVestion = string.Empty;
+        public string DeviceReadVersion = string.Empty;
 
         /// <summary>
         /// 板子灯光按键
