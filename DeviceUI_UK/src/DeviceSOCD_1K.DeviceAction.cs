@@ -116,7 +116,7 @@ namespace DeviceUI
         /// Clears every per-key distance selection. UpdateDistance only reads keys that are
         /// checked.
         /// </summary>
-        public void InitcbMakeDistance()
+        public void UncheckAllKeys()
         {
             for (int i = 0; i < KeySettingList.Count; i++)
             {
@@ -428,7 +428,7 @@ namespace DeviceUI
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
-                            InitcbMakeDistance();
+                            UncheckAllKeys();
                             InitLowLatencyMode();
                             InitDistance();
                             ResetBtnControl();
@@ -437,7 +437,7 @@ namespace DeviceUI
 
                         case 0x9F:
                             SwitchProfile();
-                            InitcbMakeDistance();
+                            UncheckAllKeys();
                             InitDistance();
                             UpdateDistance();
                             break;
@@ -678,7 +678,7 @@ namespace DeviceUI
                         SwitchProfile();
                         InitKeyFunction();
                         InitLight();
-                        InitcbMakeDistance();
+                        UncheckAllKeys();
                         InitLowLatencyMode();
                         InitDistance();
                         InitSocdFunction();

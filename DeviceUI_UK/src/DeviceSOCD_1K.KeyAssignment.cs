@@ -663,7 +663,7 @@ namespace DeviceUI
                 System.Threading.Thread.Sleep(500);
                 // The profile is switched before the Init calls, so they read the restored state.
                 SwitchProfile();
-                InitcbMakeDistance();
+                UncheckAllKeys();
                 InitLowLatencyMode();
                 InitDistance();
                 InitRTControl();

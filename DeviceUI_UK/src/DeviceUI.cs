@@ -112,7 +112,7 @@ namespace DeviceUI
             btnDIYReset.Content = Internationalization.FindString("Utility.FW.UpResetBtn");
         }
 
-        public void InitcbMakeDistance()
+        public void UncheckAllKeys()
         {
             for (int i = 0; i < KeySettingList.Count; i++)
             {

@@ -84,7 +84,7 @@ namespace DeviceUI
        
                 SwitchProfile();
                 InitLowLatencyMode();
-                InitcbMakeDistance();
+                UncheckAllKeys();
                 InitRTControl();
             }
         }

@@ -169,7 +169,7 @@ namespace DeviceUI
 
         }
 
-        public void InitcbMakeDistance()
+        public void UncheckAllKeys()
         {
             for (int i = 0; i < KeySettingList.Count; i++)
             {
@@ -518,7 +518,7 @@ namespace DeviceUI
                             SwitchProfile();
                             InitKeyFunction();
                             InitLight();
-                            InitcbMakeDistance();
+                            UncheckAllKeys();
                             InitLowLatencyMode();
                             InitDistance();
                             InitRTControl();
@@ -531,7 +531,7 @@ namespace DeviceUI
                             // controls and then re-reads the per-key trigger values for every
                             // checked key.
                             SwitchProfile();
-                            InitcbMakeDistance();
+                            UncheckAllKeys();
                             InitDistance();
                             UpdateDistance();
                             break;
@@ -861,7 +861,7 @@ namespace DeviceUI
                         SwitchProfile();
                         InitKeyFunction();
                         InitLight();
-                        InitcbMakeDistance();
+                        UncheckAllKeys();
                         InitLowLatencyMode();
                         InitDistance();
                         InitSocdFunction();

@@ -157,7 +157,7 @@ namespace DeviceUI
         #endregion
 
         #region 低延迟开关
-        public void InitcbMakeDistance()
+        public void UncheckAllKeys()
         {
             for (int i = 0; i < KeySettingList.Count; i++)
             {
@@ -470,7 +470,7 @@ namespace DeviceUI
                             SwitchProfile();
                             InitKeyFunction();
                             this.InitLight();
-                            this.InitcbMakeDistance();
+                            this.UncheckAllKeys();
                             InitLowLatencyMode();
                             this.InitDistance();
                             InitRTControl();
@@ -479,7 +479,7 @@ namespace DeviceUI
                             break;
                         case 0x9F:
                             SwitchProfile();
-                            InitcbMakeDistance();
+                            UncheckAllKeys();
                             InitDistance();
                             UpdateDistance();
                             break;
@@ -775,7 +775,7 @@ namespace DeviceUI
                         SwitchProfile();
                         InitKeyFunction();
                         this.InitLight();
-                        this.InitcbMakeDistance();
+                        this.UncheckAllKeys();
                         InitLowLatencyMode();
                         this.InitDistance();
                         InitSocdFunction();

@@ -163,7 +163,7 @@ namespace DeviceUI
 				Thread.Sleep(200);
 				SwitchProfile();
 				InitLowLatencyMode();
-				InitcbMakeDistance();
+				UncheckAllKeys();
 				InitRTControl();
 			}
 		}

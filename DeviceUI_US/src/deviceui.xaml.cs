@@ -560,7 +560,7 @@ namespace DeviceUI
         /// <summary>
         ///  重置DKS距離值
         /// </summary>
-        public void InitcbMakeDistance()
+        public void UncheckAllKeys()
         {
             cbMakeDistance.Value = 10;
             cbBreakDistance.Value = 10;
@@ -2029,7 +2029,7 @@ namespace DeviceUI
                 Thread.Sleep(500);
                 SwitchProfile();
                 InitLowLatencyMode();
-                InitcbMakeDistance();
+                UncheckAllKeys();
             }
 
         }
