@@ -292,17 +292,17 @@ namespace DeviceUI
                         // device. If Applybtn is not in the list, FindIndex gives -1 and
                         // Convert.ToByte throws OverflowException.
                         int _oldIndex = this.KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == this.Applybtn);
-                        byte cbfunIndex = Convert.ToByte(_oldIndex);
+                        byte keyIndex = Convert.ToByte(_oldIndex);
                         // A reset sends the key's own Tag as its function code. The key's default
                         // function is therefore whatever its Tag holds.
-                        int cbkeyTableIndex = Convert.ToInt16(this.Applybtn.Tag);
-                        bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, cbfunIndex, (byte)cbkeyTableIndex);
+                        int functionIndex = Convert.ToInt16(this.Applybtn.Tag);
+                        bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, keyIndex, (byte)functionIndex);
                         // The local profile and the key's colour change only after the device
                         // accepts the write. A failed write leaves both unchanged, so the cache
                         // matches the hardware.
                         if (result)
                         {
-                            mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[cbfunIndex].cbFunctionIndex = (byte)cbkeyTableIndex; // 数据保存
+                            mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                             // Grey marks a key on its default function, and the translucent yellow
                             // used below marks a remapped key. Clearing the tooltip and macro name
                             // removes any trace of an earlier remap.
@@ -359,16 +359,16 @@ namespace DeviceUI
                                     }
                                     this.unCheck(s as RadioButton);
                                     int _oldIndex = this.KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == this.Applybtn);
-                                    byte cbfunIndex = Convert.ToByte(_oldIndex);
+                                    byte keyIndex = Convert.ToByte(_oldIndex);
                                     // Keyboard function Tags are parsed as decimal. The mouse,
                                     // media and lighting Tags below are parsed as hexadecimal, so
                                     // a Tag of "1A" means 26 there but throws here. A Tag above
                                     // 255 throws in either case.
-                                    int cbkeyTableIndex = Convert.ToByte((s as RadioButton).Tag.ToString());
-                                    bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, cbfunIndex, (byte)cbkeyTableIndex);
+                                    int functionIndex = Convert.ToByte((s as RadioButton).Tag.ToString());
+                                    bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, keyIndex, (byte)functionIndex);
                                     if (result)
                                     {
-                                        mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[cbfunIndex].cbFunctionIndex = (byte)cbkeyTableIndex; // 数据保存
+                                        mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                         this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                         // Keyboard keys show their button caption as the tooltip.
                                         // The other categories look the name up in
@@ -402,15 +402,15 @@ namespace DeviceUI
                             }
                             this.unCheck(s as RadioButton);
                             int _oldIndex = this.KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == this.Applybtn);
-                            byte cbfunIndex = Convert.ToByte(_oldIndex);
+                            byte keyIndex = Convert.ToByte(_oldIndex);
                             // Base 16: a Tag of "F0" gives 240.
-                            int cbkeyTableIndex = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
-                            bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, cbfunIndex, (byte)cbkeyTableIndex);
+                            int functionIndex = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
+                            bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, keyIndex, (byte)functionIndex);
                             if (result)
                             {
-                                mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[cbfunIndex].cbFunctionIndex = (byte)cbkeyTableIndex; // 数据保存
+                                mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                 this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[cbkeyTableIndex];
+                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[functionIndex];
                             }
 
                         });
@@ -435,14 +435,14 @@ namespace DeviceUI
                             }
                             this.unCheck(s as RadioButton);
                             int _oldIndex = this.KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == this.Applybtn);
-                            byte cbfunIndex = Convert.ToByte(_oldIndex);
-                            int cbkeyTableIndex = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
-                            bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, cbfunIndex, (byte)cbkeyTableIndex);
+                            byte keyIndex = Convert.ToByte(_oldIndex);
+                            int functionIndex = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
+                            bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, keyIndex, (byte)functionIndex);
                             if (result)
                             {
-                                mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[cbfunIndex].cbFunctionIndex = (byte)cbkeyTableIndex; // 数据保存
+                                mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                 this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[cbkeyTableIndex];
+                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[functionIndex];
                             }
                         });
                     }
@@ -468,14 +468,14 @@ namespace DeviceUI
                             }
                             this.unCheck(s as RadioButton);
                             int _oldIndex = this.KeyFunctionList.ToList<RadioButton>().FindIndex(v => v == this.Applybtn);
-                            byte cbfunIndex = Convert.ToByte(_oldIndex);
-                            int cbkeyTableIndex = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
-                            bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, cbfunIndex, (byte)cbkeyTableIndex);
+                            byte keyIndex = Convert.ToByte(_oldIndex);
+                            int functionIndex = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
+                            bool result = Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, this.list_KeyModel.SelectedIndex, keyIndex, (byte)functionIndex);
                             if (result)
                             {
-                                mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[cbfunIndex].cbFunctionIndex = (byte)cbkeyTableIndex; // 数据保存
+                                mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                 this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[cbkeyTableIndex];
+                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[functionIndex];
                             }
                         });
                     }
