@@ -96,7 +96,7 @@ public class DeviceSdkTests
         Assert.Equal(dks.Full.cbTriggerPosition, read.Full.cbTriggerPosition);
         Assert.Equal(dks.Full.Key, read.Full.Key);
         // An unassigned stage reads code 0, which the DKS buttons must be able to caption.
-        Assert.Equal("", FunctionClass.BtnShow[read.Full.Key[0].FunData.cbFunctionIndex]);
+        Assert.Equal("", FunctionClass.KeyCaptions[read.Full.Key[0].FunData.cbFunctionIndex]);
     }
 
     [Fact]
@@ -226,7 +226,7 @@ public class DeviceSdkTests
         string xaml = File.ReadAllText(Path.Combine(root, "DeviceUI_US", "src", "deviceui.xaml"));
         var codes = Regex.Matches(xaml, "Tag=\"([CEF][0-9A-F])\"").Select(m => Convert.ToInt32(m.Groups[1].Value, 16)).ToList();
         Assert.Equal(18, codes.Count);
-        Assert.All(codes, c => Assert.True(FunctionClass.GetFunctionName.ContainsKey(c) && FunctionClass.MediaList.ContainsKey(c)));
+        Assert.All(codes, c => Assert.True(FunctionClass.FunctionNames.ContainsKey(c) && FunctionClass.FunctionPage.ContainsKey(c)));
         // Macro steps are captioned from the key-name table by their CODE_xx column.
         WinSDK.ConvertXMLToDataSet();
         Assert.Equal("A", WinSDK.DataTable.Rows[0]["CODE_41"]);

@@ -301,9 +301,9 @@ namespace DeviceUI
 								{
 									mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex = (byte)cbFunctionIndex;
 									Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-									// GetFunctionName is indexed by the function code, so every
+									// FunctionNames is indexed by the function code, so every
 									// code used in a tag needs an entry there.
-									Applybtn.ToolTip = FunctionClass.GetFunctionName[cbFunctionIndex];
+									Applybtn.ToolTip = FunctionClass.FunctionNames[cbFunctionIndex];
 								}
 							}
 							else
@@ -331,7 +331,7 @@ namespace DeviceUI
 								{
 									mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex = (byte)cbFunctionIndex;
 									Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-									Applybtn.ToolTip = FunctionClass.GetFunctionName[cbFunctionIndex];
+									Applybtn.ToolTip = FunctionClass.FunctionNames[cbFunctionIndex];
 								}
 							}
 							else
@@ -493,7 +493,7 @@ namespace DeviceUI
 							{
 								mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[cbKeyIndex].cbFunctionIndex = (byte)cbFunctionIndex;
 								Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-								Applybtn.ToolTip = FunctionClass.GetFunctionName[cbFunctionIndex];
+								Applybtn.ToolTip = FunctionClass.FunctionNames[cbFunctionIndex];
 							}
 						}
 						else

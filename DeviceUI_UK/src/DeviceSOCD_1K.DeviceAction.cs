@@ -825,10 +825,10 @@ namespace DeviceUI
                         // A name from FunctionClass takes priority. Otherwise the RabKeySetting
                         // radio with the same Tag supplies the label, and unknown codes keep only
                         // what the 0x98/0xDA branches set.
-                        if (Function.FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out functionName))
+                        if (Function.FunctionClass.FunctionNames.TryGetValue(mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out functionName))
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            KeyFunctionList[i].ToolTip = Function.FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
+                            KeyFunctionList[i].ToolTip = Function.FunctionClass.FunctionNames[mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
                         }
                         else
                         {

@@ -148,19 +148,19 @@ namespace DeviceUI
                         // above.
                         if ((data.Full.Key[0].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS1.Content = FunctionClass.BtnShow[data.Full.Key[0].FunData.cbFunctionIndex];
+                            btnDKS1.Content = FunctionClass.KeyCaptions[data.Full.Key[0].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[1].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS2.Content = FunctionClass.BtnShow[data.Full.Key[1].FunData.cbFunctionIndex];
+                            btnDKS2.Content = FunctionClass.KeyCaptions[data.Full.Key[1].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[2].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS3.Content = FunctionClass.BtnShow[data.Full.Key[2].FunData.cbFunctionIndex];
+                            btnDKS3.Content = FunctionClass.KeyCaptions[data.Full.Key[2].FunData.cbFunctionIndex];
                         }
                         if ((data.Full.Key[3].FunData.cbFunctionIndex) > 0)
                         {
-                            btnDKS4.Content = FunctionClass.BtnShow[data.Full.Key[3].FunData.cbFunctionIndex];
+                            btnDKS4.Content = FunctionClass.KeyCaptions[data.Full.Key[3].FunData.cbFunctionIndex];
                         }
                         unCheck(rbDKS);
                     }
@@ -187,9 +187,9 @@ namespace DeviceUI
                 else
                 {
                     int value = 0;
-                    // MediaList maps a function index to the tab index to select. Keys it does not
+                    // FunctionPage maps a function index to the tab index to select. Keys it does not
                     // map fall through to the key-setting list below.
-                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out value))
+                    if (FunctionClass.FunctionPage.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out value))
                     {
 
                         list_Functon.SelectedIndex = value;

@@ -289,7 +289,7 @@ namespace DeviceUI
                                 byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
                                 // Tags here are hex strings, for example "1A" gives 26. The same
                                 // number is used both as the function code sent to the device and
-                                // as the index into GetFunctionName.
+                                // as the index into FunctionNames.
                                 int index = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
 
                                 if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, Convert.ToByte(index)))
@@ -297,8 +297,8 @@ namespace DeviceUI
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     // The function code must be a valid index into
-                                    // GetFunctionName, or this lookup throws.
-                                    Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.GetFunctionName)[index];
+                                    // FunctionNames, or this lookup throws.
+                                    Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.FunctionNames)[index];
                                 }
                             }
                             else
@@ -329,7 +329,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.GetFunctionName)[index];
+                                    Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.FunctionNames)[index];
                                 }
                             }
                             else
@@ -494,7 +494,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)index;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.GetFunctionName)[index];
+                                    Applybtn.ToolTip = (DeviceUI.Function.FunctionClass.FunctionNames)[index];
                                 }
                             }
                             else

@@ -130,15 +130,15 @@ namespace DeviceUI
                         btnDKS2.Tag = keyDkSfunction.Full.Key[1].FunData.cbFunctionIndex;
                         btnDKS3.Tag = keyDkSfunction.Full.Key[2].FunData.cbFunctionIndex;
                         btnDKS4.Tag = keyDkSfunction.Full.Key[3].FunData.cbFunctionIndex;
-                        // BtnShow is indexed by the stage's function index, so an index outside
+                        // KeyCaptions is indexed by the stage's function index, so an index outside
                         // its range throws and the empty catch drops the rest of the load.
-                        btnDKS1.Content = FunctionClass.BtnShow[
+                        btnDKS1.Content = FunctionClass.KeyCaptions[
                             keyDkSfunction.Full.Key[0].FunData.cbFunctionIndex];
-                        btnDKS2.Content = FunctionClass.BtnShow[
+                        btnDKS2.Content = FunctionClass.KeyCaptions[
                             keyDkSfunction.Full.Key[1].FunData.cbFunctionIndex];
-                        btnDKS3.Content = FunctionClass.BtnShow[
+                        btnDKS3.Content = FunctionClass.KeyCaptions[
                             keyDkSfunction.Full.Key[2].FunData.cbFunctionIndex];
-                        btnDKS4.Content = FunctionClass.BtnShow[
+                        btnDKS4.Content = FunctionClass.KeyCaptions[
                             keyDkSfunction.Full.Key[3].FunData.cbFunctionIndex];
                         unCheck(rbDKS);
                     }
@@ -148,9 +148,9 @@ namespace DeviceUI
                 else
                 {
                     var num = 0;
-                    // MediaList maps a function index to the function-page tab; only indices in
+                    // FunctionPage maps a function index to the function-page tab; only indices in
                     // the map reach the media, lighting and mouse checks below.
-                    if (FunctionClass.MediaList.TryGetValue(
+                    if (FunctionClass.FunctionPage.TryGetValue(
                             mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex,
                             out num))
                     {

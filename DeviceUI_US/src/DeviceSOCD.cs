@@ -1009,10 +1009,10 @@ namespace DeviceUI
                             KeyFunctionList[i].ToolTip = "DKS";
                         }
                         string showname = string.Empty;
-                        if (DeviceUI.Function.FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out showname))
+                        if (DeviceUI.Function.FunctionClass.FunctionNames.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out showname))
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            KeyFunctionList[i].ToolTip = DeviceUI.Function.FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
+                            KeyFunctionList[i].ToolTip = DeviceUI.Function.FunctionClass.FunctionNames[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
                         }
                         else
                         {

@@ -308,7 +308,7 @@ namespace DeviceUI
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                     // The tooltip name is looked up by the same code that was sent
                                     // to the device.
-                                    Applybtn.ToolTip = FunctionClass.GetFunctionName[cbfun];
+                                    Applybtn.ToolTip = FunctionClass.FunctionNames[cbfun];
                                 }
                             }
                             else {
@@ -339,7 +339,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[index].cbFunctionIndex = (byte)cbfun;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = FunctionClass.GetFunctionName[cbfun];
+                                    Applybtn.ToolTip = FunctionClass.FunctionNames[cbfun];
                                 }
                             }
                             else {
@@ -370,7 +370,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[index].cbFunctionIndex = (byte)cbfun;
                                     Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                     Applybtn.ToolTip = FunctionClass.GetFunctionName[cbfun];
+                                     Applybtn.ToolTip = FunctionClass.FunctionNames[cbfun];
                                 }
 
                             }

@@ -372,7 +372,7 @@ namespace DeviceUI
                                         this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
                                         // Keyboard keys show their button caption as the tooltip.
                                         // The other categories look the name up in
-                                        // FunctionClass.GetFunctionName by code.
+                                        // FunctionClass.FunctionNames by code.
                                         this.Applybtn.ToolTip = (s as RadioButton).Content.ToString();
                                     }
 
@@ -410,7 +410,7 @@ namespace DeviceUI
                             {
                                 mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                 this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[functionIndex];
+                                this.Applybtn.ToolTip = FunctionClass.FunctionNames[functionIndex];
                             }
 
                         });
@@ -442,7 +442,7 @@ namespace DeviceUI
                             {
                                 mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                 this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[functionIndex];
+                                this.Applybtn.ToolTip = FunctionClass.FunctionNames[functionIndex];
                             }
                         });
                     }
@@ -475,7 +475,7 @@ namespace DeviceUI
                             {
                                 mPROFILE_TYPE.KeyTableFN[this.list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = (byte)functionIndex; // 数据保存
                                 this.Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                this.Applybtn.ToolTip = FunctionClass.GetFunctionName[functionIndex];
+                                this.Applybtn.ToolTip = FunctionClass.FunctionNames[functionIndex];
                             }
                         });
                     }

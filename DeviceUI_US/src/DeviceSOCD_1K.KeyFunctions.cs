@@ -64,14 +64,14 @@ namespace DeviceUI
                             KeyFunctionList[i].ToolTip = "DKS";
                         }
                         string FunctionName = string.Empty;
-                        // A match in GetFunctionName takes precedence over the key-setting lookup
+                        // A match in FunctionNames takes precedence over the key-setting lookup
                         // below. The macro and DKS branches above can also be overwritten here if
                         // their index appears in that dictionary.
-                        if (FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out FunctionName))
+                        if (FunctionClass.FunctionNames.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out FunctionName))
                         {
                             // 媒體熱鍵、燈光設置、鍵鼠設置
                             KeyFunctionList[i].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            KeyFunctionList[i].ToolTip = FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
+                            KeyFunctionList[i].ToolTip = FunctionClass.FunctionNames[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
                         }
                         else
                         {
@@ -200,13 +200,13 @@ namespace DeviceUI
                         btnDKS2.Tag = DKS.Full.Key[1].FunData.cbFunctionIndex;
                         btnDKS3.Tag = DKS.Full.Key[2].FunData.cbFunctionIndex;
                         btnDKS4.Tag = DKS.Full.Key[3].FunData.cbFunctionIndex;
-                        // BtnShow must contain every function index the device can return here. A
+                        // KeyCaptions must contain every function index the device can return here. A
                         // missing key throws and is swallowed by the catch, which leaves the panel
                         // half filled.
-                        btnDKS1.Content = FunctionClass.BtnShow[DKS.Full.Key[0].FunData.cbFunctionIndex];
-                        btnDKS2.Content = FunctionClass.BtnShow[DKS.Full.Key[1].FunData.cbFunctionIndex];
-                        btnDKS3.Content = FunctionClass.BtnShow[DKS.Full.Key[2].FunData.cbFunctionIndex];
-                        btnDKS4.Content = FunctionClass.BtnShow[DKS.Full.Key[3].FunData.cbFunctionIndex];
+                        btnDKS1.Content = FunctionClass.KeyCaptions[DKS.Full.Key[0].FunData.cbFunctionIndex];
+                        btnDKS2.Content = FunctionClass.KeyCaptions[DKS.Full.Key[1].FunData.cbFunctionIndex];
+                        btnDKS3.Content = FunctionClass.KeyCaptions[DKS.Full.Key[2].FunData.cbFunctionIndex];
+                        btnDKS4.Content = FunctionClass.KeyCaptions[DKS.Full.Key[3].FunData.cbFunctionIndex];
                         unCheck(rbDKS);
                     }
                     catch (Exception)
@@ -216,7 +216,7 @@ namespace DeviceUI
                 else
                 {
                     int Index = 0;
-                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out Index))
+                    if (FunctionClass.FunctionPage.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out Index))
                     {
                         list_Functon.SelectedIndex = Index;
                         // 媒體熱鍵設置

@@ -302,7 +302,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = FunctionClass.GetFunctionName[result];
+                                    Applybtn.ToolTip = FunctionClass.FunctionNames[result];
                                 }
                             }
                             else
@@ -330,7 +330,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = FunctionClass.GetFunctionName[result];
+                                    Applybtn.ToolTip = FunctionClass.FunctionNames[result];
                                 }
                             }
                             else
@@ -357,7 +357,7 @@ namespace DeviceUI
                                 {
                                     mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = result;
                                     Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                                    Applybtn.ToolTip = FunctionClass.GetFunctionName[result];
+                                    Applybtn.ToolTip = FunctionClass.FunctionNames[result];
                                 }
                             }
                             else
@@ -1370,10 +1370,10 @@ namespace DeviceUI
                         // Named functions take priority. Otherwise the tooltip uses the matching
                         // keyboard button's label, and a code with no match keeps the default
                         // look.
-                        if (FunctionClass.GetFunctionName.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out strValue))
+                        if (FunctionClass.FunctionNames.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex, out strValue))
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString("#99FDC415"));
-                            KeyFunctionList[i].ToolTip = FunctionClass.GetFunctionName[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
+                            KeyFunctionList[i].ToolTip = FunctionClass.FunctionNames[mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex];
 
                         }
                         else
@@ -1495,10 +1495,10 @@ namespace DeviceUI
                         btnDKS2.Tag = dksData.Full.Key[1].FunData.cbFunctionIndex;
                         btnDKS3.Tag = dksData.Full.Key[2].FunData.cbFunctionIndex;
                         btnDKS4.Tag = dksData.Full.Key[3].FunData.cbFunctionIndex;
-                        btnDKS1.Content = FunctionClass.BtnShow[dksData.Full.Key[0].FunData.cbFunctionIndex];
-                        btnDKS2.Content = FunctionClass.BtnShow[dksData.Full.Key[1].FunData.cbFunctionIndex];
-                        btnDKS3.Content = FunctionClass.BtnShow[dksData.Full.Key[2].FunData.cbFunctionIndex];
-                        btnDKS4.Content = FunctionClass.BtnShow[dksData.Full.Key[3].FunData.cbFunctionIndex];
+                        btnDKS1.Content = FunctionClass.KeyCaptions[dksData.Full.Key[0].FunData.cbFunctionIndex];
+                        btnDKS2.Content = FunctionClass.KeyCaptions[dksData.Full.Key[1].FunData.cbFunctionIndex];
+                        btnDKS3.Content = FunctionClass.KeyCaptions[dksData.Full.Key[2].FunData.cbFunctionIndex];
+                        btnDKS4.Content = FunctionClass.KeyCaptions[dksData.Full.Key[3].FunData.cbFunctionIndex];
                         unCheck(rbDKS);
                     }
                     catch (Exception)
@@ -1511,9 +1511,9 @@ namespace DeviceUI
 
 
                     int functionPage = 0;
-                    // MediaList maps a function code to its category page. Codes not in it are
+                    // FunctionPage maps a function code to its category page. Codes not in it are
                     // looked up among the keyboard buttons below.
-                    if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out functionPage))
+                    if (FunctionClass.FunctionPage.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out functionPage))
                     {
                         list_Functon.SelectedIndex = functionPage;
                         // Media, mouse and light button Tags are hex strings, so they are parsed

@@ -18,7 +18,7 @@ namespace DeviceUI.Control
         public SelectKeyBoard()
         {
             InitializeComponent();
-            lbKeys.ItemsSource = FunctionClass.BtnShow;
+            lbKeys.ItemsSource = FunctionClass.KeyCaptions;
             btnCancel.Content = Internationalization.FindString("Utility.Main.Cancel");
             btnOK.Content = Internationalization.FindString("Utility.Main.Apply");
         }

@@ -11,7 +11,7 @@ namespace DeviceUI.Function
         /// <summary>
         /// Name of each media, mouse and lighting function code.
         /// </summary>
-        public static Dictionary<int, string> GetFunctionName = new Dictionary<int, string>
+        public static Dictionary<int, string> FunctionNames = new Dictionary<int, string>
         {
             { 0xE0, Internationalization.FindString("Utility.Main.MediaPlayer") },
             { 0xE1, Internationalization.FindString("Utility.Main.PlayPause") },
@@ -36,7 +36,7 @@ namespace DeviceUI.Function
         /// <summary>
         /// Page of list_Functon that holds each function code: 0 multimedia, 3 mouse, 6 lighting.
         /// </summary>
-        public static Dictionary<int, int> MediaList = new Dictionary<int, int>
+        public static Dictionary<int, int> FunctionPage = new Dictionary<int, int>
         {
             { 0xE0, 0 }, { 0xE1, 0 }, { 0xE2, 0 }, { 0xE3, 0 }, { 0xE4, 0 }, { 0xE5, 0 }, { 0xE6, 0 },
             { 0xF0, 3 }, { 0xF1, 3 }, { 0xF2, 3 }, { 0xF3, 3 }, { 0xF4, 3 },
@@ -46,7 +46,7 @@ namespace DeviceUI.Function
         /// <summary>
         /// Caption of a DKS stage's key by its HID code; 0 is a stage with no key.
         /// </summary>
-        public static Dictionary<int, string> BtnShow = new Dictionary<int, string>
+        public static Dictionary<int, string> KeyCaptions = new Dictionary<int, string>
         {
             { 0x00, "" },
             { 0x04, "A" }, { 0x05, "B" }, { 0x06, "C" }, { 0x07, "D" }, { 0x08, "E" }, { 0x09, "F" },
