@@ -375,14 +375,14 @@ namespace DeviceUI
 								if (ckSetting.IsChecked.GetValueOrDefault())
 								{
 									(s as CheckBox).IsChecked = true;
-									int num2 = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
-									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num2, LowTime_Flag.IsChecked.GetValueOrDefault());
+									int keyIndex = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
+									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)keyIndex, LowTime_Flag.IsChecked.GetValueOrDefault());
 									// Bit 0 of the key's cbFlag on the current trigger layer
 									// decides whether rapid trigger shows as on. The
 									// KeySettingList index is used both as the device key index
 									// and as the KEY_MAGNETISMs index, so the child order of
 									// ckWPSetting must match the device key order.
-									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num2].cbFlag, 0) == 1)
+									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyIndex].cbFlag, 0) == 1)
 									{
 										msRTSwitch.IsChecked = true;
 										cbBreakDistance.IsEnabled = true;
@@ -395,8 +395,8 @@ namespace DeviceUI
 										// distance, separated by spaces, for example "20 3 5". The
 										// smaller font lets three numbers fit where a single value
 										// is shown at 9.5.
-										KeySettingList[num2].Tag = rapidTriggersStruct.Data.cbMakePos.ToString() + " " + rapidTriggersStruct.Data.cbMakeDistance.ToString() + " " + rapidTriggersStruct.Data.cbBreakDistance.ToString();
-										KeySettingList[num2].FontSize = 8.0;
+										KeySettingList[keyIndex].Tag = rapidTriggersStruct.Data.cbMakePos.ToString() + " " + rapidTriggersStruct.Data.cbMakeDistance.ToString() + " " + rapidTriggersStruct.Data.cbBreakDistance.ToString();
+										KeySettingList[keyIndex].FontSize = 8.0;
 									}
 									else
 									{
@@ -405,8 +405,8 @@ namespace DeviceUI
 										cbRTKey.Value = rapidTriggersStruct.Data.cbMakePos;
 										cbBreakDistance.Value = rapidTriggersStruct.Data.cbBreakDistance;
 										cbMakeDistance.Value = rapidTriggersStruct.Data.cbMakeDistance;
-										KeySettingList[num2].Tag = rapidTriggersStruct.Data.cbMakePos.ToString();
-										KeySettingList[num2].FontSize = 9.5;
+										KeySettingList[keyIndex].Tag = rapidTriggersStruct.Data.cbMakePos.ToString();
+										KeySettingList[keyIndex].FontSize = 9.5;
 									}
 									// The make and break distances are editable only while rapid
 									// trigger is on. The actuation point (cbRTKey) is always
@@ -435,17 +435,17 @@ namespace DeviceUI
 								else
 								{
 									(s as CheckBox).IsChecked = true;
-									int num = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
-									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)num, LowTime_Flag.IsChecked.GetValueOrDefault());
-									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[num].cbFlag, 0) == 1)
+									int keyIndex = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
+									DeviceApi_KeyCollaboration_Case.RapidTriggersStruct rapidTriggersStruct = Device_SDK.GetRapidTriggersStruct(mDeviceCLS.DEVICE_ID, (byte)keyIndex, LowTime_Flag.IsChecked.GetValueOrDefault());
+									if (kmp_SDK.getIntegerSomeBit(mPROFILE_TYPE._RapidTriggersTableData[mPROFILE_TYPE.cbCurrentTriggerLayer].KEY_MAGNETISMs[keyIndex].cbFlag, 0) == 1)
 									{
 										msRTSwitch.IsChecked = true;
 										cbRTKey.IsEnabled = true;
 										cbBreakDistance.Value = rapidTriggersStruct.Data.cbBreakDistance;
 										cbMakeDistance.Value = rapidTriggersStruct.Data.cbMakeDistance;
 										cbRTKey.Value = rapidTriggersStruct.Data.cbMakePos;
-										KeySettingList[num].Tag = rapidTriggersStruct.Data.cbMakePos.ToString() + " " + rapidTriggersStruct.Data.cbMakeDistance.ToString() + " " + rapidTriggersStruct.Data.cbBreakDistance.ToString();
-										KeySettingList[num].FontSize = 8.0;
+										KeySettingList[keyIndex].Tag = rapidTriggersStruct.Data.cbMakePos.ToString() + " " + rapidTriggersStruct.Data.cbMakeDistance.ToString() + " " + rapidTriggersStruct.Data.cbBreakDistance.ToString();
+										KeySettingList[keyIndex].FontSize = 8.0;
 									}
 									else
 									{
@@ -454,8 +454,8 @@ namespace DeviceUI
 										cbRTKey.Value = rapidTriggersStruct.Data.cbMakePos;
 										cbBreakDistance.Value = rapidTriggersStruct.Data.cbBreakDistance;
 										cbMakeDistance.Value = rapidTriggersStruct.Data.cbMakeDistance;
-										KeySettingList[num].Tag = rapidTriggersStruct.Data.cbMakePos.ToString();
-										KeySettingList[num].FontSize = 9.5;
+										KeySettingList[keyIndex].Tag = rapidTriggersStruct.Data.cbMakePos.ToString();
+										KeySettingList[keyIndex].FontSize = 9.5;
 									}
 									cbBreakDistance.IsEnabled = msRTSwitch.IsChecked.GetValueOrDefault();
 									cbMakeDistance.IsEnabled = msRTSwitch.IsChecked.GetValueOrDefault();

@@ -147,14 +147,14 @@ namespace DeviceUI
                     }
                 else
                 {
-                    var num = 0;
+                    var page = 0;
                     // FunctionPage maps a function index to the function-page tab; only indices in
                     // the map reach the media, lighting and mouse checks below.
                     if (FunctionClass.FunctionPage.TryGetValue(
                             mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex,
-                            out num))
+                            out page))
                     {
-                        list_Functon.SelectedIndex = num;
+                        list_Functon.SelectedIndex = page;
                         // Tags in these lists are hex strings, so Convert.ToByte uses base 16.
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) ==
                                                      mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex]
@@ -312,7 +312,7 @@ namespace DeviceUI
                             : "";
                         // Bits 0-14 of wHeigSpanTime_LowKeyState hold the delay in 5 ms units, so
                         // a stored 0x8014 (20) gives 100 ms.
-                        var num = (ushort)((ushort)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState &
+                        var delay = (ushort)((ushort)(MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState &
                                                     32767) * 5);
                         // Bit 15 of the same word is the key state: 1 adds a "KeyDown" row and 0
                         // adds a "KeyUp" row, each followed by its own delay.
@@ -330,14 +330,14 @@ namespace DeviceUI
 
                             // Delays of 5 ms or less (a stored 0 or 1) get no separate Delay row,
                             // so a re-saved list can differ from the raw table.
-                            if (num > 5)
+                            if (delay > 5)
                                 macro.MacroItemList.Add(new Macro.MacroUIItem
                                 {
                                     ID = macro.MacroItemList.Count,
                                     ItemAction = "Delay",
                                     ItemType = "毫秒",
-                                    ItemTxt = num.ToString(),
-                                    Delay = num
+                                    ItemTxt = delay.ToString(),
+                                    Delay = delay
                                 });
                         }
 
@@ -352,14 +352,14 @@ namespace DeviceUI
                                 ItemTxt = empty
                             });
 
-                            if (num > 5)
+                            if (delay > 5)
                                 macro.MacroItemList.Add(new Macro.MacroUIItem
                                 {
                                     ID = macro.MacroItemList.Count,
                                     ItemAction = "Delay",
                                     ItemType = "毫秒",
-                                    ItemTxt = num.ToString(),
-                                    Delay = num
+                                    ItemTxt = delay.ToString(),
+                                    Delay = delay
                                 });
                         }
                     }
@@ -376,15 +376,15 @@ namespace DeviceUI
                 MACRO_DATA.MacroData.Data.cbFlag = 255;
             if (ckRunCoun.IsChecked.GetValueOrDefault())
                 MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
-            var num = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+            var keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
             // 152 is the function index for a macro key; RadioButton_Click reads the same value
             // back to open the macro view.
-            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, num, 152, MACRO_DATA))
+            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex, 152, MACRO_DATA))
             {
                 Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#99FDC415"));
                 // The local table changes only after the device accepts the macro, so a failed
                 // write leaves the profile as it was.
-                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[num].cbFunctionIndex = 152;
+                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = 152;
                 System.Windows.MessageBox.Show("修改成功");
             }
             else

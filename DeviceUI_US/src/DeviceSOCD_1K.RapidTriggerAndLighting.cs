@@ -354,13 +354,13 @@ namespace DeviceUI
 			double y = position.Y;
 			// The thumb's top-left is clamped between -7 and the map edge minus half the thumb.
 			// The +7 below shifts it back so -7 reads pixel 0 of the colour map.
-			double num = Math.Max(-7.0, Math.Min(x - thumb1.Width / 2.0, Map.Width - thumb1.Width / 2.0));
-			double num2 = Math.Max(-7.0, Math.Min(y - thumb1.Width / 2.0, Map.Height - thumb1.Height / 2.0));
-			System.Drawing.Color pixel = Map.GetPixel((int)num + 7, (int)num2 + 7);
+			double setPosX = Math.Max(-7.0, Math.Min(x - thumb1.Width / 2.0, Map.Width - thumb1.Width / 2.0));
+			double setPosY = Math.Max(-7.0, Math.Min(y - thumb1.Width / 2.0, Map.Height - thumb1.Height / 2.0));
+			System.Drawing.Color pixel = Map.GetPixel((int)setPosX + 7, (int)setPosY + 7);
 			settingColorBar(System.Windows.Media.Color.FromArgb(pixel.A, pixel.R, pixel.G, pixel.B));
 			SetRGBText(pixel.R, pixel.G, pixel.B, true, false);
-			Canvas.SetLeft(thumb1, num);
-			Canvas.SetTop(thumb1, num2);
+			Canvas.SetLeft(thumb1, setPosX);
+			Canvas.SetTop(thumb1, setPosY);
 			// Picking a new hue moves the brightness thumb back to its left end.
 			Canvas.SetLeft(BrightnessThumb, -(BrightnessThumb.Width / 2.0));
 		}
@@ -432,11 +432,11 @@ namespace DeviceUI
 			else
 			{
 				radiosBrightness.Clear();
-				foreach (object child2 in (sender as Grid).Children)
+				foreach (object child in (sender as Grid).Children)
 				{
-					if (child2 is CheckBox)
+					if (child is CheckBox)
 					{
-						CheckBox checkBox = child2 as CheckBox;
+						CheckBox checkBox = child as CheckBox;
 						checkBox.Click -= BrightnessBox_Click;
 						checkBox.Click += BrightnessBox_Click;
 						radiosBrightness.Add(checkBox);
@@ -450,16 +450,16 @@ namespace DeviceUI
 
 		private void SpeedBox_Click(object sender, RoutedEventArgs e)
 		{
-			int num = Convert.ToInt16((sender as CheckBox).Tag);
-			btnSpeed.Tag = num;
+			int level = Convert.ToInt16((sender as CheckBox).Tag);
+			btnSpeed.Tag = level;
 			for (int i = 0; i < radiosSpeed.Count; i++)
 			{
 				radiosSpeed[i].IsChecked = false;
 			}
 			for (int j = 0; j < radiosSpeed.Count; j++)
 			{
-				int num2 = Convert.ToInt16(radiosSpeed[j].Tag);
-				if (num <= num2)
+				int boxLevel = Convert.ToInt16(radiosSpeed[j].Tag);
+				if (level <= boxLevel)
 				{
 					radiosSpeed[j].IsChecked = true;
 				}
@@ -469,16 +469,16 @@ namespace DeviceUI
 
 		private void BrightnessBox_Click(object sender, RoutedEventArgs e)
 		{
-			int num = Convert.ToInt16((sender as CheckBox).Tag);
-			btnBrightness.Tag = num;
+			int level = Convert.ToInt16((sender as CheckBox).Tag);
+			btnBrightness.Tag = level;
 			for (int i = 0; i < radiosBrightness.Count; i++)
 			{
 				radiosBrightness[i].IsChecked = false;
 			}
 			for (int j = 0; j < radiosBrightness.Count; j++)
 			{
-				int num2 = Convert.ToInt16(radiosBrightness[j].Tag);
-				if (num >= num2)
+				int boxLevel = Convert.ToInt16(radiosBrightness[j].Tag);
+				if (level >= boxLevel)
 				{
 					radiosBrightness[j].IsChecked = true;
 				}
